@@ -1,0 +1,98 @@
+using UnityEngine;
+
+using Debug = VS.Debug;
+
+/// <summary>
+/// Builds a vertical credit list from a text file when C is first pressed.
+/// </summary>
+public class CreditRoll : MonoBehaviour {
+	public GameObject creditContainer;
+	public GameObject creditTitle;
+	public GameObject creditName;
+	public TextAsset credits;
+	public GameObject tablet;
+	public float creditSpacing = 1f;
+	public float kernNames = 1f;
+	public float kernTitles = 1f;
+	
+	string[] _credits;
+	/// <summary>
+	/// Number of tabs.
+	/// </summary>
+	int numberTabs = 5;
+	bool isReady = false;
+		
+	void Start () {
+		LoadCredits();
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		// isReady makes the list build only once per press of C.
+		if (Input.GetKeyDown (KeyCode.C) && !isReady) {
+			isReady = true;
+			BuildCredits();
+		}
+	}
+	
+	void LoadCredits() {
+		_credits = credits.text.Split(new string[] { "\r\n", "\n" }, System.StringSplitOptions.None);
+	}
+	
+	/// <summary>
+	/// Format: "*" marks the next line as a title, "-" is a blank gap, anything else is a name;
+	/// each entry moves one spacing further down.
+	/// </summary>
+	void BuildCredits() {
+		float spacing = 0f;
+		for (int i=0; i < _credits.Length; i++) {
+			switch (_credits[i]) {
+			case "*":
+				spacing -= creditSpacing;
+				// Consumes the title line; a "*" as the last line indexes past the end of the
+				// array.
+				i++;
+				CreateCreditTitle(_credits[i], spacing);
+				// A quarter-spacing extra gap separates a title from the names under it.
+				spacing -= creditSpacing * .25f;
+				break;
+			case "-":
+				spacing -= creditSpacing;
+				break;
+			default:
+				spacing -= creditSpacing;
+				CreateCreditName(_credits[i], spacing);
+				break;
+			}
+		}
+	}
+	
+	void CreateCreditName(string credit, float spacing) {
+		int length = credit.Length;
+		GameObject container = Instantiate(creditContainer, new Vector3(transform.position.x, transform.position.y + spacing, transform.position.z), transform.rotation) as GameObject;
+		container.transform.parent = gameObject.transform;
+		float kerning = 0f;
+		for (int i = 0; i < length; i++) {
+			kerning += kernNames;
+			// X is the accumulated kerning in world space, not relative to the container, so
+			// letters start at x = kernNames regardless of this object's x.
+			GameObject nameText = Instantiate(creditName, new Vector3(kerning, container.transform.position.y, container.transform.position.z), transform.rotation) as GameObject;
+			nameText.transform.parent = container.gameObject.transform;
+			nameText.GetComponent<TextMesh>().text = credit[i].ToString();
+		}
+	}
+
+	void CreateCreditTitle(string credit, float spacing) {
+		int length = credit.Length;
+		GameObject container = Instantiate(creditContainer, new Vector3(transform.position.x, transform.position.y + spacing, transform.position.z), transform.rotation) as GameObject;
+		container.transform.parent = gameObject.transform;
+		float kerning = 0f;
+		for (int i = 0; i < length; i++) {
+			kerning += kernTitles;
+			GameObject nameText = Instantiate(creditTitle, new Vector3(kerning, container.transform.position.y, container.transform.position.z), transform.rotation) as GameObject;
+			nameText.transform.parent = container.gameObject.transform;
+			nameText.GetComponent<TextMesh>().text = credit[i].ToString();
+		}
+	}
+
+}

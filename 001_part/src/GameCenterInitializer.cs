@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Deliberately empty component.
+/// </summary>
+public class GameCenterInitializer : MonoBehaviour {
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+
+/// <summary>
+/// Row in the new achievement panel, showing a check for completed achievements.
+/// </summary>
+public class NewAchievementListItem : MonoBehaviour
+{
+	
+	public Renderer checkMarkRenderer;
+	public TextMesh descriptionText;
+	public TextColorChanger descriptionTextColorChanger;
+	
+	// Use this for initialization
+	public void Populate(Achievement ach)
+	{
+		// Any stored achievement info for the profile counts as complete here.
+		bool isComplete = ProfileManager.GetCurrentProfile().GetAchievementInfo(ach) != null;
+		checkMarkRenderer.enabled = isComplete;
+		descriptionTextColorChanger.enabled = isComplete;
+		
+		descriptionText.text = ach.description;
+	}
+}

@@ -1,0 +1,73 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+
+public class WatchedFields
+{
+    private object target;
+    private List<FieldValue> fields = new List<FieldValue>();
+
+    public WatchedFields(object target)
+    {
+        this.target = target;
+        // Only public fields marked with WatchFieldAttribute are watched, because GetFields()
+        // without binding flags skips non-public fields.
+        List<FieldInfo> infoes = target.GetType().GetFields().Where((prop) => (prop.IsDefined(typeof(WatchFieldAttribute), false))).ToList();
+        foreach (FieldInfo info in infoes)
+        {
+            AddField(info);
+        }
+    }
+
+    public void AddField(FieldInfo field)
+    {
+        fields.Add(new FieldValue(field, target));
+    }
+
+    public bool HasChanged()
+    {
+        var changed = false;
+        foreach (FieldValue field in fields)
+        {
+            // This short-circuits: after one field reports a change, later fields are not updated
+            // this call and report their change on the next call.
+            changed = changed || field.UpdateValue();
+        }
+        return changed;
+    }
+}
+
+[Serializable]
+internal class FieldValue
+{
+    private FieldInfo field;
+    private object target;
+    private object value;
+
+    public FieldValue(FieldInfo field, object target)
+    {
+        this.field = field;
+        this.target = target;
+        UpdateValue();
+    }
+
+    public bool UpdateValue()
+    {
+        object newValue = field.GetValue(target);
+        // A null stored value always counts as a change, so a field that stays null reports a
+        // change on every call.
+        if (this.value != null && value.Equals(newValue))
+        {
+            return false;
+        }
+        this.value = newValue;
+        return true;
+    }
+}
+
+public class WatchFieldAttribute : PropertyAttribute
+{
+
+}
