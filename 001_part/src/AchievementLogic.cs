@@ -1095,9 +1095,9 @@ public class AchievementLogic : NamedValueHolder
 	{
 		for (int i = 0; i < 20; i++)
 		{
-			// Default platform: any of the first 20 slots holding a real date counts as a player
+			// Local platform: any of the first 20 slots holding a real date counts as a player
 			// entry. DateTime.MinValue marks an unfilled slot.
-			if (Settings<LeaderboardSettings>.Instance.currentPlatform == LEADERBOARD_PLATFORM.DEFAULT)
+			if (Settings<LeaderboardSettings>.Instance.currentPlatform == LEADERBOARD_PLATFORM.LOCAL)
 			{
 				if (Settings<LeaderboardSettings>.Instance.scoreLeaderboard.scores[i].date != System.DateTime.MinValue)
 				{
@@ -1106,7 +1106,7 @@ public class AchievementLogic : NamedValueHolder
 			}
 			else
 			{
-				// Non-Steam, non-default platforms always skip here and the method returns false.
+				// Non-Steam, non-local platforms always skip here and the method returns false.
 				if (Settings<LeaderboardSettings>.Instance.currentPlatform != LEADERBOARD_PLATFORM.STEAM || Settings<LeaderboardSettings>.Instance == null || Settings<LeaderboardSettings>.Instance.scoreLeaderboard == null || Settings<LeaderboardSettings>.Instance.scoreLeaderboard.scores == null || Settings<LeaderboardSettings>.Instance.scoreLeaderboard.scores.Length < 1 || Settings<LeaderboardSettings>.Instance.scoreLeaderboard.scores[i] == null || Settings<LeaderboardSettings>.Instance.scoreLeaderboard.scores[i].userID == null)
 				{
 					continue;
@@ -1350,9 +1350,9 @@ public class AchievementLogic : NamedValueHolder
 	[AchListenerAttribute(AchEventType.NewLeaderboardPos)]
 	public bool AchTopScoreboard()
 	{
-		// Only slot 0 is checked: a real date on the default platform, or a matching persona name
+		// Only slot 0 is checked: a real date on the local platform, or a matching persona name
 		// on Steam.
-		if (Settings<LeaderboardSettings>.Instance.currentPlatform == LEADERBOARD_PLATFORM.DEFAULT)
+		if (Settings<LeaderboardSettings>.Instance.currentPlatform == LEADERBOARD_PLATFORM.LOCAL)
 		{
 			return Settings<LeaderboardSettings>.Instance.scoreLeaderboard.scores[0].date != System.DateTime.MinValue;
 		}

@@ -147,8 +147,8 @@ public class ChallengeOverModalContent : ModalContent
 			
 			LocalScore scoreToSubmit = new LocalScore( (long)_finalScore, scoreBoardId, name, string.Format("{0:n0}", _finalScore), sumbitTime);
 			LocalScore comboToSubmit = new LocalScore( (long)_maxCombo, comboBoardId, name, string.Format("{0:n0}", _maxCombo), sumbitTime);
-			scoreToSubmit.ReportScore();
-			comboToSubmit.ReportScore();
+			scoreToSubmit.ReportScore(null);
+			comboToSubmit.ReportScore(null);
 			
 			PlayerPrefs.SetInt("ScoreLogged", -1);			
 		}
@@ -312,15 +312,15 @@ public class ChallengeOverModalContent : ModalContent
 		if (Settings<LeaderboardSettings>.Instance.currentPlatform == LEADERBOARD_PLATFORM.STEAM)
 		{
 			Settings<LeaderboardSettings>.Instance.ReportSteamScore((int)_finalScore, _maxCombo);
-		}else if (_leaderboardSettings.currentPlatform == LEADERBOARD_PLATFORM.LOCAL_SQL)
+		}else if (_leaderboardSettings.currentPlatform == LEADERBOARD_PLATFORM.LOCAL)
 		{
 			string scoreBoardId = _leaderboardSettings.GetBoardId(SCOREBOARD_TYPE.LOCAL);
 			string comboBoardId = _leaderboardSettings.GetBoardId(SCOREBOARD_TYPE.LOCAL_COMBO);
 			
 			LocalScore scoreToSubmit = new LocalScore( (long)_finalScore, scoreBoardId, submitName, string.Format("{0:n0}", _finalScore), sumbitTime);
 			LocalScore comboToSubmit = new LocalScore( (long)_maxCombo, comboBoardId, submitName, string.Format("{0:n0}", _maxCombo), sumbitTime);
-			scoreToSubmit.ReportScore();
-			comboToSubmit.ReportScore();
+			scoreToSubmit.ReportScore(null);
+			comboToSubmit.ReportScore(null);
 		}
 		
 		submitScoreSection.gameObject.SetActive(false);
@@ -328,7 +328,7 @@ public class ChallengeOverModalContent : ModalContent
 		
 		// Setting this to 1 stops the replay or close paths from submitting again.
 		PlayerPrefs.SetInt("ScoreLogged", 1);
-		if (Settings<LeaderboardSettings>.Instance.currentPlatform == LEADERBOARD_PLATFORM.LOCAL_SQL)
+		if (Settings<LeaderboardSettings>.Instance.currentPlatform == LEADERBOARD_PLATFORM.LOCAL)
 		{
 			Settings<SfxSettings>.Instance.PlaySound("ModalHighScoreSubmit");
 		}

@@ -49,7 +49,7 @@ public class ColorIndicator : MonoBehaviour {
 		
 		// pixelThickness is in screen pixels, converted to world units by one pixel's world size.
 		size = new Vector2(worldSize.x, pixelSize.y * pixelThickness);
-		barTop.Initialize(GeometricAnchorPoint.TopCenter, size, viewportPos);
+		barTop.Initialize(GeometricAnchorPoint.TOP_CENTER, size, viewportPos);
 		
 		_colorIndicatorBars[0] = barTop;
 				
@@ -60,7 +60,7 @@ public class ColorIndicator : MonoBehaviour {
 		ColorIndicatorBar barBottom = Parenter.InstantiateAndParent<ColorIndicatorBar>(colorIndicatorBarPrefab, pos, transform.rotation, container, "Bottom Bar");
 		
 		size = new Vector2(worldSize.x, pixelSize.y * pixelThickness);
-		barBottom.Initialize(GeometricAnchorPoint.BottomCenter, size, viewportPos);
+		barBottom.Initialize(GeometricAnchorPoint.BOTTOM_CENTER, size, viewportPos);
 		
 		_colorIndicatorBars[1] = barBottom;
 		
@@ -74,7 +74,7 @@ public class ColorIndicator : MonoBehaviour {
 		ColorIndicatorBar barLeft = Parenter.InstantiateAndParent<ColorIndicatorBar>(colorIndicatorBarPrefab, pos, transform.rotation, container, "Left Bar");
 		
 		size = new Vector2(pixelSize.x * pixelThickness, worldSize.y);
-		barLeft.Initialize(GeometricAnchorPoint.CenterLeft, size, viewportPos);
+		barLeft.Initialize(GeometricAnchorPoint.MIDDLE_LEFT, size, viewportPos);
 		
 		_colorIndicatorBars[2] = barLeft;
 				
@@ -86,7 +86,7 @@ public class ColorIndicator : MonoBehaviour {
 		ColorIndicatorBar barRight = Parenter.InstantiateAndParent<ColorIndicatorBar>(colorIndicatorBarPrefab, pos, transform.rotation, container, "Right Bar");
 		
 		size = new Vector2(pixelSize.x * pixelThickness, worldSize.y);
-		barRight.Initialize(GeometricAnchorPoint.CenterRight, size, viewportPos);
+		barRight.Initialize(GeometricAnchorPoint.MIDDLE_RIGHT, size, viewportPos);
 		
 		_colorIndicatorBars[3] = barRight;		
 		

@@ -106,7 +106,7 @@ public class EnemyAbsorber : MonoBehaviour {
 		hitEnemy.Kill();
 		
 		 // track for silver star achievement
-		gameManager.FireAchievementEventIfNotInAttractModeOrGameOver(hitEnemy.killsPeople ? AchEventType.PlayerKill : AchEventType.PlayerTabletKill);
+		gameManager.FireAchievementEventIfNotInAttractModeOrGameOver(hitEnemy.killsPeople ? AchEventType.PlayerPillKill : AchEventType.PlayerTabletKill);
 		if(hitEnemy.explody)
 			gameManager.FireAchievementEventIfNotInAttractModeOrGameOver(AchEventType.PlayerBombKill);
 	}

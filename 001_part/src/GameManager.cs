@@ -662,7 +662,7 @@ public class GameManager : MonoBehaviour
     public void CompleteCourse()
     {
 		Settings<TimeSettings>.Instance.ImmediateSlowAndGradualSpeedUp( 8f );
-        enemies.DestroyAllEnemies();
+        enemies.DestroyAllEnemies(true);
         guiManager.BeatGame();
         powerups.Tabletize( true );
         //Tabletize all pills currently dropping.

@@ -418,7 +418,7 @@ public class GameOverModalContent : ModalContent
 		{
 			// The (int) cast wraps scores above int.MaxValue.
 			_leaderboardSettings.ReportSteamScore((int)_finalScore, _maxCombo);
-		}else if (_leaderboardSettings.currentPlatform == LEADERBOARD_PLATFORM.MODUS)
+		}else if (_leaderboardSettings.currentPlatform == LEADERBOARD_PLATFORM.LOCAL)
 		{
 			string boardId = _leaderboardSettings.GetBoardId(SCOREBOARD_TYPE.LOCAL);
 			string comboBoardId = _leaderboardSettings.GetBoardId(SCOREBOARD_TYPE.LOCAL_COMBO);
@@ -431,7 +431,7 @@ public class GameOverModalContent : ModalContent
 		submitScoreSection.gameObject.SetActive(false);
 		scoreSection.gameObject.SetActive(true);
 		PlayerPrefs.SetInt("ScoreLogged", 1);
-		if (Settings<LeaderboardSettings>.Instance.currentPlatform == LEADERBOARD_PLATFORM.MODUS)
+		if (Settings<LeaderboardSettings>.Instance.currentPlatform == LEADERBOARD_PLATFORM.LOCAL)
 		{
 			Settings<SfxSettings>.Instance.PlaySound("ModalHighScoreSubmit");
 		}

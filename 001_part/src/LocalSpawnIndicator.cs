@@ -44,8 +44,7 @@ public class LocalSpawnIndicator : MonoBehaviour
         // Spawn the thing.
         GameObject newEnemy = _gameManager.SpawnNewEnemy(_colorID,
                                                         transform.position,
-                                                        velocity,
-                                                        noScoring:true);
+                                                        velocity);
         if (newEnemy == null)
         {
             Debug.Log("Attempting to spawn Enemy. Enemy returned null.");

@@ -89,7 +89,7 @@ public class PlayerLives : MonoBehaviour
     {
         if (_gameManager.CheckIfExtraLifeAllowed())
         {
-            SendMessage("SpawnPowerup", PowerupType.ExtraLife);
+            SendMessage("SpawnPowerup", (int)PowerupType.ExtraLife);
         }
     }
 

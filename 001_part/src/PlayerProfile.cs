@@ -842,7 +842,7 @@ public class PlayerProfile : UniqueObject {
     List<ProductInfo> equippedPowerups = new List<ProductInfo>();
     
     foreach(ProductInfo info in inventory) {
-      if(info.product.type == ProductType.POWERUP && info.enabled) {
+      if(info.product.type == ProductType.Powerup && info.enabled) {
         equippedPowerups.Add(info);
       }
     }

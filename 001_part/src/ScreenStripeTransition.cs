@@ -137,14 +137,14 @@ public class ScreenStripeTransition : MonoBehaviour {
 			var stripeLeft = Instantiate (stripePrefab) as BorderedQuad;
 			stripeLeft.transform.rotation = transform.rotation;
 			stripeLeft.transform.parent = transform;
-			stripeLeft.anchor = GeometricAnchorPoint.CenterRight;
+			stripeLeft.anchor = GeometricAnchorPoint.MIDDLE_RIGHT;
 			
 			_stripesLeft.Add (stripeLeft);
 			
 			var stripeRight = Instantiate (stripePrefab) as BorderedQuad;
 			stripeRight.transform.rotation = transform.rotation;
 			stripeRight.transform.parent = transform;
-			stripeRight.anchor = GeometricAnchorPoint.CenterLeft;
+			stripeRight.anchor = GeometricAnchorPoint.MIDDLE_LEFT;
 
 			_stripesRight.Add (stripeRight);
 		}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Game mode shown by the level indicators.
+/// </summary>
+public enum GameMode
+{
+	COLLEGE
+}

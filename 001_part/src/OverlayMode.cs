@@ -1,0 +1,10 @@
+/// <summary>
+/// What the HUD overlay shows.
+/// </summary>
+public enum OverlayMode
+{
+	None,
+	Full,
+	Menu,
+	Modal
+}

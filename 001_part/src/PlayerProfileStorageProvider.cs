@@ -1,0 +1,9 @@
+/// <summary>
+/// Where a player profile is loaded from and saved to.
+/// </summary>
+public enum PlayerProfileStorageProvider
+{
+	Local,
+	GameCenter,
+	Steam
+}

@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// The host's part: starts the boot scene, runs the player loop frame by frame with scripted input, and prints what
+/// the screen shows (texts as they change, animations, scene loads, URLs, quit).
+/// Options: --frames N (frame limit), --data DIR (the data folder for prefs and boards).
+/// </summary>
+public static class Program
+{
+	public const float FrameTime = 1f / 60f;
+
+	public static int Main(string[] args)
+	{
+		int frames = 2000;
+		string data = Path.Combine(AppContext.BaseDirectory, "data-run");
+		for (int i = 0; i < args.Length - 1; i++)
+		{
+			if (args[i] == "--frames") frames = int.Parse(args[i + 1]);
+			if (args[i] == "--data") data = args[i + 1];
+		}
+		Directory.CreateDirectory(data);
+		Engine.Reset(data);
+		Scenes.Register();
+		ScreenPrinter printer = new ScreenPrinter(Console.Out);
+		Engine.LoadScene(Scenes.First);
+		for (int f = 0; f < frames && !Engine.quitRequested; f++)
+		{
+			Engine.Step(FrameTime);
+			printer.Frame();
+		}
+		foreach (string e in Engine.errors)
+		{
+			Console.WriteLine("[error] " + e);
+		}
+		Console.WriteLine(Engine.quitRequested ? "[quit]" : "[frame limit]");
+		return 0;
+	}
+}
+
+/// <summary>
+/// Prints, once per frame, what changed on the screen since the last frame.
+/// </summary>
+public class ScreenPrinter
+{
+	readonly TextWriter output;
+	readonly Dictionary<int, string> texts = new Dictionary<int, string>();
+	readonly HashSet<int> playing = new HashSet<int>();
+	string level = "";
+	int urls;
+
+	public ScreenPrinter(TextWriter output) { this.output = output; }
+
+	public void Frame()
+	{
+		if (Application.loadedLevelName != level)
+		{
+			level = Application.loadedLevelName;
+			output.WriteLine("[scene] " + level);
+		}
+		foreach (TextMesh t in UnityEngine.Object.FindObjectsOfType<TextMesh>())
+		{
+			bool shown = t.renderer == null || t.renderer.enabled;
+			string text = shown ? (t.text ?? "").Replace("\r", "").Replace("\n", " | ").Replace("\t", " ").Trim(' ', '|') : null;
+			string before;
+			texts.TryGetValue(t.GetInstanceID(), out before);
+			if (text != before)
+			{
+				texts[t.GetInstanceID()] = text;
+				output.WriteLine(text == null ? "[hide] " + t.name : "[text] " + t.name + ": " + text);
+			}
+		}
+		foreach (Animation a in UnityEngine.Object.FindObjectsOfType<Animation>())
+		{
+			if (a.isPlaying && playing.Add(a.GetInstanceID()))
+			{
+				output.WriteLine("[anim] " + a.name + " plays");
+			}
+			else if (!a.isPlaying)
+			{
+				playing.Remove(a.GetInstanceID());
+			}
+		}
+		while (urls < Engine.openedUrls.Count)
+		{
+			output.WriteLine("[url] " + Engine.openedUrls[urls++]);
+		}
+	}
+}
