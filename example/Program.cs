@@ -63,13 +63,13 @@ public class ScreenPrinter
 		foreach (TextMesh t in UnityEngine.Object.FindObjectsOfType<TextMesh>())
 		{
 			bool shown = t.renderer == null || t.renderer.enabled;
-			string text = shown ? (t.text ?? "").Replace("\r", "").Replace("\n", " | ").Replace("\t", " ").Trim(' ', '|') : null;
+			string text = shown ? (t.text ?? "").Replace("\r", "").Replace("\n", " | ").Replace("\t", " ").Trim(' ', '|') : "";
 			string before;
 			texts.TryGetValue(t.GetInstanceID(), out before);
-			if (text != before)
+			if (text != (before ?? ""))
 			{
 				texts[t.GetInstanceID()] = text;
-				output.WriteLine(text == null ? "[hide] " + t.name : "[text] " + t.name + ": " + text);
+				output.WriteLine(text == "" ? "[hide] " + t.name : "[text] " + t.name + ": " + text);
 			}
 		}
 		foreach (Animation a in UnityEngine.Object.FindObjectsOfType<Animation>())

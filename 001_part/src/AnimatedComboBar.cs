@@ -108,6 +108,7 @@ public class AnimatedComboBar : MonoBehaviour
 		
 		// and then move the needle around
 		UpdateNeedlePosition();
+		UpdateComboText();
 	}
 	#endregion
 	

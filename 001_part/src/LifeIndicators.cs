@@ -18,6 +18,8 @@ public class LifeIndicators : MonoBehaviour
 	
 	public LifeIndicator GetCurrentIndicator() // for interfacing with precud crosshair class... feh
 	{
+		// Attract mode hides the indicators before any setup, so they are made on first use.
+		if (lives == null) CheckForGameManager();
 		// Clamps to the last indicator when the life count goes past the array.
 		if(_gameManager.currentLives > lives.Length - 1)
 		{
@@ -30,6 +32,8 @@ public class LifeIndicators : MonoBehaviour
 	
 	public void GainLife(int currentLife)
 	{
+		// Hidden in attract mode: no orb animation can start there.
+		if (!gameObject.activeInHierarchy) return;
 		// currentLife counts lives, so the new life's indicator sits at currentLife - 1.
 		lives[currentLife - 1].Reset();
 		lives[currentLife - 1].Implode();
