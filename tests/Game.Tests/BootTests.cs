@@ -1,28 +1,5 @@
-using System.IO;
 using UnityEngine;
 using Xunit;
-
-/// <summary>
-/// Starts every test from a clean engine with a fresh data folder and the example's scenes registered.
-/// </summary>
-public abstract class GameTest
-{
-	protected GameTest()
-	{
-		string data = Path.Combine(Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N"));
-		Directory.CreateDirectory(data);
-		Engine.Reset(data);
-		Scenes.Register();
-	}
-
-	protected static void Run(float seconds)
-	{
-		for (float t = 0f; t < seconds; t += Program.FrameTime)
-		{
-			Engine.Step(Program.FrameTime);
-		}
-	}
-}
 
 public class BootTests : GameTest
 {
