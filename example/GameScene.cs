@@ -135,8 +135,9 @@ public static partial class Scenes
 		gameplay.electricityCountsToCombo = true;
 		gameplay.singleColorBurstCountsToCombo = true;
 
-		// A hundred levels (the checkpoints 25 / 50 / 75 and the limit 100 are fixed in the code); the last entry of a
-		// table serves every level past it. Every third level played is a powerup level.
+		// A hundred levels (the checkpoints 25 / 50 / 75 and the limit 100 are fixed in the code), faster and fuller up
+		// to level 8; the last entry of a table serves every level past it. Every third level played is a powerup
+		// level.
 		ProgressionSettings progression = Add<ProgressionSettings>("ProgressionSettings", root);
 		progression.numLevels = 100;
 		progression.numChallengeLevels = 5;
@@ -151,7 +152,11 @@ public static partial class Scenes
 			GameLevel(500f, 0f, 8, 4, 0),
 			GameLevel(550f, 0.05f, 10, 5, 1),
 			GameLevel(600f, 0.1f, 12, 6, 1),
-			GameLevel(650f, 0.1f, 14, 6, 2),
+			GameLevel(700f, 0.1f, 14, 7, 2),
+			GameLevel(800f, 0.15f, 16, 8, 2),
+			GameLevel(900f, 0.15f, 18, 9, 2),
+			GameLevel(1000f, 0.2f, 20, 10, 3),
+			GameLevel(1100f, 0.2f, 22, 12, 3),
 		};
 		table.challengeLevels = new LevelValues[]
 		{
@@ -289,6 +294,8 @@ public static partial class Scenes
 		camera.orthographicSize = GameScreenTop;
 		camera.transform.position = new Vector3(0f, 0f, -50f);
 		camera.farClipPlane = 200f;
+		// The menu cursor casts through this camera too: it leaves the title's and the modal's buttons to theirs.
+		camera.cullingMask = ~((1 << UiLayer) | (1 << ModalLayer));
 		camera.gameObject.AddComponent<CameraEffects>();
 		game.gameCamera = camera;
 		Camera videoPanels = Add<Camera>("Video Panel Camera", camera.transform);
@@ -414,6 +421,11 @@ public static partial class Scenes
 		GameEffects(particles, effects);
 
 		game.tutorial = GameTutorial(root.transform, imminent);
+
+		if (debug)
+		{
+			GameDebugObjects(root.transform, shield.warningFlasher.renderer.sharedMaterial);
+		}
 	}
 
 	static MenuActionPair GameMenu(string menuId)
@@ -587,14 +599,15 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// A falling body tagged "Enemy" (walls bounce these): rigidbody, box collider and a renderer with a box mesh
-	/// of the size, so its visibility follows the shape.
+	/// A falling body tagged "Enemy" (walls bounce these): rigidbody (held while the game pauses), box collider
+	/// and a renderer with a box mesh of the size, so its visibility follows the shape.
 	/// </summary>
 	static GameObject GameEnemyBody(string name, Vector3 size)
 	{
 		GameObject body = new GameObject(name);
 		body.tag = "Enemy";
 		body.AddComponent<Rigidbody>().useGravity = false;
+		body.AddComponent<RigidbodyPauser>();
 		body.AddComponent<BoxCollider>().size = size;
 		GameMesh(body, name, size);
 		return body;
@@ -604,6 +617,7 @@ public static partial class Scenes
 	{
 		GameObject go = new GameObject(name);
 		go.AddComponent<Rigidbody>().useGravity = false;
+		go.AddComponent<RigidbodyPauser>();
 		go.AddComponent<SphereCollider>().radius = 2f;
 		GameMesh(go, name, new Vector3(4f, 4f, 4f));
 		Powerup powerup = go.AddComponent<Powerup>();
@@ -784,7 +798,7 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// A burst emitter: particles only when the game emits or plays them.
+	/// A burst emitter: particles only when the game emits or plays them; held while the game pauses.
 	/// </summary>
 	static ParticleSystem GameParticles(string name, Transform parent)
 	{
@@ -794,6 +808,7 @@ public static partial class Scenes
 		system.emissionRate = 0f;
 		system.startLifetime = 0.5f;
 		system.duration = 0.5f;
+		system.gameObject.AddComponent<ParticleSystemPauser>();
 		return system;
 	}
 

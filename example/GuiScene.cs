@@ -109,6 +109,11 @@ public static partial class Scenes
 		GuiProgressionMeter(gui, hud);
 		GuiComboCallout(hud);
 		GuiColorIndicator(hud);
+
+		if (debug)
+		{
+			GuiDebugObjects(gui);
+		}
 	}
 
 	/// <summary>

@@ -5,8 +5,9 @@ using UnityEngine;
 
 /// <summary>
 /// The host's part: starts the boot scene, runs the player loop frame by frame with scripted input, and prints what
-/// the screen shows (texts as they change, animations, scene loads, URLs, quit).
-/// Options: --frames N (frame limit), --data DIR (the data folder for prefs and boards).
+/// the screen shows (texts as they change, debug GUI, animations, scene loads, URLs, quit).
+/// Options: --frames N (frame limit), --data DIR (the data folder for prefs and boards), --debug (a debug build: the
+/// scenes hold the debug tools, and Tab is pressed at the menu to show the debug keys).
 /// </summary>
 public static class Program
 {
@@ -21,6 +22,8 @@ public static class Program
 			if (args[i] == "--frames") frames = int.Parse(args[i + 1]);
 			if (args[i] == "--data") data = args[i + 1];
 		}
+		Scenes.debug = Array.IndexOf(args, "--debug") >= 0;
+		bool debugKeysShown = false;
 		Directory.CreateDirectory(data);
 		Engine.Reset(data);
 		Scenes.Register();
@@ -28,6 +31,11 @@ public static class Program
 		Engine.LoadScene(Scenes.First);
 		for (int f = 0; f < frames && !Engine.quitRequested; f++)
 		{
+			if (Scenes.debug && !debugKeysShown && Application.loadedLevelName == "Menu")
+			{
+				debugKeysShown = true;
+				Engine.PressKey(KeyCode.Tab);
+			}
 			Engine.Step(FrameTime);
 			printer.Frame();
 		}
@@ -49,6 +57,7 @@ public class ScreenPrinter
 	readonly Dictionary<int, string> texts = new Dictionary<int, string>();
 	readonly HashSet<int> playing = new HashSet<int>();
 	string level = "";
+	string gui = "";
 	int urls;
 
 	public ScreenPrinter(TextWriter output) { this.output = output; }
@@ -82,6 +91,12 @@ public class ScreenPrinter
 			{
 				playing.Remove(a.GetInstanceID());
 			}
+		}
+		string shownGui = string.Join(" | ", Engine.gui);
+		if (shownGui != gui)
+		{
+			gui = shownGui;
+			output.WriteLine(gui == "" ? "[hide] gui" : "[gui] " + gui);
 		}
 		while (urls < Engine.openedUrls.Count)
 		{

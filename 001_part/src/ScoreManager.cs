@@ -14,6 +14,10 @@ public class ScoreManager : MonoBehaviour
 	int							_currentScore;
 	ScoreData					_lastGameScoreData;
 	public TrackedStat[]		statsTracked;
+	/// <summary>
+	/// Address of the scores server that ReportScoreAs posts to.
+	/// </summary>
+	public string				scoresUrl = "http://scores.example/intake/";
 	float 						startTime;
 
 	/// <summary>
@@ -485,7 +489,7 @@ public class ScoreManager : MonoBehaviour
 		try
 		{	
 			//call a web service and pass in the XML
-			XmlRequest request= new XmlRequest("http://scores.example/intake/", table);
+			XmlRequest request= new XmlRequest(scoresUrl, table);
 			XmlDocument doc = request.data;
 			//the only child node should be the "score_id"
 			foreach(XmlNode scoreID in doc.ChildNodes)

@@ -53,6 +53,9 @@ namespace UnityEngine
 		/// Where log lines are echoed as well; null = silent.
 		public static TextWriter logWriter { get; set; }
 
+		/// What the scripts' OnGUI drew this frame (label, box and button texts), in order.
+		public static List<string> gui { get; } = new List<string>();
+
 		/// The URLs Application.OpenURL was asked to open.
 		public static List<string> openedUrls { get; } = new List<string>();
 
@@ -83,6 +86,7 @@ namespace UnityEngine
 			errors.Clear();
 			log.Clear();
 			openedUrls.Clear();
+			gui.Clear();
 			quitRequested = false;
 			s_DataPath = dataFolder;
 			Directory.CreateDirectory(dataFolder);
@@ -146,7 +150,7 @@ namespace UnityEngine
 		public static void SetInputString(string text) { Input.s_PendingString = text; }
 
 		/// One frame: time, Start, fixed steps with physics, Update, coroutines, engine ticks,
-		/// LateUpdate, end-of-frame coroutines, destroys, level loads; then this frame's input edges end.
+		/// LateUpdate, OnGUI, end-of-frame coroutines, destroys, level loads; then this frame's input edges end.
 		public static void Step(float seconds)
 		{
 			Time.BeginFrame(seconds);
@@ -171,6 +175,8 @@ namespace UnityEngine
 			RunCoroutines();
 			RunTicks();
 			RunPass(Pass.LateUpdate);
+			gui.Clear();
+			RunPass(Pass.OnGUI);
 			RunEndOfFrame();
 			RunDestroys();
 			RunLoads();
@@ -232,7 +238,7 @@ namespace UnityEngine
 
 		internal sealed class ScriptMethods
 		{
-			public MethodInfo Awake, OnEnable, Start, Update, FixedUpdate, LateUpdate, OnDisable, OnDestroy;
+			public MethodInfo Awake, OnEnable, Start, Update, FixedUpdate, LateUpdate, OnGUI, OnDisable, OnDestroy;
 		}
 
 		static ScriptMethods MethodsOf(MonoBehaviour mb)
@@ -248,6 +254,7 @@ namespace UnityEngine
 				m.Update = FindCallback(type, "Update");
 				m.FixedUpdate = FindCallback(type, "FixedUpdate");
 				m.LateUpdate = FindCallback(type, "LateUpdate");
+				m.OnGUI = FindCallback(type, "OnGUI");
 				m.OnDisable = FindCallback(type, "OnDisable");
 				m.OnDestroy = FindCallback(type, "OnDestroy");
 				s_Methods[type] = m;
@@ -387,7 +394,7 @@ namespace UnityEngine
 			}
 		}
 
-		enum Pass { FixedUpdate, Update, LateUpdate }
+		enum Pass { FixedUpdate, Update, LateUpdate, OnGUI }
 
 		static void RunPass(Pass pass)
 		{
@@ -395,7 +402,7 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in s_Behaviours.ToArray())
 			{
 				ScriptMethods methods = MethodsOf(mb);
-				MethodInfo method = pass == Pass.Update ? methods.Update : pass == Pass.FixedUpdate ? methods.FixedUpdate : methods.LateUpdate;
+				MethodInfo method = pass == Pass.Update ? methods.Update : pass == Pass.FixedUpdate ? methods.FixedUpdate : pass == Pass.LateUpdate ? methods.LateUpdate : methods.OnGUI;
 				if (method == null || !mb.m_Started || mb.m_Destroyed || !mb.m_Enabled || !mb.m_GameObject.activeInHierarchy) continue;
 				Call(mb, method, null);
 			}

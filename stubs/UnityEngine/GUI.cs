@@ -1,9 +1,9 @@
-// Part of the Unity engine stand-in: the immediate-mode UnityEngine.GUI, GUILayout and GUILayoutOption (nothing drawn, nothing clicked).
+// Part of the Unity engine stand-in: the immediate-mode UnityEngine.GUI, GUILayout and GUILayoutOption (texts noted in Engine.gui, nothing clicked).
 namespace UnityEngine
 {
 	public class GUI
 	{
-		public static void Label(Rect position, string text) { }
+		public static void Label(Rect position, string text) { Engine.gui.Add(text); }
 
 		/// No one drags it: the value comes back as it went in.
 		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) { return value; }
@@ -22,11 +22,11 @@ namespace UnityEngine
 
 		public static void EndHorizontal() { }
 
-		public static void Label(string text, params GUILayoutOption[] options) { }
+		public static void Label(string text, params GUILayoutOption[] options) { Engine.gui.Add(text); }
 
-		public static void Box(string text, params GUILayoutOption[] options) { }
+		public static void Box(string text, params GUILayoutOption[] options) { Engine.gui.Add(text); }
 
-		/// Never pressed.
-		public static bool Button(string text, params GUILayoutOption[] options) { return false; }
+		/// Shown, never pressed.
+		public static bool Button(string text, params GUILayoutOption[] options) { Engine.gui.Add(text); return false; }
 	}
 }

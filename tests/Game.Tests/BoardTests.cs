@@ -1,0 +1,288 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class BoardTests : GameTest
+{
+	static void Trigger(string menu, string action)
+	{
+		Settings<MenuSettings>.Instance.Trigger(Scenes.Pair(menu, action));
+		Run(1.5f);
+	}
+
+	/// <summary>
+	/// Plays a game from the title, scores the points and ends it; runs until the game-over dialog is up.
+	/// </summary>
+	static GameOverModalContent PlayToGameOver(int points)
+	{
+		Trigger("Title", "Play");
+		Run(1f);
+		Game.scoreManager.ReportPointGain(points);
+		Game.StopGameImmediately();
+		Assert.True(RunUntil(() => Object.FindObjectOfType<GameOverModalContent>() != null, 20f));
+		return Object.FindObjectOfType<GameOverModalContent>();
+	}
+
+	/// <summary>
+	/// Opens the scoreboard dialog of a mode from the title menu and runs until its rows are in.
+	/// </summary>
+	static ScoreboardModalContent OpenBoard(string mode)
+	{
+		Trigger("Title", "Menu");
+		Trigger("Main", "Scoreboards");
+		Trigger("Scoreboard Select", mode);
+		ScoreboardModalContent page = Object.FindObjectOfType<ScoreboardModalContent>();
+		Assert.NotNull(page);
+		Assert.True(RunUntil(() => !page.loadingDisplay.activeSelf, 5f));
+		return page;
+	}
+
+	static LeaderboardScrollableListItem Row(ScoreboardModalContent page, int index)
+	{
+		return (LeaderboardScrollableListItem)page.scoreList.list[index];
+	}
+
+	/// <summary>
+	/// Reports a result to a board the way the game-over dialog does.
+	/// </summary>
+	static void Report(SCOREBOARD_TYPE board, long value, string name, DateTime date)
+	{
+		string id = Settings<LeaderboardSettings>.Instance.GetBoardId(board);
+		new LocalScore(value, id, name, string.Format("{0:n0}", value), date).ReportScore(null);
+	}
+
+	static long[] Values(ILeaderboard board)
+	{
+		List<long> values = new List<long>();
+		foreach (IScore s in board.scores) values.Add(s.value);
+		return values.ToArray();
+	}
+
+	/// <summary>
+	/// Job: a result reaches the boards and the scoreboard dialog. A high score at game over asks for a name; the
+	/// submitted row shows on the local board at its place with the new-score mark, and the recent board lists it
+	/// first with how long ago it was played.
+	/// </summary>
+	[Fact]
+	public void SubmittedScoreShowsInTheScoreboardDialog()
+	{
+		StartAtMenu();
+		GameOverModalContent over = PlayToGameOver(5000000);
+		Assert.True(RunUntil(() => over.submitScoreSection.activeSelf, 20f));
+		Assert.Equal(HighScoreType.High, GameOverModalContent.lastHighScoreType);
+		Engine.SetInputString("ACE");
+		Run(0.2f);
+		Trigger("Game Over", "Submit");
+		Trigger("Game Over", "Exit");
+		Assert.True(RunUntil(() => Game.CheckIfAttractMode(), 20f));
+
+		ScoreboardModalContent page = OpenBoard("Normal");
+		Assert.Equal("Normal", page.boardName.text);
+		Assert.Equal("High Scores", page.switchButton.subheader.text);
+		Assert.Equal(21, page.scoreList.list.Count);
+		LeaderboardScrollableListItem row = Row(page, 17);
+		Assert.Equal("18TH PLACE", row.rankText.text);
+		Assert.Equal("ACE", row.name.text);
+		Assert.Equal("5,000,000", row.hiscore.text);
+		Assert.NotEqual("?", row.hicombo.text);
+		Assert.True(row.newObject.activeSelf);
+		Assert.False(Row(page, 16).newObject.activeSelf);
+		Assert.Equal("1ST PLACE", Row(page, 0).rankText.text);
+
+		page.switchButton.OnCursorDown(Vector3.zero);
+		Run(0.5f);
+		Assert.Equal("Recent", page.switchButton.subheader.text);
+		Assert.Equal("High Scores", page.switchButton.switchTo.text);
+		Assert.Single(page.scoreList.list);
+		Assert.Matches("^([0-9]+ SECONDS|ONE SECOND|A MINUTE) AGO$", Row(page, 0).name.text);
+		Assert.Equal("5,000,000", Row(page, 0).hiscore.text);
+		Assert.False(Row(page, 0).newObject.activeSelf);
+		Assert.Empty(Engine.errors);
+	}
+
+	/// <summary>
+	/// Job: the boards are files in the data folder. Scores submitted in one run are on the boards of the next
+	/// start, at their places.
+	/// </summary>
+	[Fact]
+	public void BoardsAreReadBackOnTheNextStart()
+	{
+		StartAtMenu();
+		OpenBoard("Normal");
+		DateTime played = DateTime.Now.AddMinutes(-3);
+		Report(SCOREBOARD_TYPE.LOCAL, 12000000, "ACE", played);
+		Report(SCOREBOARD_TYPE.LOCAL_COMBO, 300, "ACE", played);
+		Report(SCOREBOARD_TYPE.RECENT, 12000000, "GameOverModal(Clone)", played);
+		Report(SCOREBOARD_TYPE.RECENT_COMBO, 300, "GameOverModal(Clone)", played);
+
+		string data = Application.dataPath;
+		NewProcess();
+		Engine.Reset(data);
+		Scenes.Register();
+		StartAtMenu();
+
+		ScoreboardModalContent page = OpenBoard("Normal");
+		Assert.Equal(21, page.scoreList.list.Count);
+		LeaderboardScrollableListItem row = Row(page, 10);
+		Assert.Equal("ACE", row.name.text);
+		Assert.Equal("12,000,000", row.hiscore.text);
+		Assert.Equal("300", row.hicombo.text);
+		Assert.True(row.newObject.activeSelf);
+
+		page.switchButton.OnCursorDown(Vector3.zero);
+		Run(0.5f);
+		Assert.Single(page.scoreList.list);
+		Assert.Equal("3 MINUTES AGO", Row(page, 0).name.text);
+		Assert.Equal("300", Row(page, 0).hicombo.text);
+		Assert.Empty(Engine.errors);
+	}
+
+	/// <summary>
+	/// Job: posting the last game to the scores server. The server gets the game's figures under the given name
+	/// and answers with the new score's id, which is kept in the prefs; the next post's id replaces it.
+	/// </summary>
+	[Fact]
+	public void PostedScoreIsAnsweredWithAnIdThatIsKept()
+	{
+		using (ScoreServer server = new ScoreServer())
+		{
+			StartAtMenu();
+			PlayToGameOver(4321000);
+			Game.scoreManager.scoresUrl = server.Url;
+
+			Game.scoreManager.ReportScoreAs("ACE");
+			Dictionary<string, string> posted = server.Scores[0];
+			Assert.Equal("create", posted["action"]);
+			Assert.Equal("ACE", posted["name"]);
+			Assert.Equal("4321000", posted["score"]);
+			Assert.Equal("1", posted["type_id"]);
+			Assert.Equal(Game.scoreManager.GetScoreData().levelReached.ToString(), posted["level"]);
+			Assert.Equal(1, PlayerPrefs.GetInt("LocalHighScoreID0"));
+			Assert.Equal(4321000f, PlayerPrefs.GetFloat("HighestScoreEver"));
+
+			Game.scoreManager.ReportScoreAs("BOB");
+			Assert.Equal(2, server.Scores.Count);
+			Assert.Equal(2, PlayerPrefs.GetInt("LocalHighScoreID0"));
+			Assert.Empty(Engine.errors);
+		}
+	}
+
+	/// <summary>
+	/// Job: a post the server turns down, or a server that cannot be reached, is reported as an error and keeps no
+	/// id; the game goes on.
+	/// </summary>
+	[Fact]
+	public void RefusedOrUnreachablePostIsReportedAndKeepsNoId()
+	{
+		StartAtMenu();
+		string url;
+		using (ScoreServer server = new ScoreServer())
+		{
+			url = server.Url;
+			Game.scoreManager.scoresUrl = url;
+			Game.scoreManager.ReportScoreAs("");
+			Assert.Empty(server.Scores);
+		}
+		Assert.Contains("SUBMISSION ERROR: a name is required", Engine.errors);
+		Assert.False(PlayerPrefs.HasKey("LocalHighScoreID0"));
+
+		Engine.errors.Clear();
+		Game.scoreManager.ReportScoreAs("ACE");
+		Assert.Single(Engine.errors);
+		Assert.StartsWith("COULD NOT CONNECT TO INTERNET", Engine.errors[0]);
+		Assert.False(PlayerPrefs.HasKey("LocalHighScoreID0"));
+		Run(0.5f);
+		Assert.True(Game.CheckIfAttractMode());
+	}
+
+	/// <summary>
+	/// Board rules: the local boards start with 20 seeded rows high to low; a result is High only above the 20th;
+	/// a new score goes in above the first one it equals or beats and the rows below move down; the recent boards
+	/// list newest first; each mode has its own boards (empty at first, so any result is High); clearing the
+	/// progress puts the seeds back, and a score submitted after that is read back.
+	/// </summary>
+	[Fact]
+	public void BoardsSeedRankJudgeAndClear()
+	{
+		StartAtMenu();
+		OpenBoard("Normal");
+		LeaderboardSettings boards = Settings<LeaderboardSettings>.Instance;
+		foreach (ILeaderboard board in new ILeaderboard[] { boards.scoreLeaderboard, boards.comboLeaderboard })
+		{
+			long[] values = Values(board);
+			Assert.Equal(20, values.Length);
+			long[] sorted = (long[])values.Clone();
+			Array.Sort(sorted, (a, b) => b.CompareTo(a));
+			Assert.Equal(sorted, values);
+			Assert.Equal(DateTime.MinValue, board.scores[19].date);
+		}
+		long twentieth = boards.scoreLeaderboard.scores[19].value;
+		Assert.Equal(HighScoreType.None, boards.GetHighScoreType((ulong)twentieth));
+		Assert.Equal(HighScoreType.High, boards.GetHighScoreType((ulong)twentieth + 1));
+
+		long tenth = boards.scoreLeaderboard.scores[9].value;
+		Report(SCOREBOARD_TYPE.LOCAL, tenth, "TIE", DateTime.Now);
+		Assert.Equal("TIE", boards.scoreLeaderboard.scores[9].userID);
+		Assert.Equal(tenth, boards.scoreLeaderboard.scores[10].value);
+		for (int i = 0; i < 21; i++) Assert.Equal(i, boards.scoreLeaderboard.scores[i].rank);
+		long fifthCombo = boards.comboLeaderboard.scores[4].value;
+		Report(SCOREBOARD_TYPE.LOCAL_COMBO, fifthCombo + 1, "TIE", DateTime.Now);
+		Assert.Equal(4, boards.comboLeaderboard.scores[4].rank);
+		Assert.Equal(fifthCombo + 1, boards.comboLeaderboard.scores[4].value);
+		Assert.True(boards.comboLeaderboard.scores[3].value > fifthCombo + 1);
+
+		Report(SCOREBOARD_TYPE.RECENT, 10, "FIRST", DateTime.Now);
+		Report(SCOREBOARD_TYPE.RECENT, 5, "SECOND", DateTime.Now);
+		Assert.Equal(new long[] { 5, 10 }, Values(boards.scoreTimeLeaderboard));
+		Assert.Equal(1, boards.scoreTimeLeaderboard.scores[1].rank);
+
+		boards.SetBoardsToLoad(LevelType.Flood);
+		Assert.Equal("Floodscore", boards.scoreLeaderboard.id);
+		Assert.Empty(boards.scoreLeaderboard.scores);
+		Assert.Equal(HighScoreType.High, boards.GetHighScoreType(1));
+		Report(SCOREBOARD_TYPE.LOCAL, 700, "FLOOD", DateTime.Now);
+		Assert.True(File.Exists(Path.Combine(Application.dataPath, "Floodscore.xml")));
+		boards.SetBoardsToLoad(LevelType.Normal);
+		Assert.Equal(21, boards.scoreLeaderboard.scores.Length);
+		Assert.DoesNotContain(700L, Values(boards.scoreLeaderboard));
+
+		Report(SCOREBOARD_TYPE.LOCAL, 9000000, "MORE", DateTime.Now);
+		Report(SCOREBOARD_TYPE.LOCAL, 8000000, "MORE", DateTime.Now);
+		Trigger("Scoreboard", "Back");
+		Trigger("Scoreboard Select", "Back");
+		Trigger("Main", "Settings");
+		Trigger("Settings", "Clear Progress");
+		Object.FindObjectOfType<ClearProgression>().Activate();
+		Assert.Equal(20, boards.scoreLeaderboard.scores.Length);
+		Assert.Empty(boards.scoreTimeLeaderboard.scores);
+		Report(SCOREBOARD_TYPE.LOCAL, 7000000, "AFTER", DateTime.Now);
+		boards.SetBoardsToLoad(LevelType.Normal);
+		Assert.Equal(21, boards.scoreLeaderboard.scores.Length);
+		Assert.Equal("AFTER", boards.scoreLeaderboard.scores[15].userID);
+	}
+
+	/// <summary>
+	/// Dialog rules: how long ago a recent score was played reads in coarse steps.
+	/// </summary>
+	[Fact]
+	public void RecentScoresSayHowLongAgoInCoarseSteps()
+	{
+		ScoreboardModalContent page = new GameObject("Board").AddComponent<ScoreboardModalContent>();
+		DateTime now = DateTime.Now;
+		Assert.Equal("A MINUTE AGO", page.FuzzyDate(now.AddSeconds(-90)));
+		Assert.Equal("20 MINUTES AGO", page.FuzzyDate(now.AddMinutes(-20)));
+		Assert.Equal("AN HOUR AGO", page.FuzzyDate(now.AddMinutes(-70)));
+		Assert.Equal("5 HOURS AGO", page.FuzzyDate(now.AddHours(-5)));
+		Assert.Equal("YESTERDAY", page.FuzzyDate(now.AddHours(-30)));
+		Assert.Equal("3 DAYS AGO", page.FuzzyDate(now.AddDays(-3)));
+		Assert.Equal("ONE MONTH AGO", page.FuzzyDate(now.AddDays(-45)));
+		Assert.Equal("2 MONTHS AGO", page.FuzzyDate(now.AddDays(-75)));
+		Assert.Equal("ONE YEAR AGO", page.FuzzyDate(now.AddDays(-400)));
+		Assert.Equal("3 YEARS AGO", page.FuzzyDate(now.AddDays(-1100)));
+		Assert.Equal("3 YEARS AGO", page.FuzzyDate(now.ToUniversalTime().AddDays(-1100)));
+	}
+}
