@@ -37,14 +37,16 @@ public static partial class Scenes
 	/// </summary>
 	internal static void GameplaySettingsObjects(Transform root)
 	{
+		// Points on the scale of the local boards' seeded rows (2.5 M to 30 M): a good game of a few levels earns a
+		// place there, and with it the name entry.
 		GameSettings game = Add<GameSettings>("GameSettings", root);
-		game.pillDeathScoreValue = 10;
-		game.pillDeathComboScoreValue = 100;
-		game.shieldKillScoreValue = 50;
-		game.tabletPatternKillPointBonus = 500;
-		game.levelAdvanceBonus = 1000;
-		game.maxComboBonus = 1000;
-		game.maxLivesBonus = 5000;
+		game.pillDeathScoreValue = 1000;
+		game.pillDeathComboScoreValue = 10000;
+		game.shieldKillScoreValue = 5000;
+		game.tabletPatternKillPointBonus = 50000;
+		game.levelAdvanceBonus = 100000;
+		game.maxComboBonus = 100000;
+		game.maxLivesBonus = 500000;
 		game.milligramsPerTablet = 10;
 		game.pillSaveAddOrMul = false;
 		game.pillSaveBonus = 1.5f;
@@ -109,7 +111,7 @@ public static partial class Scenes
 		gameplay.gameOverTabletDuration = 10f;
 		gameplay.gameOverTabletCount = 20;
 		gameplay.maxGameOverTabletsOnScreen = 8;
-		gameplay.gameOverTabletWorthDivisor = 100f;
+		gameplay.gameOverTabletWorthDivisor = 10000f;
 		gameplay.gameOverTabletSpeed = 6f;
 		gameplay.beatGameCallout = "YOU WIN";
 		gameplay.finaleDuration = 20f;
@@ -125,9 +127,9 @@ public static partial class Scenes
 		gameplay.reprieveDuration = 2f;
 		gameplay.reprieveInputDelay = 0.5f;
 		gameplay.tabletExistTimeModifier = 1.5f;
-		gameplay.tabletPointValue = 50;
+		gameplay.tabletPointValue = 5000;
 		gameplay.rainbowClearLabel = "Rainbow Clear";
-		gameplay.rainbowClearBonus = 2000;
+		gameplay.rainbowClearBonus = 200000;
 		gameplay.bigHeadPercentShrinkGrowPercentage = 0.2f;
 		gameplay.tabletFrenzySpeed = 600f;
 		gameplay.maxComboLength = 20;
@@ -283,7 +285,7 @@ public static partial class Scenes
 		challenge.challengeOverMenu = GameMenu("Challenge Over");
 
 		ScoreManager scoreManager = Add<ScoreManager>("ScoreManager");
-		scoreManager.statsTracked = new TrackedStat[0];
+		scoreManager.statsTracked = new TrackedStat[] { scoreManager.gameObject.AddComponent<HighScore>(), scoreManager.gameObject.AddComponent<HighCombo>() };
 		Engine.MakePrefab(scoreManager.gameObject);
 		game.scoreManagerPrefab = scoreManager;
 

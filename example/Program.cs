@@ -4,7 +4,8 @@ using System.IO;
 using UnityEngine;
 
 /// <summary>
-/// The host's part: starts the boot scene, runs the player loop frame by frame with scripted input, and prints what
+/// The host's part: starts the boot scene, runs the player loop frame by frame with scripted input (ScriptedUser: one
+/// game from Play to its name on the local board, which it then opens), until the user is done, and prints what
 /// the screen shows (texts as they change, debug GUI, animations, scene loads, URLs, quit).
 /// Options: --frames N (frame limit), --data DIR (the data folder for prefs and boards), --debug (a debug build: the
 /// scenes hold the debug tools, and Tab is pressed at the menu to show the debug keys).
@@ -15,7 +16,7 @@ public static class Program
 
 	public static int Main(string[] args)
 	{
-		int frames = 2000;
+		int frames = 12000;
 		string data = Path.Combine(AppContext.BaseDirectory, "data-run");
 		for (int i = 0; i < args.Length - 1; i++)
 		{
@@ -28,9 +29,11 @@ public static class Program
 		Engine.Reset(data);
 		Scenes.Register();
 		ScreenPrinter printer = new ScreenPrinter(Console.Out);
+		ScriptedUser user = new ScriptedUser();
 		Engine.LoadScene(Scenes.First);
-		for (int f = 0; f < frames && !Engine.quitRequested; f++)
+		for (int f = 0; f < frames && !Engine.quitRequested && !user.Done; f++)
 		{
+			user.Frame();
 			if (Scenes.debug && !debugKeysShown && Application.loadedLevelName == "Menu")
 			{
 				debugKeysShown = true;
@@ -43,7 +46,7 @@ public static class Program
 		{
 			Console.WriteLine("[error] " + e);
 		}
-		Console.WriteLine(Engine.quitRequested ? "[quit]" : "[frame limit]");
+		Console.WriteLine(Engine.quitRequested ? "[quit]" : user.Done ? "[done]" : "[frame limit]");
 		return 0;
 	}
 }

@@ -108,6 +108,11 @@ public class LeaderboardSettings : Settings<LeaderboardSettings>
     /// </summary>
     public void ClearScoreboards()
     {
+        // The boards are loaded only when a game or a scoreboard asks for them; before that they
+        // are loaded here so their files can be cleared.
+        if (scoreLeaderboard == null)
+            LoadLeaderboards();
+
         LocalLeaderboard[] scoreboardsToClear = new LocalLeaderboard[] {
             (LocalLeaderboard)scoreLeaderboard,
             (LocalLeaderboard)scoreTimeLeaderboard,

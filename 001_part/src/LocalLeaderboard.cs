@@ -103,8 +103,8 @@ public class LocalLeaderboard : ILeaderboard
     }
     
     /// <summary>
-    /// Only the "score" and "combo" ids get seeded entries; the 20 names and values repeat
-    /// cyclically up to _maxRange. Any other id gets an empty array.
+    /// Only the "score" and "combo" ids get the 20 seeded entries. Any other id gets an empty
+    /// array.
     /// </summary>
     private void LoadDefaultScores()
     {
@@ -158,7 +158,7 @@ public class LocalLeaderboard : ILeaderboard
                 2588030
             };
 
-            for( int i = 0; i < (int)_maxRange; i++ )
+            for( int i = 0; i < scoresToSet.Length; i++ )
             {
                 LocalScore new_ls = new LocalScore();
                 new_ls.rank = i;
@@ -199,27 +199,27 @@ public class LocalLeaderboard : ILeaderboard
             long[] scoresToSet = new long[] {
                 369,
                 362,
-                317,
-                345,
-                271,
-                329,
                 348,
+                345,
+                334,
+                329,
+                317,
                 313,
                 312,
-                334,
+                271,
                 266,
                 252,
-                182,
-                201,
                 232,
+                201,
+                182,
                 126,
-                102,
-                123,
                 125,
+                123,
+                102,
                 84
             };
 
-            for( int i = 0; i < (int)_maxRange; i++ )
+            for( int i = 0; i < scoresToSet.Length; i++ )
             {
                 LocalScore new_ls = new LocalScore();
                 new_ls.rank = i;
@@ -292,9 +292,8 @@ public class LocalLeaderboard : ILeaderboard
     public void SaveScores()
     {
         XmlSerializer lbSerializer = new XmlSerializer(typeof(LocalScore));
-        // OpenOrCreate does not truncate, so if the new XML is shorter than the old file, old
-        // bytes remain after it.
-        FileStream leaderboardFile = new FileStream(Application.dataPath+"/"+_id+".xml",FileMode.OpenOrCreate,FileAccess.ReadWrite,FileShare.None);
+        // Create truncates, so no bytes of a longer earlier file remain after the new XML.
+        FileStream leaderboardFile = new FileStream(Application.dataPath+"/"+_id+".xml",FileMode.Create,FileAccess.ReadWrite,FileShare.None);
         XmlWriter writer = XmlWriter.Create(leaderboardFile);
 
         writer.WriteStartDocument(true);

@@ -156,9 +156,9 @@ public class MusicSelection : RadioButtons
 				// Labels fade and shrink with distance from centre, e.g. 25 of 50 gives half size
 				// between the hidden and shown sizes.
 				float distanceStep = 1.0f - distanceFromCenter / maxDistanceStep;
-				// Lerping from the current colour each frame compounds, so off-centre labels keep
-				// fading.
-				rb.text.color = Color.Lerp(clear, rb.text.color, distanceStep);
+				// Lerps from the label's availability colour, so a label that comes back to the
+				// centre shows again.
+				rb.text.color = Color.Lerp(clear, rb.isAvailable ? rb.availableColor : rb.unavailableColor, distanceStep);
 				rb.text.characterSize = Mathf.Lerp(minCharSize, maxCharSize, distanceStep);
 			}
 			yield return 0;

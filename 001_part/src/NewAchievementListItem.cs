@@ -13,8 +13,7 @@ public class NewAchievementListItem : MonoBehaviour
 	// Use this for initialization
 	public void Populate(Achievement ach)
 	{
-		// Any stored achievement info for the profile counts as complete here.
-		bool isComplete = ProfileManager.GetCurrentProfile().GetAchievementInfo(ach) != null;
+		bool isComplete = ProfileManager.GetCurrentProfile().CheckIfAchievementEarned(ach);
 		checkMarkRenderer.enabled = isComplete;
 		descriptionTextColorChanger.enabled = isComplete;
 		

@@ -32,6 +32,7 @@ public class PharmacyModalContent : ModalContent
 	
 	private bool _doneAdjusting = true;
 	private bool _shouldUpdatePharmacy = true;
+	private Sfx _balanceSfx;
 	
 	//* INITIALIZATIONS * //
 	
@@ -63,6 +64,12 @@ public class PharmacyModalContent : ModalContent
 	{
 		_profile.UpdateLastStoreBalance();
 		yield return StartCoroutine(base.Deconstruct());
+	}
+	
+	private void OnDestroy()
+	{
+		// Leaving during the balance count ends its looping sound with the count.
+		if (_balanceSfx != null) { Destroy(_balanceSfx.gameObject); }
 	}
 	
 	private void Update()
@@ -183,7 +190,7 @@ public class PharmacyModalContent : ModalContent
 		float timer = 0.0f;
 		int lastBalance = _drugstoreBalance;
 		
-		Sfx _sfx = Settings<SfxSettings>.Instance.CreateSound("LevelStat");
+		Sfx _sfx = _balanceSfx = Settings<SfxSettings>.Instance.CreateSound("LevelStat");
 		_sfx.loop = true;
 		_sfx.PlaySound();
 		

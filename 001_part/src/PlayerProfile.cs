@@ -342,12 +342,12 @@ public class PlayerProfile : UniqueObject {
     }
     // find favorite powerup
     int highestPowerupCount = 0;
-    // ExtraLife stays the favourite when this game's powerupCounts is empty or every count in it
-    // is zero.
+    // Taken from the lifetime counts; ExtraLife stays the favourite while no powerup has been
+    // used.
     PowerupType favoritePowerup = PowerupType.ExtraLife;
-    foreach(PowerupType powerup in score.powerupCounts.Keys) {
-      if(score.powerupCounts[powerup] > highestPowerupCount) {
-        highestPowerupCount = score.powerupCounts[powerup];
+    foreach(PowerupType powerup in lifetimeScoreData.powerupCounts.Keys) {
+      if(lifetimeScoreData.powerupCounts[powerup] > highestPowerupCount) {
+        highestPowerupCount = lifetimeScoreData.powerupCounts[powerup];
         favoritePowerup = powerup;
       }
     }

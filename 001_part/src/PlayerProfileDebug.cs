@@ -79,7 +79,7 @@ public class PlayerProfileDebug : MonoBehaviour
 
 		// Only products 1 to 9 can be reached with single-digit keys; any further products need
 		// the on-screen buttons.
-		for (var i = 1; i < _products.Count + 1; ++i)
+		for (var i = 1; i < _products.Count + 1 && i < 10; ++i)
 		{
 			if (Input.GetKeyDown(i.ToString()))
 			{

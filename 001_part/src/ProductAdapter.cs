@@ -114,9 +114,9 @@ public class ProductAdapter
 		}
 
 		p.description = WordWrapper.ApplySimpleWordWrap(friendlyDescription);
-		// Here new means affordable instead: the next cost is strictly below the balance and the
-		// product is not maxed.
-		p.isNew = p.nextUpgradeCost < _profile.balance  && !p.isMaxed;
+		// Here new means affordable, as in the available list: the balance covers the next cost and
+		// the product is not maxed.
+		p.isNew = p.nextUpgradeCost <= _profile.balance  && !p.isMaxed;
 
 		return p;
 	}

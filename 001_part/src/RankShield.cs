@@ -19,7 +19,8 @@ public class RankShield : MonoBehaviour {
         int remaining   = nextRank.mgAmount - profile.lifetimeBalance;
 		
         title.text      = currentRank.name;
-        next.text       = string.Format("  Next Rank in {0:n0} MG", remaining);
+        // At the top rank there is no next one to count down to.
+        next.text       = remaining > 0 ? string.Format("  Next Rank in {0:n0} MG", remaining) : "";
 
         // The first frame also counts as a rank change, since currentDisplayedRank starts as null.
         if (currentDisplayedRank != currentRank)

@@ -35,6 +35,9 @@ public class RigidbodyPauser : Pauseable {
     }
 
     public override void OnResume() {
+        if (!_isPaused)
+            return;
+
         _isPaused = false;
         rigidbody.velocity = _velocity;
         rigidbody.angularVelocity = _angularVelocity;

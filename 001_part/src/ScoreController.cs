@@ -127,7 +127,7 @@ public class ScoreController : MonoBehaviour
         if (_perfectBonusReady)
         {
             totalBonus += _perfectBonus;
-            outputList.Add(new LevelStatInfo("Perfect Bonus", totalBonus)); 
+            outputList.Add(new LevelStatInfo("Perfect Bonus", _perfectBonus)); 
             // This reports the clear as a side effect, so calling the method twice reports it
             // twice.
             game.scoreManager.ReportPerfectClear();
@@ -135,7 +135,7 @@ public class ScoreController : MonoBehaviour
         else if (_comboBonusReady)
         {
             totalBonus += _comboBonus;
-            outputList.Add(new LevelStatInfo("No Miss Bonus", totalBonus));
+            outputList.Add(new LevelStatInfo("No Miss Bonus", _comboBonus));
             game.scoreManager.ReportFlawlessClear();
         }
         return outputList;

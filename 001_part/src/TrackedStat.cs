@@ -167,8 +167,9 @@ public class ScoreData
 
 	public float GetAccuracy()
 	{
-		// With no hits and no misses this is 0/0 and returns NaN.
+		// With no hits and no misses there is nothing to rate, and the accuracy is 0.
 		float totalHits = numSameColorEnemiesHit + numDifferentColorEnemiesHit + misses;
+		if (totalHits == 0) return 0f;
 		float points = numSameColorEnemiesHit / totalHits;
 		return points;
 

@@ -44,11 +44,10 @@ namespace UnityEngine
 			return operation;
 		}
 
-		/// Recorded in Engine.quitRequested; PlayerPrefs are saved as on a real quit.
+		/// Recorded in Engine.quitRequested; the player exits at the end of the frame, saving PlayerPrefs then.
 		public static void Quit()
 		{
 			Engine.quitRequested = true;
-			PlayerPrefs.Save();
 		}
 
 		/// Recorded in Engine.openedUrls.

@@ -62,6 +62,8 @@ namespace UnityEngine
 		/// Set by Application.Quit.
 		public static bool quitRequested { get; internal set; }
 
+		static bool s_QuitSaved;		// the PlayerPrefs were saved at the end of the frame that quit
+
 		/// Drops every object (no callbacks), clears time, input, prefs, registries and records, and uses
 		/// dataFolder (created if missing) as the data folder.
 		public static void Reset(string dataFolder)
@@ -88,6 +90,7 @@ namespace UnityEngine
 			openedUrls.Clear();
 			gui.Clear();
 			quitRequested = false;
+			s_QuitSaved = false;
 			s_DataPath = dataFolder;
 			Directory.CreateDirectory(dataFolder);
 
@@ -150,7 +153,7 @@ namespace UnityEngine
 		public static void SetInputString(string text) { Input.s_PendingString = text; }
 
 		/// One frame: time, Start, fixed steps with physics, Update, coroutines, engine ticks,
-		/// LateUpdate, OnGUI, end-of-frame coroutines, destroys, level loads; then this frame's input edges end.
+		/// LateUpdate, OnGUI, end-of-frame coroutines, destroys, level loads, the save on quit; then this frame's input edges end.
 		public static void Step(float seconds)
 		{
 			Time.BeginFrame(seconds);
@@ -180,6 +183,11 @@ namespace UnityEngine
 			RunEndOfFrame();
 			RunDestroys();
 			RunLoads();
+			if (quitRequested && !s_QuitSaved)
+			{
+				s_QuitSaved = true;
+				PlayerPrefs.Save();
+			}
 			Input.EndFrame();
 		}
 

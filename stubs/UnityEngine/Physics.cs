@@ -94,27 +94,28 @@ namespace UnityEngine
 				{
 					if (trigger)
 					{
-						Send(p.a, "OnTriggerEnter", p.b);
-						Send(p.b, "OnTriggerEnter", p.a);
+						Send(p.a, p.b, "OnTriggerEnter", p.b);
+						Send(p.b, p.a, "OnTriggerEnter", p.a);
 					}
 					else
 					{
-						Send(p.a, "OnCollisionEnter", MakeCollision(p.b, p.boxB, p.boxA));
-						Send(p.b, "OnCollisionEnter", MakeCollision(p.a, p.boxA, p.boxB));
+						Send(p.a, p.b, "OnCollisionEnter", MakeCollision(p.b, p.boxB, p.boxA));
+						Send(p.b, p.a, "OnCollisionEnter", MakeCollision(p.a, p.boxA, p.boxB));
 					}
 				}
 				else if (trigger)
 				{
-					Send(p.a, "OnTriggerStay", p.b);
-					Send(p.b, "OnTriggerStay", p.a);
+					Send(p.a, p.b, "OnTriggerStay", p.b);
+					Send(p.b, p.a, "OnTriggerStay", p.a);
 				}
 			}
 		}
 
-		/// Sent only while the receiver is still there: an earlier message may have turned it off.
-		static void Send(Collider receiver, string message, object value)
+		/// Sent only while both colliders are still there: an earlier message may have turned one off.
+		static void Send(Collider receiver, Collider other, string message, object value)
 		{
 			if (receiver == null || !receiver.enabled || !receiver.gameObject.activeInHierarchy) return;
+			if (other == null || !other.enabled || !other.gameObject.activeInHierarchy) return;
 			receiver.gameObject.SendMessage(message, value, SendMessageOptions.DontRequireReceiver);
 		}
 

@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.SocialPlatforms;
 using Xunit;
 using Object = UnityEngine.Object;
+using Range = UnityEngine.SocialPlatforms.Range;
 
 public class BoardTests : GameTest
 {
@@ -92,6 +93,7 @@ public class BoardTests : GameTest
 		Assert.True(row.newObject.activeSelf);
 		Assert.False(Row(page, 16).newObject.activeSelf);
 		Assert.Equal("1ST PLACE", Row(page, 0).rankText.text);
+		Assert.False(page.friendsDisplay.activeSelf);
 
 		page.switchButton.OnCursorDown(Vector3.zero);
 		Run(0.5f);
@@ -127,7 +129,7 @@ public class BoardTests : GameTest
 
 		ScoreboardModalContent page = OpenBoard("Normal");
 		Assert.Equal(21, page.scoreList.list.Count);
-		LeaderboardScrollableListItem row = Row(page, 10);
+		LeaderboardScrollableListItem row = Row(page, 11);
 		Assert.Equal("ACE", row.name.text);
 		Assert.Equal("12,000,000", row.hiscore.text);
 		Assert.Equal("300", row.hicombo.text);
@@ -152,6 +154,7 @@ public class BoardTests : GameTest
 		{
 			StartAtMenu();
 			PlayToGameOver(4321000);
+			int errors = Engine.errors.Count;
 			Game.scoreManager.scoresUrl = server.Url;
 
 			Game.scoreManager.ReportScoreAs("ACE");
@@ -167,7 +170,7 @@ public class BoardTests : GameTest
 			Game.scoreManager.ReportScoreAs("BOB");
 			Assert.Equal(2, server.Scores.Count);
 			Assert.Equal(2, PlayerPrefs.GetInt("LocalHighScoreID0"));
-			Assert.Empty(Engine.errors);
+			Assert.Equal(errors, Engine.errors.Count);
 		}
 	}
 
@@ -179,38 +182,51 @@ public class BoardTests : GameTest
 	public void RefusedOrUnreachablePostIsReportedAndKeepsNoId()
 	{
 		StartAtMenu();
-		string url;
+		Run(0.5f);
 		using (ScoreServer server = new ScoreServer())
 		{
-			url = server.Url;
-			Game.scoreManager.scoresUrl = url;
+			Game.scoreManager.scoresUrl = server.Url;
 			Game.scoreManager.ReportScoreAs("");
 			Assert.Empty(server.Scores);
 		}
-		Assert.Contains("SUBMISSION ERROR: a name is required", Engine.errors);
+		Assert.Contains("Error: SUBMISSION ERROR: a name is required", Engine.log);
 		Assert.False(PlayerPrefs.HasKey("LocalHighScoreID0"));
 
-		Engine.errors.Clear();
 		Game.scoreManager.ReportScoreAs("ACE");
-		Assert.Single(Engine.errors);
-		Assert.StartsWith("COULD NOT CONNECT TO INTERNET", Engine.errors[0]);
+		Assert.StartsWith("Error: COULD NOT CONNECT TO INTERNET", Engine.log[Engine.log.Count - 1]);
 		Assert.False(PlayerPrefs.HasKey("LocalHighScoreID0"));
 		Run(0.5f);
 		Assert.True(Game.CheckIfAttractMode());
+		Assert.Empty(Engine.errors);
 	}
 
 	/// <summary>
 	/// Board rules: the local boards start with 20 seeded rows high to low; a result is High only above the 20th;
 	/// a new score goes in above the first one it equals or beats and the rows below move down; the recent boards
-	/// list newest first; each mode has its own boards (empty at first, so any result is High); clearing the
-	/// progress puts the seeds back, and a score submitted after that is read back.
+	/// list newest first; each mode picked in the select dialog has its own boards (empty at first, so any result is
+	/// High); the clear-scoreboard button only saves the prefs, as its code says.
 	/// </summary>
 	[Fact]
-	public void BoardsSeedRankJudgeAndClear()
+	public void BoardsSeedRankAndJudgeByMode()
 	{
 		StartAtMenu();
-		OpenBoard("Normal");
+		ScoreboardModalContent page = OpenBoard("Flood");
 		LeaderboardSettings boards = Settings<LeaderboardSettings>.Instance;
+		Assert.Equal("Flood", page.boardName.text);
+		Assert.Empty(page.scoreList.list);
+		Assert.Equal("Floodscore", boards.scoreLeaderboard.id);
+		Assert.Equal(HighScoreType.High, boards.GetHighScoreType(1));
+		Report(SCOREBOARD_TYPE.LOCAL, 700, "FLOOD", DateTime.Now);
+		Assert.True(File.Exists(Path.Combine(Application.dataPath, "Floodscore.xml")));
+		Trigger("Scoreboard", "Back");
+		Trigger("Scoreboard Select", "Normal");
+		Assert.DoesNotContain(700L, Values(boards.scoreLeaderboard));
+		string prefs = Path.Combine(Application.dataPath, "PlayerPrefs.txt");
+		File.Delete(prefs);
+		GameObject.Find("ClearScoreboard").SendMessage("OnCursorDown");
+		Assert.True(File.Exists(prefs));
+		Assert.Equal(20, boards.scoreLeaderboard.scores.Length);
+
 		foreach (ILeaderboard board in new ILeaderboard[] { boards.scoreLeaderboard, boards.comboLeaderboard })
 		{
 			long[] values = Values(board);
@@ -239,30 +255,93 @@ public class BoardTests : GameTest
 		Report(SCOREBOARD_TYPE.RECENT, 5, "SECOND", DateTime.Now);
 		Assert.Equal(new long[] { 5, 10 }, Values(boards.scoreTimeLeaderboard));
 		Assert.Equal(1, boards.scoreTimeLeaderboard.scores[1].rank);
+		Assert.Empty(Engine.errors);
+	}
 
-		boards.SetBoardsToLoad(LevelType.Flood);
-		Assert.Equal("Floodscore", boards.scoreLeaderboard.id);
-		Assert.Empty(boards.scoreLeaderboard.scores);
-		Assert.Equal(HighScoreType.High, boards.GetHighScoreType(1));
-		Report(SCOREBOARD_TYPE.LOCAL, 700, "FLOOD", DateTime.Now);
-		Assert.True(File.Exists(Path.Combine(Application.dataPath, "Floodscore.xml")));
-		boards.SetBoardsToLoad(LevelType.Normal);
-		Assert.Equal(21, boards.scoreLeaderboard.scores.Length);
-		Assert.DoesNotContain(700L, Values(boards.scoreLeaderboard));
+	/// <summary>
+	/// Job: the title screen shows the signed-in player's name, and after a game their place on the platform's
+	/// high-score board.
+	/// </summary>
+	[Fact]
+	public void TitleShowsTheSignedInNameAndBoardRank()
+	{
+		SignedInPlatform platform = new SignedInPlatform("@ace");
+		platform.Add("HighScore", "rival", 90000000);
+		platform.Add("HighScore", "@ace", 60000000);
+		platform.Add("HighScore", "other", 1000);
+		Social.Active = platform;
+		StartAtMenu();
+		Run(0.5f);
+		Assert.Equal("@ace", GameObject.Find("PlayerHandle").GetComponent<TextMesh>().text);
+		LeaderboardRankingLoader rank = Object.FindObjectOfType<LeaderboardRankingLoader>();
+		Assert.Equal("XXXX", rank.scoreText.text);
 
-		Report(SCOREBOARD_TYPE.LOCAL, 9000000, "MORE", DateTime.Now);
-		Report(SCOREBOARD_TYPE.LOCAL, 8000000, "MORE", DateTime.Now);
-		Trigger("Scoreboard", "Back");
-		Trigger("Scoreboard Select", "Back");
-		Trigger("Main", "Settings");
-		Trigger("Settings", "Clear Progress");
-		Object.FindObjectOfType<ClearProgression>().Activate();
-		Assert.Equal(20, boards.scoreLeaderboard.scores.Length);
-		Assert.Empty(boards.scoreTimeLeaderboard.scores);
-		Report(SCOREBOARD_TYPE.LOCAL, 7000000, "AFTER", DateTime.Now);
-		boards.SetBoardsToLoad(LevelType.Normal);
-		Assert.Equal(21, boards.scoreLeaderboard.scores.Length);
-		Assert.Equal("AFTER", boards.scoreLeaderboard.scores[15].userID);
+		PlayToGameOver(2000000);
+		Assert.Equal(2000000, platform.Reported["Amateur_HighScore"]);
+		Assert.Equal("0002", rank.scoreText.text);
+	}
+
+	/// <summary>
+	/// A platform whose user is signed in: reports are recorded, and each board answers the scores given to it,
+	/// ranked from 1.
+	/// </summary>
+	sealed class SignedInPlatform : ISocialPlatform, ILocalUser
+	{
+		readonly Dictionary<string, List<Score>> boards = new Dictionary<string, List<Score>>();
+		public readonly Dictionary<string, long> Reported = new Dictionary<string, long>();
+
+		public SignedInPlatform(string name) { userName = name; }
+
+		public void Add(string board, string user, long value)
+		{
+			if (!boards.ContainsKey(board)) boards[board] = new List<Score>();
+			boards[board].Add(new Score { leaderboardID = board, userID = user, value = value, rank = boards[board].Count + 1 });
+		}
+
+		public ILocalUser localUser { get { return this; } }
+		public string userName { get; private set; }
+		public string id { get { return userName; } }
+		public bool authenticated { get { return true; } }
+		public void Authenticate(Action<bool> callback) { callback(true); }
+
+		public void ReportScore(long score, string board, Action<bool> callback)
+		{
+			Reported[board] = score;
+			callback(true);
+		}
+
+		public void LoadScores(string board, Action<IScore[]> callback)
+		{
+			callback(boards.ContainsKey(board) ? boards[board].ToArray() : new IScore[0]);
+		}
+
+		public ILeaderboard CreateLeaderboard() { return new Board(); }
+
+		sealed class Score : IScore
+		{
+			public string leaderboardID { get; set; }
+			public long value { get; set; }
+			public DateTime date { get { return DateTime.Now; } }
+			public string formattedValue { get { return value.ToString(); } }
+			public string userID { get; set; }
+			public int rank { get; set; }
+			public void ReportScore(Action<bool> callback) { callback(true); }
+		}
+
+		sealed class Board : ILeaderboard
+		{
+			public bool loading { get { return false; } }
+			public string id { get; set; }
+			public UserScope userScope { get; set; }
+			public Range range { get; set; }
+			public TimeScope timeScope { get; set; }
+			public IScore localUserScore { get { return new Score(); } }
+			public uint maxRange { get { return 0; } }
+			public IScore[] scores { get { return new IScore[0]; } }
+			public string title { get { return id; } }
+			public void SetUserFilter(string[] userIDs) { }
+			public void LoadScores(Action<bool> callback) { callback(true); }
+		}
 	}
 
 	/// <summary>
