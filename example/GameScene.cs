@@ -21,6 +21,12 @@ public static partial class Scenes
 	const int GameTabletIndex = 2;
 
 	/// <summary>
+	/// Layer of the tablets, the only layer the gunship's tablet collector takes (pills and powerups are on the
+	/// default layer, the one the gunship crashes into).
+	/// </summary>
+	const int GameTabletLayer = 9;
+
+	/// <summary>
 	/// Powerup prefabs in the order of PowerupManager.powerupPrefabs (0 Bomb .. 5 BigHead), made with the settings
 	/// (PowerupSettings lists them by product name) and used again by the Game scene.
 	/// </summary>
@@ -138,15 +144,20 @@ public static partial class Scenes
 		gameplay.singleColorBurstCountsToCombo = true;
 
 		// A hundred levels (the checkpoints 25 / 50 / 75 and the limit 100 are fixed in the code), faster and fuller up
-		// to level 8; the last entry of a table serves every level past it. Every third level played is a powerup
-		// level.
+		// to level 8; the last entry of a table serves every level past it. Every third level played is special: a
+		// powerup level, then each challenge type in turn (meeting one in a game unlocks that challenge).
 		ProgressionSettings progression = Add<ProgressionSettings>("ProgressionSettings", root);
 		progression.numLevels = 100;
 		progression.numChallengeLevels = 5;
 		progression.proChallengeUnlockLevel = 5;
 		progression.noDeath = false;
 		progression.allowSpecialGameplay = false;
-		progression.levelTypeSequence = new LevelType[] { LevelType.Normal, LevelType.Normal, LevelType.Power };
+		progression.levelTypeSequence = new LevelType[]
+		{
+			LevelType.Normal, LevelType.Normal, LevelType.Power, LevelType.Normal, LevelType.Normal, LevelType.Flood,
+			LevelType.Normal, LevelType.Normal, LevelType.Acceleration, LevelType.Normal, LevelType.Normal, LevelType.Minefield,
+			LevelType.Normal, LevelType.Normal, LevelType.Reaction,
+		};
 		ProgressionSettings.LevelTable table = new ProgressionSettings.LevelTable();
 		table.type = LevelType.Normal;
 		table.levels = new LevelValues[]
@@ -166,7 +177,13 @@ public static partial class Scenes
 			GameLevel(650f, 0.1f, 12, 6, 1),
 			GameLevel(750f, 0.15f, 14, 7, 2),
 		};
-		progression.levelTables = new ProgressionSettings.LevelTable[] { table };
+		// Minefield challenges also drop anti-powerups (two at a time) among the pills.
+		ProgressionSettings.LevelTable minefield = new ProgressionSettings.LevelTable();
+		minefield.type = LevelType.Minefield;
+		minefield.levels = table.levels;
+		minefield.challengeLevels = new LevelValues[] { GameLevel(550f, 0.05f, 10, 5, 1), GameLevel(650f, 0.1f, 12, 6, 1) };
+		foreach (LevelValues level in minefield.challengeLevels) level.numAntiPowerups = 2;
+		progression.levelTables = new ProgressionSettings.LevelTable[] { table, minefield };
 
 		PowerupSettings powerups = Add<PowerupSettings>("PowerupSettings", root);
 		powerups.defaultPowerupFrequency = 10;
@@ -320,7 +337,8 @@ public static partial class Scenes
 
 		BoxCollider emitter = Add<BoxCollider>("TopEmitter", board);
 		emitter.transform.position = new Vector3(0f, GameScreenTop + 6f, 0f);
-		emitter.size = new Vector3(90f, 10f, 1f);
+		// Three deep, so pills and powerups fly at z = -1.5, the depth of the gunship's guns.
+		emitter.size = new Vector3(90f, 10f, 3f);
 		emitter.enabled = false;
 		enemies.topEmitter = emitter;
 		enemies.topBound = GamePoint("TopBound", board, new Vector3(0f, GameScreenTop, 0f));
@@ -486,15 +504,20 @@ public static partial class Scenes
 		tutorial.popup = GamePopup("TutorialPopup", tutorial.transform, new Vector3(-6f, 14f, 0f));
 		Label("TutorialText", tutorial.transform).text = "SHOOT THE PILLS OF YOUR COLOUR";
 
+		// Each pass: the pills are shot and burst (100 points), come back, then the shield takes one while the
+		// warning circles the other until it is gone; the pills come back at the end of the pass.
 		AnimationClip clip = new AnimationClip("TutorialIn", 3f);
 		GameEvent(clip, 1f, "ExplodePills");
-		GameEvent(clip, 1.5f, "ShieldReaction");
-		GameEvent(clip, 2.5f, "ShieldResetPill");
+		GameEvent(clip, 1.5f, "ResetPills");
+		GameEvent(clip, 2f, "ShieldReaction");
+		GameEvent(clip, 2.8f, "ShieldResetPill");
+		AnimationClip clipOut = new AnimationClip("TutorialOut", 0.5f);
+		GameEvent(clipOut, 0.5f, "ResetPills");
 		Animation animation = tutorial.gameObject.AddComponent<Animation>();
 		animation.playAutomatically = false;
 		AnimateInOut loop = tutorial.gameObject.AddComponent<AnimateInOut>();
 		loop.inAnimation = clip;
-		loop.outAnimation = new AnimationClip("TutorialOut", 0.5f);
+		loop.outAnimation = clipOut;
 		loop.waitTime = 0.5f;
 		loop.loop = true;
 		loop.autoDestroy = false;
@@ -552,6 +575,7 @@ public static partial class Scenes
 	static GameObject GameTabletPrefab()
 	{
 		GameObject tablet = GameEnemyBody("Tablet", new Vector3(3f, 3f, 1f));
+		tablet.layer = GameTabletLayer;
 		Enemy enemy = tablet.AddComponent<Enemy>();
 		enemy.colorId = 0;
 		enemy.isTablet = true;

@@ -407,8 +407,14 @@ public static partial class Scenes
 	}
 
 	/// <summary>
+	/// Unity's "Ignore Raycast" layer, which Physics casts leave out by default.
+	/// </summary>
+	const int GuiIgnoreRaycastLayer = 2;
+
+	/// <summary>
 	/// The gunship (off until equipped): its own mover, a body with an inner part that flips with the colour, a
-	/// spark, two weapon anchors and the weapon prefab (a particle gun coloured by the palette).
+	/// spark, two weapon anchors and the weapon prefab (a particle gun coloured by the palette), and the tablet
+	/// collector around it.
 	/// </summary>
 	static LockedCursorMover GuiGunship(Transform hud, Camera guiCamera, out Gunship ship)
 	{
@@ -421,6 +427,13 @@ public static partial class Scenes
 		weapon.bulletSpeed = 20f;
 		weapon.bulletSize = 0.3f;
 		weapon.fireRate = 0.2f;
+		// The shot speed and size its edit-mode Update leaves in the particle system.
+		weapon.particleSystem.startSpeed = weapon.bulletSpeed;
+		weapon.particleSystem.startSize = weapon.bulletSize;
+		// Shots fly up the screen (forward turned to +y) and stop in the first pill or tablet, passing the ship.
+		weapon.transform.rotation = Quaternion.Euler(-90f, 0f, 0f);
+		weapon.particleSystem.collisionEnabled = true;
+		weapon.particleSystem.collidesWith = ~(1 << GuiIgnoreRaycastLayer);
 		Engine.MakePrefab(weapon.gameObject);
 
 		LockedCursorMover mover = Add<LockedCursorMover>("Gunship", hud);
@@ -430,7 +443,10 @@ public static partial class Scenes
 		mover.yDistanceFromCamera = 4.2f * HudScale;
 		Rigidbody body = mover.gameObject.AddComponent<Rigidbody>();
 		body.useGravity = false;
-		mover.gameObject.AddComponent<BoxCollider>();
+		// The ship's box reaches from the HUD (z -40) through the depth of the pills (z -1.5), which it crashes into,
+		// and stays clear of the walls and the kill zone; shots and the absorber's cast pass it.
+		mover.gameObject.layer = GuiIgnoreRaycastLayer;
+		mover.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.8f, 0.5f, 12f);
 
 		ship = mover.gameObject.AddComponent<Gunship>();
 		ship.mover = mover;
@@ -458,7 +474,14 @@ public static partial class Scenes
 		ship.tabletCollisionEffect.playOnAwake = false;
 		ship.tabletCollisionEffect.loop = false;
 		ship.tabletCollisionEffect.duration = 0.5f;
-		ship.dieOnCollisionWithLayers = 1 << 8;
+		ship.dieOnCollisionWithLayers = 1 << 0;
+		GunshipTabletCollector collector = Add<GunshipTabletCollector>("TabletCollector", mover.transform);
+		collector.gameObject.layer = GuiIgnoreRaycastLayer;
+		BoxCollider reach = collector.gameObject.AddComponent<BoxCollider>();
+		reach.size = new Vector3(1.6f, 1f, 12f);
+		reach.isTrigger = true;
+		collector.collisionLayers = 1 << GameTabletLayer;
+		collector.tabletCollisionEffect = ship.tabletCollisionEffect;
 		ship.primaryColor = Color.white;
 		ship.secondaryColor = new Color(0.5f, 0.5f, 0.5f);
 		mover.gameObject.SetActive(false);

@@ -8,7 +8,8 @@ using UnityEngine;
 /// game from Play to its name on the local board, which it then opens), until the user is done, and prints what
 /// the screen shows (texts as they change, debug GUI, animations, scene loads, URLs, quit).
 /// Options: --frames N (frame limit), --data DIR (the data folder for prefs and boards), --debug (a debug build: the
-/// scenes hold the debug tools, and Tab is pressed at the menu to show the debug keys).
+/// scenes hold the debug tools, and Tab is pressed at the menu to show the debug keys), --steam (the boards on the
+/// Steam platform, with a Steam client running beside the game: Scenes.StartSteam).
 /// </summary>
 public static class Program
 {
@@ -24,6 +25,7 @@ public static class Program
 			if (args[i] == "--data") data = args[i + 1];
 		}
 		Scenes.debug = Array.IndexOf(args, "--debug") >= 0;
+		if (Array.IndexOf(args, "--steam") >= 0) Scenes.StartSteam();
 		bool debugKeysShown = false;
 		Directory.CreateDirectory(data);
 		Engine.Reset(data);

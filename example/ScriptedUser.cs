@@ -74,7 +74,7 @@ public class ScriptedUser
 		if (target == null || !cursor.gameObject.activeInHierarchy) return false;
 		bool still = target.transform.position == buttonSeen;
 		buttonSeen = target.transform.position;
-		if (!MoveTo(cursor, buttonSeen) || !still) return false;
+		if (!MoveTo(cursor, buttonSeen, 0.05f) || !still) return false;
 		Engine.ClickMouse(0);
 		wait = 90;
 		return true;
@@ -99,7 +99,7 @@ public class ScriptedUser
 			Engine.PressButton("Color Change");
 			wait = 10;
 		}
-		else if (target != null && MoveTo(game.cursor, target.position + target.rigidbody.velocity * Program.FrameTime))
+		else if (target != null && MoveTo(game.cursor, target.position + target.rigidbody.velocity * Program.FrameTime, 0.5f))
 		{
 			Engine.PressButton("Fire");
 			wait = 6;
@@ -140,13 +140,13 @@ public class ScriptedUser
 	}
 
 	/// <summary>
-	/// Moves the cursor by the mouse axes toward the point; true once it is there.
+	/// Moves the cursor by the mouse axes toward the point; true once it is there (within the distance).
 	/// </summary>
-	public static bool MoveTo(LockedCursorMover cursor, Vector3 point)
+	public static bool MoveTo(LockedCursorMover cursor, Vector3 point, float within)
 	{
 		Vector3 d = point - cursor.transform.position;
 		d.z = 0f;
-		float scale = d.magnitude < 0.5f ? 0f : Mathf.Min(d.magnitude, 4f) / d.magnitude / (Settings<InputSettings>.Instance.mouseSensitivityScale * cursor.sensitivity);
+		float scale = d.magnitude < within ? 0f : Mathf.Min(d.magnitude, 4f) / d.magnitude / (Settings<InputSettings>.Instance.mouseSensitivityScale * cursor.sensitivity);
 		Engine.SetAxis("Mouse X", d.x * scale);
 		Engine.SetAxis("Mouse Y", d.y * scale);
 		return scale == 0f;

@@ -56,6 +56,7 @@ public class ElectricEffect : MonoBehaviour
 		
 		_lastDistance = float.MaxValue;
 		_currentTarget = enemiesToDestroy[0];
+		enemiesToDestroy.RemoveAt(0);
 		_started = true;
 	}
 	
@@ -152,6 +153,7 @@ public class ElectricEffect : MonoBehaviour
 		{
 			enemiesToDestroy.AddRange(newPills);
 			_currentTarget = enemiesToDestroy[0];
+			enemiesToDestroy.RemoveAt(0);
 			
 			return true;
 		}

@@ -789,10 +789,10 @@ public class PowerupManager : MonoBehaviour
 
     private void PrepareEndSlowMo()
 	{
-		// Because of operator precedence, the lerp amount is _slowMoDuration - (_slowMoTimer /
-		// SLOW_MO_TIME). Mathf.Lerp clamps it to the range 0 to 1.
-		Time.timeScale = Mathf.Lerp (Time.timeScale, 1f, _slowMoDuration - _slowMoTimer / SLOW_MO_TIME);
-		_musicSettings.LerpToSlowMoOff (_slowMoDuration - _slowMoTimer / SLOW_MO_TIME);
+		// The lerp amount is the slow motion left, in SLOW_MO_TIME units; Mathf.Lerp clamps it to
+		// the range 0 to 1.
+		Time.timeScale = Mathf.Lerp (Time.timeScale, 1f, (_slowMoDuration - _slowMoTimer) / SLOW_MO_TIME);
+		_musicSettings.LerpToSlowMoOff ((_slowMoDuration - _slowMoTimer) / SLOW_MO_TIME);
 	}
 
     private void EndSlowMo()

@@ -20,6 +20,7 @@ public class BoardTests : GameTest
 	/// </summary>
 	static GameOverModalContent PlayToGameOver(int points)
 	{
+		ProfileManager.GetCurrentProfile().showTutorial = false;
 		Trigger("Title", "Play");
 		Run(1f);
 		Game.scoreManager.ReportPointGain(points);

@@ -65,15 +65,14 @@ public class GameTests : GameTest
 	}
 
 	/// <summary>
-	/// The pills of the level fall fast (the scene's values are slow for a test), and so do the frenzy's tablets.
+	/// The pills of the levels fall four times as fast as the scene has them, so lives go in seconds.
 	/// </summary>
 	static void FastPills()
 	{
 		foreach (LevelValues level in Settings<ProgressionSettings>.Instance.levelTables[0].levels)
 		{
-			level.pillSpeed = 4000f;
+			level.pillSpeed *= 4f;
 		}
-		Settings<GameplaySettings>.Instance.tabletFrenzySpeed = 4000f;
 	}
 
 	// ---- Jobs ----
@@ -159,10 +158,14 @@ public class GameTests : GameTest
 		}, 40f));
 		Assert.Equal(new List<int> { 3, 2, 1, 0 }, lives);
 		Assert.True(lifeLostShown);
-		Assert.Equal("TABLET FRENZY", game.guiManager.tabFrenzyText.text);
-		Assert.True(PlayUntil(() => Text("WarningTitle") == "Tablet Frenzy imminent", 5f));
-
-		Assert.True(PlayUntil(() => game.CheckIfGameOver(), 30f));
+		Assert.True(Shows("TABLET FRENZY"));
+		bool warned = false;
+		Assert.True(PlayUntil(() =>
+		{
+			warned |= Shows("Tablet Frenzy imminent");
+			return game.CheckIfGameOver();
+		}, 30f));
+		Assert.True(warned);
 		GameOverModalContent dialog = null;
 		Assert.True(PlayUntil(() => (dialog = UnityEngine.Object.FindObjectOfType<GameOverModalContent>()) != null, 10f));
 		ScoreData run = ProfileManager.GetCurrentProfile().GetMostRecentScoreData();

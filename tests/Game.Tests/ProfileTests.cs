@@ -125,9 +125,11 @@ public class ProfileTests : GameTest
 			Assert.True(info.enabled);
 			Assert.Equal(0, info.currentUpgradeLevel);
 		}
-		Assert.Contains("PP_0_InventoryCount", File.ReadAllText(Path.Combine(Engine.dataPath, "PlayerPrefs.txt")));
+		string prefs = Path.Combine(Engine.dataPath, "PlayerPrefs.txt");
+		Assert.Contains("PP_0_InventoryCount", File.ReadAllText(prefs));
 
 		first.AddToBalance(20000);
+		Assert.Contains("PP_0_Balance\t20000\n", File.ReadAllText(prefs));
 		first.PurchaseProduct(ProductNamed("Lives"));
 		first.PurchaseProductUpgrade(ProductNamed("Lives"));
 		first.PurchaseProduct(ProductNamed("Slow Mo"));
