@@ -5,7 +5,7 @@ using UnityEngine;
 /// the lowest pill of its colour (or an extra life) and fires, and switches colour when only pills of the other
 /// colour fall; at level PauseLevel it pauses once and resumes; from level LastLevel on it lets the pills through,
 /// shoots the tablets of the frenzy, and on the game-over dialog types its name, submits it to the local board and
-/// opens that board through the menu.
+/// opens that board through the menu (on Steam the dialog submits by itself and the board opens on the friends).
 /// </summary>
 public class ScriptedUser
 {
@@ -117,6 +117,8 @@ public class ScriptedUser
 	void EnterName()
 	{
 		GameOverModalContent dialog = Object.FindObjectOfType<GameOverModalContent>();
+		// On Steam there is no name form: the dialog submits the score itself.
+		if (dialog != null && PlayerPrefs.GetInt("ScoreLogged") == 1) submitted = true;
 		if (dialog == null || !dialog.submitScoreSection.activeInHierarchy) return;
 		string field = dialog.submitNameTextMesh.text.Replace("|", "");
 		wait = 8;

@@ -234,12 +234,13 @@ public class Gunship : MonoBehaviour
     }
 
     /// <summary>
-    /// Fires only the list for the current colour mode. The list must not be empty, because the
-    /// rotation below reads element 0.
+    /// Fires only the list for the current colour mode. An empty list (the weapons are let go
+    /// while the ship deconstructs) fires nothing.
     /// </summary>
     public void FireWeapons()
     {
         List<GunshipWeapon> weaponList = _currentMode == GunshipColorMode.Primary ? primaryWeapons : secondaryWeapons;
+        if (weaponList.Count == 0) return;
         bool didFire = false;
         foreach (GunshipWeapon w in weaponList)
         {

@@ -401,12 +401,12 @@ public class PowerupManager : MonoBehaviour
     public void UpdateGunship()
     {
         this._gunshipDuration -= Time.deltaTime;
-        // This check runs every frame until ExitGunshipMode sets _isGunship to false. Because
-        // _isGunship stays true while Deconstruct runs, the exit coroutine can be started more
-        // than once.
+        // Gunship mode ends as the exit starts, so the exit is started once while Deconstruct
+        // still runs.
         if (this._gunshipDuration <= 0.0f)
         {
             StartCoroutine("ExitGunshipMode");
+            this._isGunship = false;
         }
     }
 

@@ -234,6 +234,16 @@ namespace ManagedSteam
 		/// </summary>
 		public readonly HashSet<string> achievements = new HashSet<string>();
 
+		/// <summary>
+		/// Host side: while set, stats requests are answered with Fail (Steam could not get the stats).
+		/// </summary>
+		public bool failStatsRequests;
+
+		/// <summary>
+		/// Whether a stats request has been answered with OK.
+		/// </summary>
+		public bool statsReceived { get; private set; }
+
 		internal SteamStats(Steam steam)
 		{
 			_steam = steam;
@@ -248,7 +258,12 @@ namespace ManagedSteam
 
 		public void RequestCurrentStats()
 		{
-			_steam.Post(() => { if (UserStatsReceived != null) UserStatsReceived(new UserStatsReceived { Result = Result.OK }); });
+			_steam.Post(() =>
+			{
+				Result result = failStatsRequests ? Result.Fail : Result.OK;
+				statsReceived |= result == Result.OK;
+				if (UserStatsReceived != null) UserStatsReceived(new UserStatsReceived { Result = result });
+			});
 		}
 
 		public void SetStat(string name, int value)
