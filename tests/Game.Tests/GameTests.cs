@@ -299,11 +299,11 @@ public class GameTests : GameTest
 	}
 
 	/// <summary>
-	/// Scoring rules: a hit of the player's colour pays the pill value plus a tenth of it per combo step, the full
-	/// max-combo bonus from one short of the max combo, half as much again for a pill saved below the shield line; a
-	/// wrong colour pays the plain pill value; the shield kills pills of its colour (a shield kill pays and rules out
-	/// the perfect bonus) and lets the others pass; a level's tally pays its level bonus plus the perfect bonus, the
-	/// no-miss bonus after a shield kill, or none after a miss.
+	/// Scoring rules: a hit of the player's colour pays the pill value plus a tenth of it per combo step (the bonus
+	/// half as much again for a pill saved below the shield line), and the full max-combo bonus from one short of the
+	/// max combo; a wrong colour pays the plain pill value; the shield kills pills of its colour (a shield kill pays
+	/// and rules out the perfect bonus) and lets the others pass; a level's tally pays its level bonus plus the
+	/// perfect bonus, the no-miss bonus after a shield kill, or none after a life lost.
 	/// </summary>
 	[Fact]
 	public void ScoringRules()

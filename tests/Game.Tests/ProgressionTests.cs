@@ -5,7 +5,7 @@ public class ProgressionTests : GameTest
 {
 	/// <summary>
 	/// Levels take their values from ProgressionSettings by level number, and their type by levels played in the
-	/// run (the scene's sequence is Normal, Normal, Power).
+	/// run (the scene's sequence starts Normal, Normal, Power).
 	/// </summary>
 	[Fact]
 	public void LevelsTakeValuesByNumberAndTypeByLevelsPlayed()
