@@ -74,9 +74,7 @@ public class CreditRoll : MonoBehaviour {
 		float kerning = 0f;
 		for (int i = 0; i < length; i++) {
 			kerning += kernNames;
-			// X is the accumulated kerning in world space, not relative to the container, so
-			// letters start at x = kernNames regardless of this object's x.
-			GameObject nameText = Instantiate(creditName, new Vector3(kerning, container.transform.position.y, container.transform.position.z), transform.rotation) as GameObject;
+			GameObject nameText = Instantiate(creditName, new Vector3(container.transform.position.x + kerning, container.transform.position.y, container.transform.position.z), transform.rotation) as GameObject;
 			nameText.transform.parent = container.gameObject.transform;
 			nameText.GetComponent<TextMesh>().text = credit[i].ToString();
 		}
@@ -89,7 +87,7 @@ public class CreditRoll : MonoBehaviour {
 		float kerning = 0f;
 		for (int i = 0; i < length; i++) {
 			kerning += kernTitles;
-			GameObject nameText = Instantiate(creditTitle, new Vector3(kerning, container.transform.position.y, container.transform.position.z), transform.rotation) as GameObject;
+			GameObject nameText = Instantiate(creditTitle, new Vector3(container.transform.position.x + kerning, container.transform.position.y, container.transform.position.z), transform.rotation) as GameObject;
 			nameText.transform.parent = container.gameObject.transform;
 			nameText.GetComponent<TextMesh>().text = credit[i].ToString();
 		}

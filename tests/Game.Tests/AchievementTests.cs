@@ -165,7 +165,7 @@ public class AchievementTests : GameTest
 		pair.guid = "achievement-pill-pair";
 		pair.title = "Pill Pair";
 		pair.listener.methodName = "AchKillTotalNumberOfPills";
-		pair.listener.parameters.Add(new GenericVariable(typeof(AchievementLogic).GetMethod("AchKillTotalNumberOfPills").GetParameters()[0]));
+		pair.listener.parameters.AddRange(AchievementListener.ExtractParameters(typeof(AchievementLogic).GetMethod("AchKillTotalNumberOfPills")));
 		pair.listener.parameters[0].intValue = 2;
 		settings.achievements.Add(pair);
 		settings.enabled = false;
