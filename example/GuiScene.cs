@@ -424,7 +424,7 @@ public static partial class Scenes
 		weapon.particleSystem.startLifetime = 2f;
 		weapon.changer = weapon.gameObject.AddComponent<ColorIdParticleColorChanger>();
 		weapon.changer.shouldOnlyChangeColor = true;
-		weapon.bulletSpeed = 20f;
+		weapon.bulletSpeed = 40f;
 		weapon.bulletSize = 0.3f;
 		weapon.fireRate = 0.2f;
 		// The shot speed and size its edit-mode Update leaves in the particle system.
@@ -443,10 +443,10 @@ public static partial class Scenes
 		mover.yDistanceFromCamera = 4.2f * HudScale;
 		Rigidbody body = mover.gameObject.AddComponent<Rigidbody>();
 		body.useGravity = false;
-		// The ship's box reaches from the HUD (z -40) through the depth of the pills (z -1.5), which it crashes into,
-		// and stays clear of the walls and the kill zone; shots and the absorber's cast pass it.
+		// The ship's box (its hull's size) reaches from the HUD (z -40) through the depth of the pills (z -1.5),
+		// which it crashes into; shots and the absorber's cast pass it.
 		mover.gameObject.layer = GuiIgnoreRaycastLayer;
-		mover.gameObject.AddComponent<BoxCollider>().size = new Vector3(0.8f, 0.5f, 12f);
+		mover.gameObject.AddComponent<BoxCollider>().size = new Vector3(1.2f, 0.6f, 80f);
 
 		ship = mover.gameObject.AddComponent<Gunship>();
 		ship.mover = mover;
@@ -478,7 +478,7 @@ public static partial class Scenes
 		GunshipTabletCollector collector = Add<GunshipTabletCollector>("TabletCollector", mover.transform);
 		collector.gameObject.layer = GuiIgnoreRaycastLayer;
 		BoxCollider reach = collector.gameObject.AddComponent<BoxCollider>();
-		reach.size = new Vector3(1.6f, 1f, 12f);
+		reach.size = new Vector3(4f, 3f, 80f);
 		reach.isTrigger = true;
 		collector.collisionLayers = 1 << GameTabletLayer;
 		collector.tabletCollisionEffect = ship.tabletCollisionEffect;

@@ -76,15 +76,11 @@ public class ScreenPrinter
 		}
 		foreach (TextMesh t in UnityEngine.Object.FindObjectsOfType<TextMesh>())
 		{
-			bool shown = t.renderer == null || t.renderer.enabled;
-			string text = shown ? (t.text ?? "").Replace("\r", "").Replace("\n", " | ").Replace("\t", " ").Trim(' ', '|') : "";
-			string before;
-			texts.TryGetValue(t.GetInstanceID(), out before);
-			if (text != (before ?? ""))
-			{
-				texts[t.GetInstanceID()] = text;
-				output.WriteLine(text == "" ? "[hide] " + t.name : "[text] " + t.name + ": " + text);
-			}
+			Text(t, t.renderer == null || t.renderer.enabled ? t.text : null);
+		}
+		foreach (GUIText t in UnityEngine.Object.FindObjectsOfType<GUIText>())
+		{
+			Text(t, t.enabled ? t.text : null);
 		}
 		foreach (Animation a in UnityEngine.Object.FindObjectsOfType<Animation>())
 		{
@@ -106,6 +102,18 @@ public class ScreenPrinter
 		while (urls < Engine.openedUrls.Count)
 		{
 			output.WriteLine("[url] " + Engine.openedUrls[urls++]);
+		}
+	}
+
+	void Text(Component t, string shown)
+	{
+		string text = (shown ?? "").Replace("\r", "").Replace("\n", " | ").Replace("\t", " ").Trim(' ', '|');
+		string before;
+		texts.TryGetValue(t.GetInstanceID(), out before);
+		if (text != (before ?? ""))
+		{
+			texts[t.GetInstanceID()] = text;
+			output.WriteLine(text == "" ? "[hide] " + t.name : "[text] " + t.name + ": " + text);
 		}
 	}
 }

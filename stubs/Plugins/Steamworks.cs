@@ -11,7 +11,8 @@ using ManagedSteam.CallbackStructures;
 using ManagedSteam.SteamTypes;
 
 /// <summary>
-/// Connects to the running Steam client when enabled and pumps its callbacks every frame.
+/// Connects to the running Steam client as it wakes (a disabled component wakes too) and pumps its callbacks every
+/// frame while enabled.
 /// </summary>
 public class Steamworks : MonoBehaviour
 {
@@ -21,7 +22,7 @@ public class Steamworks : MonoBehaviour
 	public static Steam runningClient;
 
 	/// <summary>
-	/// The connected client; null until an enabled Steamworks component has connected to a running client.
+	/// The connected client; null until a Steamworks component has woken with a running client.
 	/// </summary>
 	public static Steam SteamInterface { get; private set; }
 
@@ -34,7 +35,7 @@ public class Steamworks : MonoBehaviour
 		SteamInterface = null;
 	}
 
-	void OnEnable()
+	void Awake()
 	{
 		if (SteamInterface == null)
 			SteamInterface = runningClient;
