@@ -180,7 +180,7 @@ public class LeaderboardSettings : Settings<LeaderboardSettings>
 
     public void ReportSteamScore(int score, int combo)
     {
-        if( currentPlatform == LEADERBOARD_PLATFORM.STEAM )
+        if( currentPlatform == LEADERBOARD_PLATFORM.STEAM && Steamworks.SteamInterface != null )
         {
             // Guards against submitting to a board loaded for a different mode than the one now
             // set.
@@ -212,6 +212,8 @@ public class LeaderboardSettings : Settings<LeaderboardSettings>
 
             break;
         case LEADERBOARD_PLATFORM.STEAM:
+            if(Steamworks.SteamInterface == null)
+                break;
             if(IsHighScore(score))
                 result = HighScoreType.High;
             else if(IsFriendScore(score))

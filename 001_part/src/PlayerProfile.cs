@@ -609,7 +609,7 @@ public class PlayerProfile : UniqueObject {
     Settings<GlobalHudSettings>.Instance.ShowAchievementUnlocked(achievement);
     
     
-    if(Settings<LeaderboardSettings>.Instance.currentPlatform == LEADERBOARD_PLATFORM.STEAM) {
+    if(Settings<LeaderboardSettings>.Instance.currentPlatform == LEADERBOARD_PLATFORM.STEAM && Steamworks.SteamInterface != null) {
       stats.UserAchievementStored += HandleSteamUserAchievementStored;
       stats.UserStatsStored += HandleSteamUserStatsStored;
       bool result = stats.SetAchievement(achievement.platformId);

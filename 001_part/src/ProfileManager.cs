@@ -129,7 +129,7 @@ public class ProfileManager : MonoBehaviour {
 			//	LOAD THIS
 			if (Settings<LeaderboardSettings>.Instance.currentPlatform == LEADERBOARD_PLATFORM.STEAM && steam != null && steam.IsAvailable && steam.IsSteamRunning() && steam.Cloud.IsEnabledForApplication() && steam.Cloud.IsEnabledForAccount()) {
 				PlayerProfile pp = LoadProfile(PlayerProfileStorageProvider.Steam, "0");
-				if (pp != null)
+				if (pp != null && steam.Cloud.Exists("profile0.dat"))
                     _profiles.Add(pp);
 			}
 			// if connected and logged into iCloud

@@ -29,7 +29,7 @@ public class SteamInitializer : MonoBehaviour {
         if (Settings<LeaderboardSettings>.Instance.currentPlatform != LEADERBOARD_PLATFORM.STEAM)
             return;
 
-		if(steam.IsSteamRunning() && steam.IsAvailable && !statsRequested) {
+		if(steam != null && steam.IsSteamRunning() && steam.IsAvailable && !statsRequested) {
 			// Request stats if we haven't done so
 			statsRequested			= true; // flag we have made the request
 			// add a callback when we recieve stats from steam
