@@ -221,8 +221,9 @@ public class SteamTests : GameTest, IDisposable
 
 	/// <summary>
 	/// Job: the profile in Steam Cloud. The first start on Steam makes the profile with the free products and keeps it
-	/// as the cloud file profile0.dat (the profile's XML), not in the prefs; the next start loads it back whole from
-	/// the cloud and sets its earned achievements on Steam again; a new install (no prefs) picks it up from the cloud.
+	/// as the cloud file profile0.dat (the profile's XML), not in the prefs, which hold only the profile list (saved at
+	/// the quit); the next start loads it back whole from the cloud and sets its earned achievements on Steam again; a
+	/// new install (no prefs) picks it up from the cloud.
 	/// </summary>
 	[Fact]
 	public void ProfileIsKeptInSteamCloudAndLoadedBackOnTheNextStarts()
@@ -234,9 +235,13 @@ public class SteamTests : GameTest, IDisposable
 		Assert.Equal(Settings<ProductSettings>.Instance.GetFreeProducts().Length, first.inventory.Count);
 		PlayToGameOver(12, 1000);
 		first.AddToBalance(5000);
+		first.Save();
 		string saved = Xml(first);
 		PlayerProfile cloud = (PlayerProfile)new XmlSerializer(typeof(PlayerProfile)).Deserialize(new MemoryStream(steam.Cloud.files["profile0.dat"]));
 		Assert.Equal(saved, Xml(cloud));
+		Trigger("Main", "Quit");
+		Assert.True(Engine.quitRequested);
+		Assert.Empty(Engine.errors);
 		Assert.Contains("PLAYER_PROFILE_COUNT\t1\n", Prefs());
 		Assert.DoesNotContain("PP_0_", Prefs());
 
@@ -247,6 +252,7 @@ public class SteamTests : GameTest, IDisposable
 		Assert.Single(ProfileManager.profiles);
 		Assert.Equal(saved, Xml(Profile));
 		Assert.Equal(new[] { "ACH_COMBO" }, steam.Stats.achievements);
+		Assert.Empty(Engine.errors);
 
 		Restart(Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")), steam);
 		Assert.Equal(saved, Xml(Profile));
@@ -268,7 +274,7 @@ public class SteamTests : GameTest, IDisposable
 		Assert.Equal(HighScoreType.None, GameOverModalContent.lastHighScoreType);
 		Assert.True(Profile.GetAchievementInfo(ComboAchievement).progress >= 1);
 		Assert.Contains("PP_0_ScoreCount\t1\n", Prefs());
-		string saved = Xml(Profile);
+		Assert.Empty(Engine.errors);
 
 		Steam steam = new Steam(new SteamID(1), "ROSE");
 		steam.Cloud.enabledForAccount = false;
@@ -285,8 +291,8 @@ public class SteamTests : GameTest, IDisposable
 
 	/// <summary>
 	/// Board rules on Steam: a result is judged against the global board's top (High), then the friends' (Friends),
-	/// then the user's own entry (PersonalBest), else None; uploads keep the best score; a challenge's result goes to
-	/// its mode's board.
+	/// then the user's own entry (PersonalBest), else None; uploads keep the best score; the friends board lists the
+	/// user and friends with their global ranks; a challenge's result goes to its mode's board.
 	/// </summary>
 	[Fact]
 	public void SteamResultsAreJudgedKeptAtBestAndGoToTheModeBoard()
@@ -314,7 +320,7 @@ public class SteamTests : GameTest, IDisposable
 		ScoreData friends = PlayToGameOver(0, 4000000);
 		Assert.Equal(HighScoreType.Friends, GameOverModalContent.lastHighScoreType);
 		Assert.Equal("2 ROSE " + friends.finalScore.ToString("n0") + " 0", Rows(Boards.scoreLeaderboard)[1]);
-		Assert.Equal("1 ROSE " + friends.finalScore.ToString("n0") + " 0", Rows(Boards.scoreFriendLeaderboard)[0]);
+		Assert.Equal(new[] { "2 ROSE " + friends.finalScore.ToString("n0") + " 0", "3 IVY 3,000,000 40" }, Rows(Boards.scoreFriendLeaderboard));
 
 		// The Flood challenge, chosen in its dialog; its fast pills soon take the lives.
 		foreach (LevelValues level in Settings<ProgressionSettings>.Instance.levelTables[0].challengeLevels)
