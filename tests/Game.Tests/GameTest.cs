@@ -19,6 +19,7 @@ public abstract class GameTest
 		string data = Path.Combine(Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N"));
 		Directory.CreateDirectory(data);
 		Engine.Reset(data);
+		UnityEngine.Random.InitState(1);
 		Scenes.Register();
 	}
 
