@@ -324,13 +324,13 @@ public static partial class Scenes
 		videoPanels.gameObject.SetActive(false);
 		game.videoPanelCamera = videoPanels;
 
-		Transform board = GamePoint("Board", root.transform, Vector3.zero);
+		Transform board = UiPoint("Board", root.transform, Vector3.zero);
 		game.board = board.gameObject;
-		Transform effects = GamePoint("Effects", root.transform, Vector3.zero);
+		Transform effects = UiPoint("Effects", root.transform, Vector3.zero);
 		game.effects = effects.gameObject;
 
 		// Board.
-		Transform container = GamePoint("Enemies", board, Vector3.zero);
+		Transform container = UiPoint("Enemies", board, Vector3.zero);
 		enemies.enemyContainer = container;
 		powerups.pillContainer = container;
 		attract.pillContainer = container;
@@ -341,10 +341,10 @@ public static partial class Scenes
 		emitter.size = new Vector3(90f, 10f, 3f);
 		emitter.enabled = false;
 		enemies.topEmitter = emitter;
-		enemies.topBound = GamePoint("TopBound", board, new Vector3(0f, GameScreenTop, 0f));
-		enemies.bottomBound = GamePoint("BottomBound", board, new Vector3(0f, GameScreenBottom - 2f, 0f));
-		gameplay.shieldLine = GamePoint("ShieldLine", board, new Vector3(0f, GameShieldY + 1f, 0f));
-		gameplay.topLine = GamePoint("TopLine", board, new Vector3(0f, GameScreenTop, 0f));
+		enemies.topBound = UiPoint("TopBound", board, new Vector3(0f, GameScreenTop, 0f));
+		enemies.bottomBound = UiPoint("BottomBound", board, new Vector3(0f, GameScreenBottom - 2f, 0f));
+		gameplay.shieldLine = UiPoint("ShieldLine", board, new Vector3(0f, GameShieldY + 1f, 0f));
+		gameplay.topLine = UiPoint("TopLine", board, new Vector3(0f, GameScreenTop, 0f));
 
 		Player player = Add<Player>("Player", board);
 		player.transform.localPosition = new Vector3(0f, GameShieldY - 4f, 0f);
@@ -463,7 +463,7 @@ public static partial class Scenes
 	{
 		particles.enemyTrailEmitters = new GameObject[] { GameParticles("Trail0", effects).gameObject, GameParticles("Trail1", effects).gameObject };
 		particles.trailParticlesPerSecond = 10f;
-		Transform rain = GamePoint("RainHits", effects, Vector3.zero);
+		Transform rain = UiPoint("RainHits", effects, Vector3.zero);
 		GameParticles("RainHit", rain);
 		particles.rainHitController = rain.gameObject;
 		particles.enemyShield = GameParticles("ShieldHit", effects).gameObject;
@@ -481,7 +481,7 @@ public static partial class Scenes
 		particles.enemyFrags = new GameObject[] { GameFragPrefab("Frag0"), GameFragPrefab("Frag1"), GameFragPrefab("FragTablet") };
 		particles.nullFragObjects = new GameObject[] { GameFragPrefab("NullFrag") };
 		particles.maxFrags = 6;
-		Transform frags = GamePoint("Frags", effects, Vector3.zero);
+		Transform frags = UiPoint("Frags", effects, Vector3.zero);
 		frags.gameObject.SetActive(false);
 		particles.fragParentOff = frags;
 	}
@@ -507,12 +507,12 @@ public static partial class Scenes
 		// Each pass: the pills are shot and burst (100 points), come back, then the shield takes one while the
 		// warning circles the other until it is gone; the pills come back at the end of the pass.
 		AnimationClip clip = new AnimationClip("TutorialIn", 3f);
-		GameEvent(clip, 1f, "ExplodePills");
-		GameEvent(clip, 1.5f, "ResetPills");
-		GameEvent(clip, 2f, "ShieldReaction");
-		GameEvent(clip, 2.8f, "ShieldResetPill");
+		UiEvent(clip, 1f, "ExplodePills");
+		UiEvent(clip, 1.5f, "ResetPills");
+		UiEvent(clip, 2f, "ShieldReaction");
+		UiEvent(clip, 2.8f, "ShieldResetPill");
 		AnimationClip clipOut = new AnimationClip("TutorialOut", 0.5f);
-		GameEvent(clipOut, 0.5f, "ResetPills");
+		UiEvent(clipOut, 0.5f, "ResetPills");
 		Animation animation = tutorial.gameObject.AddComponent<Animation>();
 		animation.playAutomatically = false;
 		AnimateInOut loop = tutorial.gameObject.AddComponent<AnimateInOut>();
@@ -777,14 +777,6 @@ public static partial class Scenes
 
 	// ---- Small builders of the Game scene ----
 
-	static Transform GamePoint(string name, Transform parent, Vector3 localPosition)
-	{
-		Transform point = new GameObject(name).transform;
-		point.parent = parent;
-		point.localPosition = localPosition;
-		return point;
-	}
-
 	static Material GameMaterial(string name)
 	{
 		Material material = new Material(Shader.Find("Diffuse"));
@@ -836,13 +828,5 @@ public static partial class Scenes
 		system.duration = 0.5f;
 		system.gameObject.AddComponent<ParticleSystemPauser>();
 		return system;
-	}
-
-	static void GameEvent(AnimationClip clip, float time, string functionName)
-	{
-		AnimationEvent e = new AnimationEvent();
-		e.time = time;
-		e.functionName = functionName;
-		clip.AddEvent(e);
 	}
 }

@@ -27,7 +27,7 @@ public static partial class Scenes
 		atlas.meta = Text("atlas.json");
 		atlas.texture = new Texture2D(1, 1);
 		atlas.texture.name = "ComboBarAtlas";
-		atlas.material = GuiMaterial("ComboBarAtlas");
+		atlas.material = UiMaterial("ComboBarAtlas");
 		atlas.material.mainTexture = atlas.texture;
 		atlas.LoadMeta();
 		textures.atlases = new List<TextureAtlas> { atlas };
@@ -81,12 +81,12 @@ public static partial class Scenes
 		gui.tritanopiaColorPalettes = new int[] { 13, 14 };
 
 		// The three transition screens are off until played.
-		gui.deathAnimation = GuiAnimated("DeathAnimation", hud, GuiClip("Death", 1f));
+		gui.deathAnimation = GuiAnimated("DeathAnimation", hud, UiClip("Death", 1f));
 		GuiLabel("DeathText", gui.deathAnimation.transform, "LIFE LOST", Vector3.zero);
 		gui.deathAnimation.gameObject.SetActive(false);
 		gui.gameOverAnimation = GuiGameOverScreen(hud);
 		gui.gameOverAnimation.gameObject.SetActive(false);
-		gui.matchColorsAnimation = GuiAnimated("MatchColors", hud, GuiClip("MatchColors", 2f));
+		gui.matchColorsAnimation = GuiAnimated("MatchColors", hud, UiClip("MatchColors", 2f));
 		GuiLabel("MatchColorsText", gui.matchColorsAnimation.transform, "MATCH THE COLORS", Vector3.zero);
 		gui.matchColorsAnimation.gameObject.SetActive(false);
 
@@ -94,11 +94,11 @@ public static partial class Scenes
 		gui.levelStatDisplayPrefab = GuiLevelStatDisplayPrefab();
 
 		gui.cursor = GuiCursor(hud, guiCamera);
-		gui.gunshipSpawnPos = GuiPoint("GunshipSpawn", hud, new Vector3(0f, -3f, 0f));
+		gui.gunshipSpawnPos = UiPoint("GunshipSpawn", hud, new Vector3(0f, -3f, 0f));
 		gui.gunship = GuiGunship(hud, guiCamera, out gui.gunshipController);
 
-		gui.levelUpStartPos = GuiPoint("LevelUpStart", hud, new Vector3(0f, -6f, 0f));
-		gui.levelUpEndPos = GuiPoint("LevelUpEnd", hud, new Vector3(0f, 6f, 0f));
+		gui.levelUpStartPos = UiPoint("LevelUpStart", hud, new Vector3(0f, -6f, 0f));
+		gui.levelUpEndPos = UiPoint("LevelUpEnd", hud, new Vector3(0f, 6f, 0f));
 		gui.levelUpEffectController = GuiLevelUp(hud);
 		gui.levelUpEffect = GuiLevelUpEffect(hud);
 		gui.levelProgressionFill = GuiProgressionFill(hud);
@@ -170,7 +170,7 @@ public static partial class Scenes
 		animated.animatedFrames = frames.ToArray();
 		bar.animatedAtlasedTexture = animated;
 
-		bar.comboNeedle = GuiPoint("Needle", bar.transform, new Vector3(0f, -0.5f, -0.1f));
+		bar.comboNeedle = UiPoint("Needle", bar.transform, new Vector3(0f, -0.5f, -0.1f));
 		bar.inactiveNeedle = GuiQuad("InactiveNeedle", bar.comboNeedle, new Vector2(0.8f, 0.05f), new Vector3(-0.4f, 0f, 0f)).gameObject;
 		bar.activeNeedle = GuiQuad("ActiveNeedle", bar.comboNeedle, new Vector2(0.8f, 0.05f), new Vector3(-0.4f, 0f, 0f)).gameObject;
 		bar.activeNeedle.renderer.enabled = false;
@@ -194,7 +194,7 @@ public static partial class Scenes
 		LevelIndicator indicator = Add<LevelIndicator>("LevelIndicator", hud);
 		indicator.transform.localPosition = new Vector3(0f, 0f, 0.5f);
 		Quad shield = GuiQuad("Shield", indicator.transform, new Vector2(1f, 1f), Vector3.zero);
-		GuiPoint("Holder", shield.transform, new Vector3(0f, 0f, -0.1f));
+		UiPoint("Holder", shield.transform, new Vector3(0f, 0f, -0.1f));
 		indicator.defaultShield = shield.gameObject;
 		indicator.text = GuiLabel("LevelNumber", indicator.transform, "01", Vector3.zero);
 		return indicator;
@@ -249,8 +249,8 @@ public static partial class Scenes
 	/// </summary>
 	static Animation GuiGameOverScreen(Transform hud)
 	{
-		AnimationClip clip = GuiClip("GameOver", 5f);
-		GuiEvent(clip, 3f, "StartScoreTick");
+		AnimationClip clip = UiClip("GameOver", 5f);
+		UiEvent(clip, 3f, "StartScoreTick");
 		Animation animation = GuiAnimated("GameOverScreen", hud, clip);
 		Transform t = animation.transform;
 		GameOverScreenManager screen = animation.gameObject.AddComponent<GameOverScreenManager>();
@@ -259,7 +259,7 @@ public static partial class Scenes
 		screen.finalScoreText = GuiLabel("GameOverFinalScore", t, "0", new Vector3(0f, 0f, 0f));
 		screen.maxComboText = GuiLabel("GameOverMaxCombo", t, "0", new Vector3(-2f, -0.5f, 0f));
 		screen.avgComboText = GuiLabel("GameOverAvgCombo", t, "0", new Vector3(2f, -0.5f, 0f));
-		Transform badge = GuiPoint("HighScoreBadge", t, new Vector3(0f, 2f, 0f));
+		Transform badge = UiPoint("HighScoreBadge", t, new Vector3(0f, 2f, 0f));
 		screen.highScoreNotification = new TextMesh[] { GuiLabel("NewHighScore", badge, "NEW HIGH SCORE", Vector3.zero) };
 		screen.modeDisplay = GuiLabel("GameOverMode", t, "", new Vector3(0f, 2.5f, 0f));
 		screen.congratulationsText = GuiLabel("Congratulations", t, "GAMEOVER", new Vector3(0f, 3f, 0f));
@@ -293,7 +293,7 @@ public static partial class Scenes
 			color.staticColor = PaletteColorType.NormalColor2;
 		}
 		popup.anim = popup.gameObject.AddComponent<Animation>();
-		popup.anim.clip = GuiClip("PointsPopup", 0.8f);
+		popup.anim.clip = UiClip("PointsPopup", 0.8f);
 		popup.anim.AddClip(popup.anim.clip, popup.anim.clip.name);
 		popup.anim.playAutomatically = false;
 		Engine.MakePrefab(popup.gameObject);
@@ -309,9 +309,9 @@ public static partial class Scenes
 		LevelStat stat = Add<LevelStat>("LevelStat");
 		stat.label = GuiLabel("StatLabel", stat.transform, "", new Vector3(-1f, 0f, 0f));
 		stat.number = GuiLabel("StatNumber", stat.transform, "", new Vector3(1f, 0f, 0f));
-		stat.intro = GuiClip("StatIntro", 0.3f);
+		stat.intro = UiClip("StatIntro", 0.3f);
 		stat.intro.SetCurve("", typeof(LevelStat), "introAmount", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.3f, 1f)));
-		stat.outro = GuiClip("StatOutro", 0.4f);
+		stat.outro = UiClip("StatOutro", 0.4f);
 		stat.outro.SetCurve("", typeof(LevelStat), "introAmount", new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(0.4f, 2f)));
 		Animation animation = stat.gameObject.AddComponent<Animation>();
 		animation.AddClip(stat.intro, stat.intro.name);
@@ -323,7 +323,7 @@ public static partial class Scenes
 		display.transform.position = new Vector3(0f, HudScale, -40f);
 		display.transform.localScale = Vector3.one * HudScale;
 		display.levelStatPrefab = stat;
-		display.nextStatAnchor = GuiPoint("NextStat", display.transform, new Vector3(0f, -1f, 0f));
+		display.nextStatAnchor = UiPoint("NextStat", display.transform, new Vector3(0f, -1f, 0f));
 		display.waitTime = 0.5f;
 		Engine.MakePrefab(display.gameObject);
 		return display;
@@ -345,14 +345,14 @@ public static partial class Scenes
 		cursor.crosshair = crosshair;
 		crosshair.ring = Add<Ring>("Ring", cursor.transform);
 		crosshair.ring.radius = 0.5f;
-		crosshair.ring.renderer.sharedMaterial = GuiMaterial("Crosshair");
+		crosshair.ring.renderer.sharedMaterial = UiMaterial("Crosshair");
 		crosshair.glow = GuiQuad("Glow", cursor.transform, new Vector2(0.6f, 0.6f), new Vector3(0f, 0f, 0.05f));
 		QuadColorChanger glowColor = crosshair.glow.gameObject.AddComponent<QuadColorChanger>();
 		glowColor.colorOne = PaletteColorType.Player1;
 		glowColor.colorTwo = PaletteColorType.Player2;
 		glowColor.overrideAlpha = 0.5f;
 
-		Transform corners = GuiPoint("Corners", cursor.transform, Vector3.zero);
+		Transform corners = UiPoint("Corners", cursor.transform, Vector3.zero);
 		Vector3[] cornerPositions = { new Vector3(-0.4f, 0.4f, 0f), new Vector3(0.4f, 0.4f, 0f), new Vector3(-0.4f, -0.4f, 0f), new Vector3(0.4f, -0.4f, 0f) };
 		crosshair.corners = new SimpleSpring[cornerPositions.Length];
 		for (int i = 0; i < cornerPositions.Length; i++)
@@ -362,7 +362,7 @@ public static partial class Scenes
 			spring.maxDistance = 0.5f;
 			crosshair.corners[i] = spring;
 		}
-		Transform lines = GuiPoint("Lines", cursor.transform, Vector3.zero);
+		Transform lines = UiPoint("Lines", cursor.transform, Vector3.zero);
 		GuiQuad("LineH", lines, new Vector2(0.5f, 0.03f), Vector3.zero);
 		GuiQuad("LineV", lines, new Vector2(0.03f, 0.5f), Vector3.zero);
 		Transform center = GuiQuad("Center", cursor.transform, new Vector2(0.08f, 0.08f), Vector3.zero).transform;
@@ -452,8 +452,8 @@ public static partial class Scenes
 		ship.mover = mover;
 		ship.weaponPrefab = weapon;
 		ship.weaponAnchors = new GunshipWeaponAnchor[] { GuiAnchor(new Vector3(-0.5f, 0.3f, 0f)), GuiAnchor(new Vector3(0.5f, 0.3f, 0f)) };
-		ship.bodymat = GuiMaterial("GunshipBody");
-		ship.wingmat = GuiMaterial("GunshipWings");
+		ship.bodymat = UiMaterial("GunshipBody");
+		ship.wingmat = UiMaterial("GunshipWings");
 		Quad hull = GuiQuad("Body", mover.transform, new Vector2(1.2f, 0.6f), Vector3.zero);
 		hull.renderer.sharedMaterial = ship.wingmat;
 		Quad inner = GuiQuad("BodyInternal", hull.transform, new Vector2(0.5f, 0.5f), new Vector3(0f, 0f, -0.05f));
@@ -461,7 +461,7 @@ public static partial class Scenes
 		ship.body = hull.gameObject;
 		ship.bodyInternal = inner.gameObject;
 		ship.spark = Add<LogoSparkEffect>("Spark", mover.transform);
-		ship.spark.renderer.sharedMaterial = GuiMaterial("GunshipSpark");
+		ship.spark.renderer.sharedMaterial = UiMaterial("GunshipSpark");
 		ship.spark.numPoints = 8;
 		ship.spark.width = 0.05f;
 		ship.spark.maxDivergence = 30f;
@@ -501,10 +501,10 @@ public static partial class Scenes
 	/// </summary>
 	static LevelUpEffectController GuiLevelUp(Transform hud)
 	{
-		AnimationClip clip = GuiClip("LevelUp", 2f);
-		GuiEvent(clip, 0f, "Intro");
-		GuiEvent(clip, 0.4f, "Swish");
-		GuiEvent(clip, 0.9f, "Hit");
+		AnimationClip clip = UiClip("LevelUp", 2f);
+		UiEvent(clip, 0f, "Intro");
+		UiEvent(clip, 0.4f, "Swish");
+		UiEvent(clip, 0.9f, "Hit");
 		Animation animation = GuiAnimated("LevelUp", hud, clip);
 		LevelUpEffectController levelUp = animation.gameObject.AddComponent<LevelUpEffectController>();
 		Quad shield = GuiQuad("LevelUpShield", levelUp.transform, new Vector2(1.5f, 1.5f), Vector3.zero);
@@ -527,7 +527,7 @@ public static partial class Scenes
 	/// </summary>
 	static Animation GuiLevelUpEffect(Transform hud)
 	{
-		Animation animation = GuiAnimated("LevelUpEffect", hud, GuiClip("LevelUpEffect", 1f));
+		Animation animation = GuiAnimated("LevelUpEffect", hud, UiClip("LevelUpEffect", 1f));
 		LevelUpEffect effect = animation.gameObject.AddComponent<LevelUpEffect>();
 		effect.levelUpText = GuiLabel("LevelUpNumber", effect.transform, "", Vector3.zero);
 		return animation;
@@ -540,8 +540,8 @@ public static partial class Scenes
 	{
 		LevelProgressionController fill = Add<LevelProgressionController>("ProgressionFill", hud);
 		fill.transform.localPosition = new Vector3(-7.6f, -4f, 0f);
-		fill.fillMinHeight = GuiPoint("FillMin", fill.transform, Vector3.zero);
-		fill.fillMaxHeight = GuiPoint("FillMax", fill.transform, new Vector3(0f, 6f, 0f));
+		fill.fillMinHeight = UiPoint("FillMin", fill.transform, Vector3.zero);
+		fill.fillMaxHeight = UiPoint("FillMax", fill.transform, new Vector3(0f, 6f, 0f));
 		fill.levelProgressionFill = GuiQuad("Fill", fill.transform, new Vector2(0.2f, 0f), Vector3.zero);
 		fill.levelProgressionFill.anchor = GeometricAnchorPoint.BOTTOM_CENTER;
 		fill.levelProgressionLine = GuiQuad("Line", fill.transform, new Vector2(0.4f, 0.03f), Vector3.zero).transform;
@@ -570,8 +570,8 @@ public static partial class Scenes
 	/// </summary>
 	static Callout GuiCallout(string name, Transform hud, Vector3 position)
 	{
-		AnimationClip clip = GuiClip(name, 1.5f);
-		GuiEvent(clip, 1.5f, "AnimationComplete");
+		AnimationClip clip = UiClip(name, 1.5f);
+		UiEvent(clip, 1.5f, "AnimationComplete");
 		Animation animation = GuiAnimated(name, hud, clip);
 		animation.transform.localPosition = position;
 		Callout callout = animation.gameObject.AddComponent<Callout>();
@@ -605,7 +605,7 @@ public static partial class Scenes
 	/// </summary>
 	static void GuiComboCallout(Transform hud)
 	{
-		Animation animation = GuiAnimated("ComboCallout", hud, GuiClip("ComboCallout", 1f));
+		Animation animation = GuiAnimated("ComboCallout", hud, UiClip("ComboCallout", 1f));
 		ComboCallout callout = animation.gameObject.AddComponent<ComboCallout>();
 		callout.phraseFile = Text("combo-phrases.txt");
 		callout.title = GuiLabel("ComboCalloutTitle", callout.transform, "", Vector3.zero);
@@ -621,7 +621,7 @@ public static partial class Scenes
 	{
 		ColorIndicatorBar bar = Add<ColorIndicatorBar>("ColorIndicatorBar");
 		bar.quad = bar.gameObject.AddComponent<Quad>();
-		bar.quad.renderer.sharedMaterial = GuiMaterial("ColorIndicatorBar");
+		bar.quad.renderer.sharedMaterial = UiMaterial("ColorIndicatorBar");
 		bar.colorOne = PaletteColorType.Player1;
 		bar.colorTwo = PaletteColorType.Player2;
 		Engine.MakePrefab(bar.gameObject);
@@ -637,7 +637,7 @@ public static partial class Scenes
 	/// </summary>
 	internal static SpecialLevelWarning WarningPrefab(string name)
 	{
-		AnimationClip clip = GuiClip(name, 2.5f);
+		AnimationClip clip = UiClip(name, 2.5f);
 		clip.SetCurve("", typeof(SpecialLevelWarning), "overlayAlpha", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 0.5f), new Keyframe(2f, 0.5f), new Keyframe(2.5f, 0f)));
 		SpecialLevelWarning warning = Add<SpecialLevelWarning>(name);
 		Animation animation = warning.gameObject.AddComponent<Animation>();
@@ -656,19 +656,12 @@ public static partial class Scenes
 
 	// ---- Small builders of the GUI scene ----
 
-	static Material GuiMaterial(string name)
-	{
-		Material material = new Material(Shader.Find("Unlit/Transparent"));
-		material.name = name;
-		return material;
-	}
-
 	static TextMesh GuiLabel(string name, Transform parent, string text, Vector3 localPosition)
 	{
 		TextMesh label = Label(name, parent);
 		label.text = text;
 		label.transform.localPosition = localPosition;
-		label.renderer.sharedMaterial = GuiMaterial("Font");
+		label.renderer.sharedMaterial = UiMaterial("Font");
 		return label;
 	}
 
@@ -677,29 +670,8 @@ public static partial class Scenes
 		Quad quad = Add<Quad>(name, parent);
 		quad.transform.localPosition = localPosition;
 		quad.size = size;
-		quad.renderer.sharedMaterial = GuiMaterial(name);
+		quad.renderer.sharedMaterial = UiMaterial(name);
 		return quad;
-	}
-
-	static Transform GuiPoint(string name, Transform parent, Vector3 localPosition)
-	{
-		Transform point = new GameObject(name).transform;
-		point.parent = parent;
-		point.localPosition = localPosition;
-		return point;
-	}
-
-	static AnimationClip GuiClip(string name, float seconds)
-	{
-		return new AnimationClip(name, seconds);
-	}
-
-	static void GuiEvent(AnimationClip clip, float time, string functionName)
-	{
-		AnimationEvent e = new AnimationEvent();
-		e.time = time;
-		e.functionName = functionName;
-		clip.AddEvent(e);
 	}
 
 	/// <summary>
