@@ -44,11 +44,12 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// HUD: a points display wherever the mouse clicks.
+	/// HUD: a points display wherever the mouse clicks, through the game camera (loaded before the HUD, it outlives
+	/// the HUD's own).
 	/// </summary>
 	static void GuiDebugObjects(GameGUIManager gui)
 	{
-		gui.gameObject.AddComponent<PointDisplayDebug>().useCamera = gui.gameCamera;
+		gui.gameObject.AddComponent<PointDisplayDebug>().useCamera = GameObject.Find("Game Camera").camera;
 	}
 
 	/// <summary>

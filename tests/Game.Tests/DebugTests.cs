@@ -68,7 +68,7 @@ public class DebugTests : GameTest, IDisposable
 	/// <summary>
 	/// Job: the debug keys. Only a debug build (--debug) has them; there Tab shows the key list and each bound key
 	/// runs its DebugSettings action by name: balance, achievements, challenge and checkpoint unlocks at the menu;
-	/// in a game (where a click also fires the effect preview at the mouse) each powerup and
+	/// in a game (where a click also fires the effect preview and shows points at the mouse) each powerup and
 	/// an anti-powerup (within the level's cap), pills exploded, a life lost, the board's id, the course completed
 	/// and the game stopped.
 	/// </summary>
@@ -106,6 +106,7 @@ public class DebugTests : GameTest, IDisposable
 		Engine.ClickMouse(0);
 		Run(0.1f);
 		Assert.True(Object.FindObjectOfType<FxPreview>().GetComponentInChildren<ParticleSystem>().particleCount > 0);
+		Assert.Contains(Object.FindObjectsOfType<PointsPopup>().Cast<PointsPopup>(), p => p.scoreText.text != "");
 		Dictionary<KeyCode, PowerupType> spawns = new Dictionary<KeyCode, PowerupType>
 		{
 			{ KeyCode.F10, PowerupType.ExtraLife }, { KeyCode.B, PowerupType.Bomb }, { KeyCode.X, PowerupType.Clear },
