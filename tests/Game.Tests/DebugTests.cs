@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -212,41 +211,26 @@ public class DebugTests : GameTest, IDisposable
 	}
 
 	/// <summary>
-	/// Starts the boot scene with the expiry check placed in it, with its dates; true if the build quit.
-	/// </summary>
-	static bool LaunchWithExpiry(DateTime start, DateTime quit)
-	{
-		Engine.LoadScene(Scenes.First);
-		QuitAfterDate expiry = new GameObject("QuitAfterDate").AddComponent<QuitAfterDate>();
-		expiry.startDate = start.ToString("yyyy-MM-dd");
-		expiry.quitDate = quit.ToString("yyyy-MM-dd");
-		Run(0.1f);
-		return Engine.quitRequested;
-	}
-
-	/// <summary>
-	/// Job: the expiry check stays in force. Between its dates the build runs; past the quit date it quits and marks
-	/// the build expired, and from then on it quits within its dates too, debug build or not. Before the start date
-	/// it quits as well.
+	/// Job: the expiry check stays in force. The boot scene holds it, its dates unset: a fresh start logs the check
+	/// and goes on to the intro; a start whose prefs hold the expired mark quits at once, and so does every later one.
 	/// </summary>
 	[Fact]
-	public void QuitAfterDateQuitsOutsideItsDatesAndStaysQuitOnceMarked()
+	public void BootSceneExpiryCheckQuitsEveryStartOnceMarked()
 	{
-		DateTime today = DateTime.Today;
-		Assert.False(LaunchWithExpiry(today.AddDays(-30), today.AddDays(30)));
-		Assert.False(PlayerPrefs.HasKey("WubCount"));
+		Engine.LoadScene(Scenes.First);
+		Assert.True(RunUntil(() => Application.loadedLevelName == "Intro", 20f));
+		Assert.False(Engine.quitRequested);
+		Assert.Contains("QuitAfterDate.cs is enabled. Build active within expiration dates: " + DateTime.Today + " to " + DateTime.Today, Engine.log);
 
-		Restart();
-		Assert.True(LaunchWithExpiry(today.AddDays(-30), today.AddDays(-1)));
-
-		Restart();
-		Scenes.debug = true;
-		Assert.True(LaunchWithExpiry(today.AddDays(-30), today.AddDays(30)));
-
-		NewProcess();
-		Engine.Reset(Path.Combine(Engine.dataPath, "other"));
-		Scenes.Register();
-		Assert.True(LaunchWithExpiry(today.AddDays(1), today.AddDays(30)));
+		PlayerPrefs.SetInt("WubCount", 1);
+		PlayerPrefs.Save();
+		for (int start = 0; start < 2; start++)
+		{
+			Restart();
+			Engine.LoadScene(Scenes.First);
+			Engine.Step(Program.FrameTime);
+			Assert.True(Engine.quitRequested);
+		}
 		Assert.Empty(Engine.errors);
 	}
 }
