@@ -252,6 +252,7 @@ public class ChallengeMode : MonoBehaviour
 	private void CompleteChallenge()
 	{
 		ReportAchievement(_type);
+		if (_combos.currentComboLength > 0) _scoreManager.LogComboLength(_combos.currentComboLength);
     	// Unloaded matches no branch in UpdateState, which stops play logic while the end sequence
     	// runs.
     	ChangeGameState(GameState.Unloaded);

@@ -666,6 +666,10 @@ public class GameManager : MonoBehaviour
         guiManager.BeatGame();
         powerups.Tabletize( true );
         //Tabletize all pills currently dropping.
+        if( combos.currentComboLength > 0 )
+        {// The running combo counts before the finale forces the max.
+            scoreManager.LogComboLength( combos.currentComboLength );
+        }
         ChangeGameState( GameState.BeatGame );
     }
     

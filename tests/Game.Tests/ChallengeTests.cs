@@ -211,7 +211,8 @@ public class ChallengeTests : GameTest
 	/// Job: a challenge met in a game, unlocked and completed. At first every mode is locked; a game that reaches
 	/// level 5 unlocks Pro and its Flood level unlocks Flood, both tagged "New!" in the dialog; the Flood challenge
 	/// runs its five levels, and clearing the last one shows "CHALLENGE COMPLETE" in slow motion, then the dialog with
-	/// all five levels and the rating; the progress stays in the profile, whose badge shows the rank after a new start.
+	/// all five levels, the rating and the longest combo reached as max combo; the progress stays in the profile, whose
+	/// badge shows the rank after a new start.
 	/// </summary>
 	[Fact]
 	public void ChallengeMetInAGameIsUnlockedAndCompletedAfterItsLastLevel()
@@ -251,17 +252,21 @@ public class ChallengeTests : GameTest
 		Assert.Equal("New!", Mode(page, LevelType.Flood).infoTag.text.text);
 		Assert.Equal("New!", Mode(page, LevelType.Pro).infoTag.text.text);
 		Click("FloodChallenge");
+		int longest = 0;
 		for (int level = 1; level <= 5; level++)
 		{
 			Assert.True(RunUntil(() => game.challengeMode.CheckIfPlay(), 15f));
 			Assert.Equal(level, game.currentLevel);
 			ClearLevel(game, () => game.challengeMode.CheckIfPlay());
+			longest = Math.Max(longest, game.combos.currentComboLength);
 		}
 		Assert.True(RunUntil(() => Text("WarningTitle") == "CHALLENGE COMPLETE", 2f));
 		Assert.True(Time.timeScale < 0.5f);
 		ChallengeOverModalContent dialog = WaitForChallengeOver(15f);
 		Assert.Equal("5 out of 5 levels", dialog.progressMesh.text);
 		Assert.Equal("A", dialog.ratingMesh.text);
+		Assert.True(longest > 0);
+		Assert.True(RunUntil(() => dialog.maxComboMesh.GetComponent<TextMesh>().text == longest.ToString("n0"), 10f));
 		Assert.Equal(5, profile.GetHighestLevelByBonusLevelType(LevelType.Flood));
 		Assert.Empty(Engine.errors);
 

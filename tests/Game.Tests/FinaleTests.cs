@@ -101,8 +101,8 @@ public class FinaleTests : GameTest, IDisposable
 	/// complete: the pills go and the finale is announced; tablets and fireworks fall; once its time is up a key
 	/// press sets off the last flashbang (slow motion, the music slowed) and clears the board; then the game hides
 	/// and the credits type each title with its names on the music's beat; after the last the music starts again,
-	/// the run ends on the checkpoint dialog (level 100 passes a new checkpoint), and the profile counts the game as
-	/// completed.
+	/// the run ends on the checkpoint dialog (level 100 passes a new checkpoint), the profile counts the game as
+	/// completed, and the run's max combo is the combo running when the course was complete.
 	/// </summary>
 	[Fact]
 	public void BeatingTheGameRunsTheFinaleIntoTheCredits()
@@ -110,9 +110,10 @@ public class FinaleTests : GameTest, IDisposable
 		Scenes.debug = true;
 		StartAtMenu();
 		FastFinale();
-		Assert.True(PlayUntil(() => Game.CheckIfGameRunning() && Game.GetAllOnScreenPills().Count > 0, 20f));
+		Assert.True(PlayUntil(() => Game.CheckIfGameRunning() && Game.GetAllOnScreenPills().Count > 0 && Game.combos.currentComboLength > 0, 20f));
 		Assert.False(ProfileManager.GetCurrentProfile().CheckIfGameCompleted());
 		Press(KeyCode.Tab);
+		int combo = Game.combos.currentComboLength;
 		Press(KeyCode.V);
 		GameManager game = Game;
 		Assert.Equal(Settings<ProgressionSettings>.Instance.numLevels, game.currentLevel);
@@ -145,6 +146,7 @@ public class FinaleTests : GameTest, IDisposable
 		Assert.True(game.board.activeInHierarchy);
 		Assert.True(music.isPlaying);
 		Assert.True(ProfileManager.GetCurrentProfile().CheckIfGameCompleted());
+		Assert.Equal(combo, ProfileManager.GetCurrentProfile().scores.Last().highCombo);
 		Assert.Empty(Engine.errors);
 	}
 
