@@ -38,6 +38,12 @@ public static partial class Scenes
 	static readonly string[] GamePowerupProducts = { "Bomb", "Lightning", "Slow Mo", "Invincibility", null, "Big Head" };
 
 	/// <summary>
+	/// Set by the host: the address of the scores server on this machine, for the score manager's scoresUrl; null
+	/// keeps the one the script names.
+	/// </summary>
+	public static string scoresUrl;
+
+	/// <summary>
 	/// The gameplay settings under the global settings root: game tuning, gameplay, progression, powerups, time,
 	/// colours and input.
 	/// </summary>
@@ -303,6 +309,7 @@ public static partial class Scenes
 
 		ScoreManager scoreManager = Add<ScoreManager>("ScoreManager");
 		scoreManager.statsTracked = new TrackedStat[] { scoreManager.gameObject.AddComponent<HighScore>(), scoreManager.gameObject.AddComponent<HighCombo>() };
+		if (scoresUrl != null) scoreManager.scoresUrl = scoresUrl;
 		Engine.MakePrefab(scoreManager.gameObject);
 		game.scoreManagerPrefab = scoreManager;
 

@@ -9,7 +9,8 @@ using UnityEngine;
 /// the screen shows (texts as they change, debug GUI, animations, scene loads, URLs, quit).
 /// Options: --frames N (frame limit), --data DIR (the data folder for prefs and boards), --debug (a debug build: the
 /// scenes hold the debug tools, and Tab is pressed at the menu to show the debug keys), --steam (the boards on the
-/// Steam platform, with a Steam client running beside the game: Scenes.StartSteam).
+/// Steam platform, with a Steam client running beside the game: Scenes.StartSteam). The scores server stand-in runs
+/// beside it on this machine, and what it holds is printed at the end.
 /// </summary>
 public static class Program
 {
@@ -26,6 +27,8 @@ public static class Program
 		}
 		Scenes.debug = Array.IndexOf(args, "--debug") >= 0;
 		if (Array.IndexOf(args, "--steam") >= 0) Scenes.StartSteam();
+		ScoreServer server = new ScoreServer();
+		Scenes.scoresUrl = server.Url;
 		bool debugKeysShown = false;
 		Directory.CreateDirectory(data);
 		Engine.Reset(data);
@@ -47,6 +50,10 @@ public static class Program
 		foreach (string e in Engine.errors)
 		{
 			Console.WriteLine("[error] " + e);
+		}
+		foreach (Dictionary<string, string> s in server.Scores)
+		{
+			Console.WriteLine("[server] score_id " + s["score_id"] + ": " + s["name"] + " " + long.Parse(s["score"]).ToString("n0") + ", max combo " + s["max_combo"] + ", level " + s["level"]);
 		}
 		Console.WriteLine(Engine.quitRequested ? "[quit]" : user.Done ? "[done]" : "[frame limit]");
 		return 0;

@@ -426,6 +426,7 @@ public class GameOverModalContent : ModalContent
 			LocalScore combo = new LocalScore(_maxCombo, comboBoardId, playerName, string.Format("{0:n0}", _maxCombo), sumbitTime);
 			score.ReportScore(null);
 			combo.ReportScore(null);
+			Settings<GlobalReferenceSettings>.Instance.game.scoreManager.ReportScoreAs(playerName);
 		}
 		
 		submitScoreSection.gameObject.SetActive(false);

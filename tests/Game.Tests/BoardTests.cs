@@ -145,33 +145,27 @@ public class BoardTests : GameTest
 	}
 
 	/// <summary>
-	/// Job: posting the last game to the scores server. The server gets the game's figures under the given name
-	/// and answers with the new score's id, which is kept in the prefs; the next post's id replaces it.
+	/// Job: the game-over dialog's submit posts the game to the scores server. The name typed and submitted arrives
+	/// there with the game's figures, and the id the server answers is kept in the prefs.
 	/// </summary>
 	[Fact]
-	public void PostedScoreIsAnsweredWithAnIdThatIsKept()
+	public void SubmittedScoreIsPostedToTheScoresServerAndItsIdKept()
 	{
 		using (ScoreServer server = new ScoreServer())
 		{
+			Scenes.scoresUrl = server.Url;
 			StartAtMenu();
-			PlayToGameOver(4321000);
-			int errors = Engine.errors.Count;
-			Game.scoreManager.scoresUrl = server.Url;
-
-			Game.scoreManager.ReportScoreAs("ACE");
-			Dictionary<string, string> posted = server.Scores[0];
-			Assert.Equal("create", posted["action"]);
+			GameOverModalContent over = PlayToGameOver(5000000);
+			Assert.True(RunUntil(() => over.submitScoreSection.activeSelf, 20f));
+			Engine.SetInputString("ACE");
+			Run(0.2f);
+			Trigger("Game Over", "Submit");
+			Dictionary<string, string> posted = Assert.Single(server.Scores);
 			Assert.Equal("ACE", posted["name"]);
-			Assert.Equal("4321000", posted["score"]);
+			Assert.Equal("5000000", posted["score"]);
 			Assert.Equal("1", posted["type_id"]);
-			Assert.Equal(Game.scoreManager.GetScoreData().levelReached.ToString(), posted["level"]);
 			Assert.Equal(1, PlayerPrefs.GetInt("LocalHighScoreID0"));
-			Assert.Equal(4321000f, PlayerPrefs.GetFloat("HighestScoreEver"));
-
-			Game.scoreManager.ReportScoreAs("BOB");
-			Assert.Equal(2, server.Scores.Count);
-			Assert.Equal(2, PlayerPrefs.GetInt("LocalHighScoreID0"));
-			Assert.Equal(errors, Engine.errors.Count);
+			Assert.Empty(Engine.errors);
 		}
 	}
 

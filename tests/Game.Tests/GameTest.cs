@@ -13,6 +13,11 @@ public abstract class GameTest
 {
 	static Dictionary<FieldInfo, object> firstStatics;
 
+	/// <summary>
+	/// The scores server on this machine that the game scene's score manager posts to.
+	/// </summary>
+	static readonly ScoreServer scores = new ScoreServer();
+
 	protected GameTest()
 	{
 		NewProcess();
@@ -20,6 +25,7 @@ public abstract class GameTest
 		Directory.CreateDirectory(data);
 		Engine.Reset(data);
 		UnityEngine.Random.InitState(1);
+		Scenes.scoresUrl = scores.Url;
 		Scenes.Register();
 	}
 
