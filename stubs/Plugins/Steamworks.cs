@@ -1,9 +1,11 @@
 // Stands in for the managed Steam wrapper plug-in: the Steamworks component and the namespaces ManagedSteam,
-// ManagedSteam.CallbackStructures and ManagedSteam.SteamTypes. A plain in-memory Steam client: stats,
-// achievements, leaderboards and cloud files are kept in memory and results are answered through the
-// events on the next frame, pumped by the Steamworks component's Update.
+// ManagedSteam.CallbackStructures and ManagedSteam.SteamTypes. A plain Steam client: stats, achievements and
+// leaderboards are kept in memory, cloud files in the folder SteamCloud under the data folder (so the next
+// start's client reads them back), and results are answered through the events on the next frame, pumped by
+// the Steamworks component's Update.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Runtime.InteropServices;
 using UnityEngine;
 using ManagedSteam;
@@ -388,14 +390,14 @@ namespace ManagedSteam
 	}
 
 	/// <summary>
-	/// The signed-in user's cloud files, in memory.
+	/// The signed-in user's cloud files, kept across starts in the folder SteamCloud under the data folder.
 	/// </summary>
 	public class SteamCloud : ICloud
 	{
 		/// <summary>
-		/// The stored files, by name.
+		/// The folder of the stored files, under the data folder.
 		/// </summary>
-		public readonly Dictionary<string, byte[]> files = new Dictionary<string, byte[]>();
+		static string Folder { get { return Path.Combine(Engine.dataPath, "SteamCloud"); } }
 
 		/// <summary>
 		/// Host side: whether the game and the account allow the cloud.
@@ -405,13 +407,12 @@ namespace ManagedSteam
 
 		public bool Exists(string file)
 		{
-			return files.ContainsKey(file);
+			return File.Exists(Path.Combine(Folder, file));
 		}
 
 		public int GetSize(string file)
 		{
-			byte[] data;
-			return files.TryGetValue(file, out data) ? data.Length : 0;
+			return Exists(file) ? (int)new FileInfo(Path.Combine(Folder, file)).Length : 0;
 		}
 
 		/// <summary>
@@ -419,9 +420,9 @@ namespace ManagedSteam
 		/// </summary>
 		public int Read(string file, IntPtr buffer, int size)
 		{
-			byte[] data;
-			if (!files.TryGetValue(file, out data))
+			if (!Exists(file))
 				return 0;
+			byte[] data = File.ReadAllBytes(Path.Combine(Folder, file));
 			int count = Math.Min(size, data.Length);
 			Marshal.Copy(data, 0, buffer, count);
 			return count;
@@ -431,7 +432,8 @@ namespace ManagedSteam
 		{
 			byte[] data = new byte[size];
 			Marshal.Copy(buffer, data, 0, size);
-			files[file] = data;
+			Directory.CreateDirectory(Folder);
+			File.WriteAllBytes(Path.Combine(Folder, file), data);
 			return true;
 		}
 

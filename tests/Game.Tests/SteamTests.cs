@@ -221,9 +221,9 @@ public class SteamTests : GameTest, IDisposable
 
 	/// <summary>
 	/// Job: the profile in Steam Cloud. The first start on Steam makes the profile with the free products and keeps it
-	/// as the cloud file profile0.dat (the profile's XML), not in the prefs, which hold only the profile list (saved at
-	/// the quit); the next start loads it back whole from the cloud and sets its earned achievements on Steam again; a
-	/// new install (no prefs) picks it up from the cloud.
+	/// as the cloud file profile0.dat (the profile's XML, in the data folder's SteamCloud), not in the prefs, which hold
+	/// only the profile list (saved at the quit); the next start, with a new Steam client, loads it back whole from the
+	/// cloud and sets its earned achievements on Steam again; a new install (no prefs) picks it up from the cloud.
 	/// </summary>
 	[Fact]
 	public void ProfileIsKeptInSteamCloudAndLoadedBackOnTheNextStarts()
@@ -237,7 +237,7 @@ public class SteamTests : GameTest, IDisposable
 		first.AddToBalance(5000);
 		first.Save();
 		string saved = Xml(first);
-		PlayerProfile cloud = (PlayerProfile)new XmlSerializer(typeof(PlayerProfile)).Deserialize(new MemoryStream(steam.Cloud.files["profile0.dat"]));
+		PlayerProfile cloud = (PlayerProfile)new XmlSerializer(typeof(PlayerProfile)).Deserialize(new MemoryStream(File.ReadAllBytes(Path.Combine(Engine.dataPath, "SteamCloud", "profile0.dat"))));
 		Assert.Equal(saved, Xml(cloud));
 		Trigger("Main", "Quit");
 		Assert.True(Engine.quitRequested);
@@ -245,8 +245,8 @@ public class SteamTests : GameTest, IDisposable
 		Assert.Contains("PLAYER_PROFILE_COUNT\t1\n", Prefs());
 		Assert.DoesNotContain("PP_0_", Prefs());
 
-		// Steam forgets the achievement, so the load's setting it again shows.
-		steam.Stats.achievements.Clear();
+		// A new start has a new Steam client, which knows no achievement until the load sets it again.
+		steam = new Steam(new SteamID(1), "ROSE");
 		Restart(Engine.dataPath, steam);
 		Assert.NotSame(first, Profile);
 		Assert.Single(ProfileManager.profiles);
@@ -254,7 +254,8 @@ public class SteamTests : GameTest, IDisposable
 		Assert.Equal(new[] { "ACH_COMBO" }, steam.Stats.achievements);
 		Assert.Empty(Engine.errors);
 
-		Restart(Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N")), steam);
+		File.Delete(Path.Combine(Engine.dataPath, "PlayerPrefs.txt"));
+		Restart(Engine.dataPath, new Steam(new SteamID(1), "ROSE"));
 		Assert.Equal(saved, Xml(Profile));
 		Assert.Empty(Engine.errors);
 	}
@@ -285,7 +286,7 @@ public class SteamTests : GameTest, IDisposable
 		Assert.True(Profile.GetAchievementInfo(ComboAchievement).progress >= 1);
 		Profile.AddToBalance(100);
 		Assert.Contains("PP_0_Balance\t100\n", Prefs());
-		Assert.Empty(steam.Cloud.files);
+		Assert.False(Directory.Exists(Path.Combine(Engine.dataPath, "SteamCloud")));
 		Assert.Empty(Engine.errors);
 	}
 
