@@ -115,6 +115,7 @@ public class ChallengeMode : MonoBehaviour
 				// Level advance is checked before game over, so a level that completes and fails
 				// in the same frame takes both paths.
 				if (_inputs.CheckForPauseInput()) game.Pause();
+				if (game.CheckIfGamePaused()) break;
 				CheckForLevelAdvance();
 				
 				_gameplay.CheckEnemySpawnTimers();

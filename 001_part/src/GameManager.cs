@@ -422,6 +422,10 @@ public class GameManager : MonoBehaviour
         {
             Pause();
         }
+        if( CheckIfGamePaused() )
+        {
+            return;
+        }
         gameplay.SpawnBonusTablets();
         gameplay.SpeedUpSlowPills();
         // The same guard keeps the game-over countdown from starting more than once.
@@ -461,6 +465,10 @@ public class GameManager : MonoBehaviour
         if( inputs.CheckForPauseInput() )
         {
             Pause();
+        }
+        if( CheckIfGamePaused() )
+        {
+            return;
         }
         levels.CheckForLevelAdvance();
         gameplay.CheckEnemySpawnTimers();

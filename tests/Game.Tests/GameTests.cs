@@ -232,7 +232,8 @@ public class GameTests : GameTest
 
 	/// <summary>
 	/// Job: pause. Escape in play opens the pause dialog and freezes the pills; Resume closes it and play goes on;
-	/// Quit leaves the game for the demo under the title menu.
+	/// Escape on the frame a popped pill is replaced freezes every pill, the new one too, and no life goes while
+	/// paused; Quit leaves the game for the demo under the title menu.
 	/// </summary>
 	[Fact]
 	public void EscapePausesResumeGoesOnQuitReturnsToTheDemo()
@@ -255,8 +256,16 @@ public class GameTests : GameTest
 		Assert.NotEqual(held, pill.transform.position);
 		Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<PauseMenuModalContent>() == null, 2f));
 
+		int pills = game.GetAllEnemies().Count;
+		Assert.True(PlayUntil(() => game.GetAllEnemies().Count < pills, 10f));
 		Engine.PressKey(KeyCode.Escape);
 		Run(0.5f);
+		int lives = game.currentLives;
+		List<Vector3> holds = game.GetAllEnemies().ConvertAll(e => e.transform.position);
+		Run(15f);
+		Assert.Equal(lives, game.currentLives);
+		Assert.True(game.CheckIfGamePaused());
+		Assert.Equal(holds, game.GetAllEnemies().ConvertAll(e => e.transform.position));
 		Click("QuitButton");
 		Assert.True(RunUntil(() => game.CheckIfAttractMode(), 5f));
 		Assert.True(RunUntil(() => GameObject.Find("PlayButton") != null, 5f));
