@@ -244,30 +244,15 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// The game-over screen: its animation calls StartScoreTick, the manager counts the final score up.
-	/// A random tip shows each time it opens.
+	/// The game-over screen, played at the last life: a random tip shows each time it opens. It holds no
+	/// GameOverScreenManager: ScoreController fills one two seconds after the game stops, when this screen is off
+	/// again and the game-over dialog shows the run's figures.
 	/// </summary>
 	static Animation GuiGameOverScreen(Transform hud)
 	{
 		AnimationClip clip = UiClip("GameOver", 5f);
-		UiEvent(clip, 3f, "StartScoreTick");
 		Animation animation = GuiAnimated("GameOverScreen", hud, clip);
 		Transform t = animation.transform;
-		GameOverScreenManager screen = animation.gameObject.AddComponent<GameOverScreenManager>();
-		screen.scoreText = GuiLabel("GameOverScore", t, "0", new Vector3(0f, 1f, 0f));
-		screen.levelText = GuiLabel("GameOverLevel", t, "", new Vector3(0f, 0.5f, 0f));
-		screen.finalScoreText = GuiLabel("GameOverFinalScore", t, "0", new Vector3(0f, 0f, 0f));
-		screen.maxComboText = GuiLabel("GameOverMaxCombo", t, "0", new Vector3(-2f, -0.5f, 0f));
-		screen.avgComboText = GuiLabel("GameOverAvgCombo", t, "0", new Vector3(2f, -0.5f, 0f));
-		Transform badge = UiPoint("HighScoreBadge", t, new Vector3(0f, 2f, 0f));
-		screen.highScoreNotification = new TextMesh[] { GuiLabel("NewHighScore", badge, "NEW HIGH SCORE", Vector3.zero) };
-		screen.modeDisplay = GuiLabel("GameOverMode", t, "", new Vector3(0f, 2.5f, 0f));
-		screen.congratulationsText = GuiLabel("Congratulations", t, "GAMEOVER", new Vector3(0f, 3f, 0f));
-		screen.congratulationsAnimator = screen.congratulationsText.gameObject.AddComponent<TexturedTextOffsetAnimator>();
-		screen.congratulationsAnimator.frameSpeed = 0.01f;
-		screen.sfxManager = Settings<SfxSettings>.Instance;
-		screen.scoreLerpTime = 1.5f;
-
 		GameTips tips = Add<GameTips>("GameOverTip", t);
 		tips.transform.localPosition = new Vector3(0f, -2f, 0f);
 		tips.title = GuiLabel("TipTitle", tips.transform, "TIP", Vector3.zero);

@@ -137,17 +137,20 @@ public class GameTests : GameTest
 	}
 
 	/// <summary>
-	/// Job: lives lost to game over. Pills of the other colour pass the shield into the kill zone: each costs a life
-	/// (LIFE LOST); with none left from level 2 on, the tablet frenzy runs (its warning, MG for the tablets shot),
-	/// then the game is over and the game-over dialog shows the run.
+	/// Job: lives lost to game over. After a combo of three the user lets the pills through; those of the other
+	/// colour pass the shield into the kill zone: each costs a life (LIFE LOST); with none left from level 2 on, the
+	/// tablet frenzy runs (its warning, MG for the tablets shot), then the game is over and the game-over dialog
+	/// shows the run; every figure shown at game over, on the game-over screen and the dialog, is the run's final
+	/// score or max combo.
 	/// </summary>
 	[Fact]
 	public void LivesLostLeadThroughTheFrenzyToGameOver()
 	{
-		user.LastLevel = 0;
 		StartAtMenu();
 		FastPills();
 		GameManager game = StartPlaying(2);
+		Assert.True(PlayUntil(() => game.combos.currentComboLength == 3, 20f));
+		user.LastLevel = 0;
 		List<int> lives = new List<int>();
 		bool lifeLostShown = false;
 		Assert.True(PlayUntil(() =>
@@ -160,9 +163,14 @@ public class GameTests : GameTest
 		Assert.True(lifeLostShown);
 		Assert.True(Shows("TABLET FRENZY"));
 		bool warned = false;
+		List<string> figures = new List<string>();
 		Assert.True(PlayUntil(() =>
 		{
 			warned |= Shows("Tablet Frenzy imminent");
+			foreach (TextMesh t in game.guiManager.gameOverAnimation.GetComponentsInChildren<TextMesh>())
+			{
+				if (t.text.Length > 0 && char.IsDigit(t.text[0])) figures.Add(t.text);
+			}
 			return game.CheckIfGameOver();
 		}, 30f));
 		Assert.True(warned);
@@ -171,6 +179,9 @@ public class GameTests : GameTest
 		ScoreData run = ProfileManager.GetCurrentProfile().GetMostRecentScoreData();
 		Assert.Equal(2, run.levelReached);
 		Assert.Equal(3, run.numKillZoneCollisions);
+		Assert.True(PlayUntil(() => dialog.finalScoreMesh.GetComponent<TextMesh>().text == run.finalScore.ToString("n0"), 10f));
+		Assert.Equal(run.highCombo.ToString("n0"), dialog.maxComboMesh.GetComponent<TextMesh>().text);
+		Assert.All(figures, f => Assert.Contains(f, new[] { run.finalScore.ToString("n0"), run.highCombo.ToString("n0") }));
 		Assert.Empty(Engine.errors);
 	}
 
