@@ -51,9 +51,9 @@ namespace UnityEngine
 			return hits.ToArray();
 		}
 
-		/// One fixed step (called by the engine loop right after FixedUpdate): bodies move, then
-		/// colliders that begin to overlap get OnCollisionEnter or OnTriggerEnter once, and trigger
-		/// pairs that go on overlapping get OnTriggerStay.
+		/// One fixed step (called by the engine loop right after FixedUpdate): bodies move, a moving body
+		/// is kept out of a solid collider that has no body, then colliders that begin to overlap get
+		/// OnCollisionEnter or OnTriggerEnter once, and trigger pairs that go on overlapping get OnTriggerStay.
 		internal static void Simulate(float dt)
 		{
 			foreach (Rigidbody body in Engine.AllComponents<Rigidbody>())
@@ -90,6 +90,11 @@ namespace UnityEngine
 			foreach (Pair p in touching)
 			{
 				bool trigger = p.a.isTrigger || p.b.isTrigger;
+				if (!trigger)
+				{
+					KeepOut(p.a, p.b, p.boxA, p.boxB);
+					KeepOut(p.b, p.a, p.boxB, p.boxA);
+				}
 				if (!previous.Contains(p))
 				{
 					if (trigger)
@@ -117,6 +122,18 @@ namespace UnityEngine
 			if (receiver == null || !receiver.enabled || !receiver.gameObject.activeInHierarchy) return;
 			if (other == null || !other.enabled || !other.gameObject.activeInHierarchy) return;
 			receiver.gameObject.SendMessage(message, value, SendMessageOptions.DontRequireReceiver);
+		}
+
+		/// A moving body (self's) against a collider without one: moved back out along the normal of the
+		/// overlap to the surface, and its velocity into the surface dropped.
+		static void KeepOut(Collider self, Collider other, Bounds box, Bounds otherBox)
+		{
+			Rigidbody body = self.attachedRigidbody;
+			if (body == null || body.velocity == Vector3.zero || other.attachedRigidbody != null) return;
+			Vector3 normal = MakeCollision(other, otherBox, box).m_Contacts[0].m_Normal;
+			float depth = Mathf.Abs(Vector3.Dot(Vector3.Min(box.max, otherBox.max) - Vector3.Max(box.min, otherBox.min), normal));
+			body.transform.position += normal * depth;
+			body.velocity -= normal * Mathf.Min(0f, Vector3.Dot(body.velocity, normal));
 		}
 
 		/// The collision seen by the receiver (box self) with other: one contact at the middle of the

@@ -1,8 +1,8 @@
 // Part of the Unity engine stand-in: UnityEngine.Rigidbody, a body moved by its velocity in the fixed step.
 namespace UnityEngine
 {
-	/// Forces are gathered and applied at the next Physics step, as in Unity. No collision response:
-	/// bodies pass through each other and only get the messages. Inertia is taken as the mass.
+	/// Forces are gathered and applied at the next Physics step, as in Unity. Bodies pass through each
+	/// other and only get the messages; a solid collider without a body stops them. Inertia is taken as the mass.
 	public sealed class Rigidbody : Component
 	{
 		const float maxAngularVelocity = 7f;

@@ -452,6 +452,39 @@ public class PowerupTests : GameTest
 	}
 
 	/// <summary>
+	/// Rules of the side walls: a powerup pushed toward a wall stops at it, inside the screen, where the cursor
+	/// (which reaches x 50) still takes it; one pushed into the other wall still falls to the kill zone.
+	/// </summary>
+	[Fact]
+	public void PowerupsPushedIntoTheSideWallsStayInside()
+	{
+		GameManager game = StartGame();
+		Powerup left = Drop(game, 0);
+		Powerup right = Drop(game, 0);
+		left.rigidbody.velocity = new Vector3(-80f, -4f, 0f);
+		right.rigidbody.velocity = new Vector3(80f, -20f, 0f);
+		Wait(1.5f);
+		Assert.InRange(left.transform.position.x, -53f, -45f);
+		Assert.True(Until(() =>
+		{
+			if (left == null) return true;
+			if (MoveTo(game.cursor, left.transform.position + Vector3.right * 1.5f)) Engine.PressButton("Fire");
+			return false;
+		}, 5f));
+		Assert.Contains("TriggerPowerup", heard);
+		Vector3 last = right.transform.position;
+		Assert.True(Until(() =>
+		{
+			if (right == null) return true;
+			last = right.transform.position;
+			Assert.True(last.x < 53f, "at " + last);
+			return false;
+		}, 5f));
+		Assert.True(last.y < -25f, "gone at " + last);
+		Assert.Empty(Engine.errors);
+	}
+
+	/// <summary>
 	/// Rules of the level end: a powerup still falling when the level is done turns into a ring of tablets, while
 	/// an extra life stays.
 	/// </summary>
