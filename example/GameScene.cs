@@ -27,7 +27,7 @@ public static partial class Scenes
 	const int GameTabletLayer = 9;
 
 	/// <summary>
-	/// Powerup prefabs in the order of PowerupManager.powerupPrefabs (0 Bomb .. 5 BigHead), made with the settings
+	/// Powerup prefabs in the order of PowerupManager.powerupPrefabs (0 Bomb .. 6 TabletSwitch), made with the settings
 	/// (PowerupSettings lists them by product name) and used again by the Game scene.
 	/// </summary>
 	static Powerup[] s_GamePowerups;
@@ -35,7 +35,7 @@ public static partial class Scenes
 	/// <summary>
 	/// Product names of the powerups, as ProductSettings names them (PowerupSettings looks them up by name).
 	/// </summary>
-	static readonly string[] GamePowerupProducts = { "Bomb", "Lightning", "Slow Mo", "Invincibility", null, "Big Head" };
+	static readonly string[] GamePowerupProducts = { "Bomb", "Lightning", "Slow Mo", "Invincibility", null, "Big Head", "Tabletizer" };
 
 	/// <summary>
 	/// Set by the host: the address of the scores server on this machine, for the score manager's scoresUrl; null
@@ -204,6 +204,7 @@ public static partial class Scenes
 			GamePowerupPrefab("PowerupInvincibility", PowerupType.Invincibility, 0, 5f),
 			GamePowerupPrefab("PowerupExtraLife", PowerupType.ExtraLife, 1, 0f),
 			GamePowerupPrefab("PowerupBigHead", PowerupType.BigHead, 0, 8f),
+			GamePowerupPrefab("PowerupTabletSwitch", PowerupType.TabletSwitch, 3, 0f),
 		};
 		for (int i = 0; i < s_GamePowerups.Length; i++)
 		{
@@ -611,7 +612,8 @@ public static partial class Scenes
 	}
 
 	/// <summary>
-	/// The finale firework: an armed Enemy that, when shot, runs a random powerup effect of its list.
+	/// The finale firework: an armed Enemy that, when shot, runs a random powerup effect of its list (a bomb, or the
+	/// gunship for a few seconds).
 	/// </summary>
 	static GameObject GameFireworkPrefab()
 	{
@@ -625,7 +627,11 @@ public static partial class Scenes
 		bomb.type = PowerupType.Bomb;
 		bomb.data = new GenericVariable();
 		bomb.data.intValue = 3;
-		effect.fireworkEffects = new FireworkEffect[] { bomb };
+		FireworkEffect gunship = new FireworkEffect();
+		gunship.type = PowerupType.Gunship;
+		gunship.data = new GenericVariable();
+		gunship.data.floatValue = 5f;
+		effect.fireworkEffects = new FireworkEffect[] { bomb, gunship };
 		TriggerFragFx fx = firework.AddComponent<TriggerFragFx>();
 		fx.colorOffset = GameTabletIndex;
 		return Engine.MakePrefab(firework);

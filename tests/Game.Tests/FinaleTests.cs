@@ -151,6 +151,56 @@ public class FinaleTests : GameTest, IDisposable
 	}
 
 	/// <summary>
+	/// Job: the gunship powerup, one of the finale fireworks' effects. A firework shot may set it off: the ship takes
+	/// the cursor's place for the effect's seconds (Fire held through its exit is fine), hands back once with time at
+	/// full speed, and one set off again later gets its full time.
+	/// </summary>
+	[Fact]
+	public void AFireworkSetsOffTheGunshipForItsSeconds()
+	{
+		Scenes.debug = true;
+		StartAtMenu();
+		Assert.True(PlayUntil(() => Game.CheckIfGameRunning() && Game.GetAllOnScreenPills().Count > 0, 20f));
+		Press(KeyCode.Tab);
+		Press(KeyCode.V);
+		GameManager game = Game;
+		LockedCursorMover ship = game.guiManager.gunship;
+		Assert.True(ShootFireworksUntil(() => game.powerups.isGunship, 15f));
+		float start = Time.time;
+		Assert.True(ship.gameObject.activeSelf);
+		Assert.False(game.guiManager.cursor.gameObject.activeSelf);
+		Assert.Equal(4, Object.FindObjectsOfType<GunshipWeapon>().Length);
+		Engine.SetButton("Fire", true);
+		Assert.True(RunUntil(() => game.guiManager.cursor.gameObject.activeSelf, 8f));
+		Engine.SetButton("Fire", false);
+		float seconds = Array.Find(game.enemies.enemyPrefabs[game.enemies.finaleFireworkIndex].GetComponent<FinaleFirework>().fireworkEffects, f => f.type == PowerupType.Gunship).data.floatValue;
+		Assert.InRange(Time.time - start, seconds, seconds + 0.5f);
+		Assert.False(ship.gameObject.activeSelf);
+		Assert.Equal(1f, Time.timeScale);
+
+		Assert.True(ShootFireworksUntil(() => game.powerups.isGunship, 10f));
+		Run(seconds - 1f);
+		Assert.True(game.powerups.isGunship);
+		Assert.Empty(Engine.errors);
+	}
+
+	/// <summary>
+	/// Shoots the finale's fireworks one after another with the cursor until the condition holds.
+	/// </summary>
+	bool ShootFireworksUntil(Func<bool> condition, float seconds)
+	{
+		return RunUntil(() =>
+		{
+			Engine.SetAxis("Mouse X", 0f);
+			Engine.SetAxis("Mouse Y", 0f);
+			if (condition()) return true;
+			FinaleFirework firework = Object.FindObjectsOfType<FinaleFirework>().FirstOrDefault(f => f.collider.enabled && f.transform.position.y < 25f);
+			if (firework != null && ScriptedUser.MoveTo(Game.cursor, firework.transform.position, 0.5f)) Engine.PressButton("Fire");
+			return false;
+		}, seconds);
+	}
+
+	/// <summary>
 	/// Job: the credits' bubbles. Bubbles fall from the top with a title and a name of the credits list; the
 	/// credits' own cursor, moved onto one by the mouse, bursts it with a click: the bubble goes, its letters show
 	/// and settle in two rows over the spot that spell its title above and its name below (the name flashing), then

@@ -139,21 +139,28 @@ public class PowerupTests : GameTest
 	}
 
 	/// <summary>
-	/// Job: TabletSwitch (no drop of its own; a finale firework's effect can be one). Up to its count of falling pills
-	/// turn into tablets where they fly, which are shot for milligrams.
+	/// Job: TabletSwitch (the Tabletizer). Shooting the powerup turns up to its count of falling pills into tablets
+	/// where they fly, which are shot for milligrams.
 	/// </summary>
 	[Fact]
 	public void TabletSwitchTurnsPillsIntoTablets()
 	{
-		GameManager game = StartGame();
-		Assert.True(Until(() => game.GetAllOnScreenPills().FindAll(e => e.killsPeople).Count >= 3, 8f));
-		int pills = CountPills(game);
-		int tablets = CountTablets(game);
-		GenericVariable two = new GenericVariable();
-		two.intValue = 2;
-		Settings<PowerupSettings>.Instance.ActivatePowerup(PowerupType.TabletSwitch, game.player.transform, two);
-		Assert.Equal(pills - 2, CountPills(game));
-		Assert.Equal(tablets + 2, CountTablets(game));
+		GameManager game = StartGame("Tabletizer");
+		Assert.True(Until(() => game.GetAllOnScreenPills().FindAll(e => e.killsPeople).Count >= 4, 8f));
+		Powerup tabletizer = Drop(game, 6);
+		Assert.Equal(PowerupType.TabletSwitch, tabletizer.type);
+		int pills = 0;
+		int tablets = 0;
+		Assert.True(Until(() =>
+		{
+			if (tabletizer == null) return true;
+			pills = CountPills(game);
+			tablets = CountTablets(game);
+			if (MoveTo(game.cursor, tabletizer.transform.position)) Engine.PressButton("Fire");
+			return false;
+		}, 8f));
+		Assert.Equal(pills - Product("Tabletizer").data.intValue, CountPills(game));
+		Assert.Equal(tablets + Product("Tabletizer").data.intValue, CountTablets(game));
 		Enemy tablet = game.GetAllEnemies().Find(e => e.gameObject.activeSelf && e.isTablet);
 		Assert.True(Shoot(game, tablet.transform));
 		Assert.Contains("TriggerPowerup", heard);
@@ -280,13 +287,13 @@ public class PowerupTests : GameTest
 
 	/// <summary>
 	/// Job: Gunship. Bought and equipped, the gunship stands in for the cursor: its shots (the guns of the player's
-	/// colour) take pills of that colour and bounce off the others, it takes the tablets it touches, and a pill
-	/// crashing into it costs a life.
+	/// colour) take pills of that colour and bounce off the others, it takes the powerups and tablets it touches,
+	/// and a pill crashing into it costs a life.
 	/// </summary>
 	[Fact]
 	public void GunshipShootsInItsColourTakesTabletsAndCrashes()
 	{
-		GameManager game = StartGame("Gunship");
+		GameManager game = StartGame("Gunship", "Tabletizer");
 		LockedCursorMover ship = game.guiManager.gunship;
 		Assert.True(game.gunshipMode);
 		Assert.True(ship.gameObject.activeSelf);
@@ -296,17 +303,21 @@ public class PowerupTests : GameTest
 		Assert.Contains("Pew", heard);
 		Assert.True(FireFromBelow(game, false, () => heard.Contains("LaserBounce")));
 
-		// A pill switched to a tablet (again if it falls out of reach), which the ship flies into.
-		GenericVariable one = new GenericVariable();
-		one.intValue = 1;
+		// The ship takes a Tabletizer dropped onto it (another if its tablets fall out of reach), then flies into a tablet.
+		Powerup tabletizer = null;
 		Enemy tablet = null;
 		heard.Clear();
 		Assert.True(Until(() =>
 		{
 			if (tablet == null || !tablet.gameObject.activeSelf || tablet.transform.position.y < -26f)
 			{
-				Settings<PowerupSettings>.Instance.ActivatePowerup(PowerupType.TabletSwitch, ship.transform, one);
 				tablet = game.GetAllEnemies().Find(e => e.gameObject.activeSelf && e.isTablet && e.transform.position.y > -20f);
+				if (tablet == null && tabletizer == null)
+				{
+					game.powerups.SpawnPowerup(new Vector3(ship.transform.position.x, ship.transform.position.y + 4f, -1.5f), 6);
+					tabletizer = NewestDrop();
+				}
+				if (tablet == null) MoveTo(ship, tabletizer.transform.position);
 				return false;
 			}
 			MoveTo(ship, tablet.transform.position);
@@ -532,36 +543,6 @@ public class PowerupTests : GameTest
 		Assert.True(Shoot(game, anti.transform));
 		Assert.Null(Object.FindObjectOfType<SingleColorBurst>());
 		Assert.Equal(combo + 1, game.combos.currentComboLength);
-		Assert.Empty(Engine.errors);
-	}
-
-	/// <summary>
-	/// Rules of the gunship powerup: it takes the cursor's place for its seconds (Fire held through its exit is
-	/// fine), hands back once with time at full speed, and a second one right after gets its full time.
-	/// </summary>
-	[Fact]
-	public void GunshipPowerupStandsInForTheCursorThenHandsBackOnce()
-	{
-		GameManager game = StartGame();
-		LockedCursorMover ship = game.guiManager.gunship;
-		GenericVariable seconds = new GenericVariable();
-		seconds.floatValue = 1f;
-		Settings<PowerupSettings>.Instance.ActivatePowerup(PowerupType.Gunship, game.player.transform, seconds);
-		Assert.True(Until(() => game.powerups.isGunship, 1f));
-		Assert.True(ship.gameObject.activeSelf);
-		Assert.False(game.guiManager.cursor.gameObject.activeSelf);
-		Assert.Equal(4, Object.FindObjectsOfType<GunshipWeapon>().Length);
-		Engine.SetButton("Fire", true);
-		Assert.True(Until(() => game.guiManager.cursor.gameObject.activeSelf, 4f));
-		Engine.SetButton("Fire", false);
-		Assert.False(ship.gameObject.activeSelf);
-		Assert.Equal(1f, Time.timeScale);
-
-		seconds.floatValue = 2f;
-		Settings<PowerupSettings>.Instance.ActivatePowerup(PowerupType.Gunship, game.player.transform, seconds);
-		Wait(1f);
-		Assert.True(game.powerups.isGunship);
-		Assert.True(ship.gameObject.activeSelf);
 		Assert.Empty(Engine.errors);
 	}
 
