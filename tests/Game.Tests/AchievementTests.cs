@@ -37,6 +37,7 @@ public class AchievementTests : GameTest
 		Assert.Empty(Engine.errors);
 
 		Restart();
+		StartAtMenu();
 		profile = ProfileManager.GetCurrentProfile();
 		Assert.Equal(3, profile.GetEarnedAchievementCount());
 		foreach (string title in shown)
@@ -249,18 +250,6 @@ public class AchievementTests : GameTest
 	{
 		Settings<MenuSettings>.Instance.Trigger(Scenes.Pair(menu, action));
 		Run(1.5f);
-	}
-
-	/// <summary>
-	/// A new start of the program on the same data folder, up to the menu.
-	/// </summary>
-	static void Restart()
-	{
-		string data = Engine.dataPath;
-		NewProcess();
-		Engine.Reset(data);
-		Scenes.Register();
-		StartAtMenu();
 	}
 
 	/// <summary>

@@ -95,18 +95,6 @@ public class ChallengeTests : GameTest
 		return dialog;
 	}
 
-	/// <summary>
-	/// A new start of the program on the same data folder, up to the menu.
-	/// </summary>
-	static void Restart()
-	{
-		string data = Engine.dataPath;
-		NewProcess();
-		Engine.Reset(data);
-		Scenes.Register();
-		StartAtMenu();
-	}
-
 	// ---- Jobs ----
 
 	/// <summary>
@@ -271,6 +259,7 @@ public class ChallengeTests : GameTest
 		Assert.Empty(Engine.errors);
 
 		Restart();
+		StartAtMenu();
 		page = OpenChallenges();
 		ChallengeModeInfo flood = Mode(page, LevelType.Flood);
 		Assert.True(Clickable(flood));

@@ -19,17 +19,6 @@ public class DebugTests : GameTest, IDisposable
 		Scenes.debug = false;
 	}
 
-	/// <summary>
-	/// A new start of the program on the same data folder.
-	/// </summary>
-	static void Restart()
-	{
-		NewProcess();
-		Engine.Reset(Engine.dataPath);
-		Scenes.Register();
-		Google.analytics = null;
-	}
-
 	static PlayerProfile Profile { get { return ProfileManager.GetCurrentProfile(); } }
 
 	static void Press(KeyCode key)

@@ -20,23 +20,6 @@ public class FinaleTests : GameTest, IDisposable
 		Scenes.debug = false;
 	}
 
-	/// <summary>
-	/// Runs frames with the example's scripted user at the mouse and keys until the condition holds.
-	/// </summary>
-	bool PlayUntil(Func<bool> condition, float seconds)
-	{
-		for (float t = 0f; t < seconds; t += Program.FrameTime)
-		{
-			if (condition())
-			{
-				return true;
-			}
-			user.Frame();
-			Engine.Step(Program.FrameTime);
-		}
-		return condition();
-	}
-
 	static void Press(KeyCode key)
 	{
 		Engine.PressKey(key);
@@ -110,7 +93,7 @@ public class FinaleTests : GameTest, IDisposable
 		Scenes.debug = true;
 		StartAtMenu();
 		FastFinale();
-		Assert.True(PlayUntil(() => Game.CheckIfGameRunning() && Game.GetAllOnScreenPills().Count > 0 && Game.combos.currentComboLength > 0, 20f));
+		Assert.True(PlayUntil(user, () => Game.CheckIfGameRunning() && Game.GetAllOnScreenPills().Count > 0 && Game.combos.currentComboLength > 0, 20f));
 		Assert.False(ProfileManager.GetCurrentProfile().CheckIfGameCompleted());
 		Press(KeyCode.Tab);
 		int combo = Game.combos.currentComboLength;
@@ -160,7 +143,7 @@ public class FinaleTests : GameTest, IDisposable
 	{
 		Scenes.debug = true;
 		StartAtMenu();
-		Assert.True(PlayUntil(() => Game.CheckIfGameRunning() && Game.GetAllOnScreenPills().Count > 0, 20f));
+		Assert.True(PlayUntil(user, () => Game.CheckIfGameRunning() && Game.GetAllOnScreenPills().Count > 0, 20f));
 		Press(KeyCode.Tab);
 		Press(KeyCode.V);
 		GameManager game = Game;

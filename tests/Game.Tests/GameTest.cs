@@ -52,12 +52,40 @@ public abstract class GameTest
 		}
 	}
 
+	/// <summary>
+	/// A new start of the program on the same data folder.
+	/// </summary>
+	protected static void Restart()
+	{
+		NewProcess();
+		Engine.Reset(Engine.dataPath);
+		Scenes.Register();
+		Google.analytics = null;
+	}
+
 	protected static void Run(float seconds)
 	{
 		for (float t = 0f; t < seconds; t += Program.FrameTime)
 		{
 			Engine.Step(Program.FrameTime);
 		}
+	}
+
+	/// <summary>
+	/// Runs frames with the example's scripted user at the mouse and keys until the condition holds.
+	/// </summary>
+	protected static bool PlayUntil(ScriptedUser user, Func<bool> condition, float seconds)
+	{
+		for (float t = 0f; t < seconds; t += Program.FrameTime)
+		{
+			if (condition())
+			{
+				return true;
+			}
+			user.Frame();
+			Engine.Step(Program.FrameTime);
+		}
+		return condition();
 	}
 
 	/// <summary>

@@ -9,23 +9,6 @@ public class GameTests : GameTest
 	readonly ScriptedUser user = new ScriptedUser { PauseLevel = 0 };
 
 	/// <summary>
-	/// Runs frames with the example's scripted user at the mouse and keys until the condition holds.
-	/// </summary>
-	bool PlayUntil(Func<bool> condition, float seconds)
-	{
-		for (float t = 0f; t < seconds; t += Program.FrameTime)
-		{
-			if (condition())
-			{
-				return true;
-			}
-			user.Frame();
-			Engine.Step(Program.FrameTime);
-		}
-		return condition();
-	}
-
-	/// <summary>
 	/// From the menu (started here unless it is already on) the user clicks Play (and clicks the tutorial away); runs
 	/// until the game is in play.
 	/// </summary>
@@ -33,7 +16,7 @@ public class GameTests : GameTest
 	{
 		if (Game == null) StartAtMenu();
 		ProfileManager.GetCurrentProfile().SetStartLevel(startLevel);
-		Assert.True(PlayUntil(() => Game.CheckIfGameRunning(), 20f));
+		Assert.True(PlayUntil(user, () => Game.CheckIfGameRunning(), 20f));
 		return Game;
 	}
 
@@ -90,7 +73,7 @@ public class GameTests : GameTest
 		Assert.Equal(3, game.currentLives);
 		Assert.False(Settings<GlobalHudSettings>.Instance.cursorSettings.cursor.gameObject.activeSelf);
 
-		Assert.True(PlayUntil(() => game.currentPills >= 5, 30f));
+		Assert.True(PlayUntil(user, () => game.currentPills >= 5, 30f));
 		Assert.True(game.combos.currentComboLength > 0);
 		Assert.True(game.scoreManager.currentScore >= 10000 * 5);
 		Assert.True(RunUntil(() => game.guiManager.score.text == game.scoreManager.currentScore.ToString("n0"), 5f));
@@ -112,26 +95,26 @@ public class GameTests : GameTest
 	{
 		GameManager game = StartPlaying();
 		int palette = ColorManager.instance.GetPaletteId();
-		Assert.True(PlayUntil(() => game.currentLevel == 2, 40f));
+		Assert.True(PlayUntil(user, () => game.currentLevel == 2, 40f));
 		int score = game.scoreManager.currentScore;
 		Assert.True(game.CheckIfGameReprieve());
 
 		LevelStatDisplay tally = null;
-		Assert.True(PlayUntil(() => (tally = UnityEngine.Object.FindObjectOfType<LevelStatDisplay>()) != null, 5f));
+		Assert.True(PlayUntil(user, () => (tally = UnityEngine.Object.FindObjectOfType<LevelStatDisplay>()) != null, 5f));
 		Assert.Equal("Score", tally.score.label);
 		Assert.Equal(2, tally.stats.Count);
 		Assert.Equal("Level 1 Complete", tally.stats[0].label);
 		Assert.Equal(100000UL, tally.stats[0].number);
 		Assert.Equal("Perfect Bonus", tally.stats[1].label);
 		Assert.Equal(200000UL, tally.stats[1].number);
-		Assert.True(PlayUntil(() => tally == null, 20f));
+		Assert.True(PlayUntil(user, () => tally == null, 20f));
 		Assert.True(game.scoreManager.currentScore >= score + 300000);
 
-		Assert.True(PlayUntil(() => game.CheckIfGameRunning(), 10f));
+		Assert.True(PlayUntil(user, () => game.CheckIfGameRunning(), 10f));
 		Assert.NotEqual(palette, ColorManager.instance.GetPaletteId());
 
-		Assert.True(PlayUntil(() => game.currentLevel == 3, 40f));
-		Assert.True(PlayUntil(() => Text("WarningTitle") == "Power imminent", 10f));
+		Assert.True(PlayUntil(user, () => game.currentLevel == 3, 40f));
+		Assert.True(PlayUntil(user, () => Text("WarningTitle") == "Power imminent", 10f));
 		Assert.Equal(LevelType.Power, game.levels.levelType);
 		Assert.Empty(Engine.errors);
 	}
@@ -149,11 +132,11 @@ public class GameTests : GameTest
 		StartAtMenu();
 		FastPills();
 		GameManager game = StartPlaying(2);
-		Assert.True(PlayUntil(() => game.combos.currentComboLength == 3, 20f));
+		Assert.True(PlayUntil(user, () => game.combos.currentComboLength == 3, 20f));
 		user.LastLevel = 0;
 		List<int> lives = new List<int>();
 		bool lifeLostShown = false;
-		Assert.True(PlayUntil(() =>
+		Assert.True(PlayUntil(user, () =>
 		{
 			if (lives.Count == 0 || lives[lives.Count - 1] != game.currentLives) lives.Add(game.currentLives);
 			lifeLostShown |= Shows("LIFE LOST");
@@ -164,7 +147,7 @@ public class GameTests : GameTest
 		Assert.True(Shows("TABLET FRENZY"));
 		bool warned = false;
 		List<string> figures = new List<string>();
-		Assert.True(PlayUntil(() =>
+		Assert.True(PlayUntil(user, () =>
 		{
 			warned |= Shows("Tablet Frenzy imminent");
 			foreach (TextMesh t in game.guiManager.gameOverAnimation.GetComponentsInChildren<TextMesh>())
@@ -175,11 +158,11 @@ public class GameTests : GameTest
 		}, 30f));
 		Assert.True(warned);
 		GameOverModalContent dialog = null;
-		Assert.True(PlayUntil(() => (dialog = UnityEngine.Object.FindObjectOfType<GameOverModalContent>()) != null, 10f));
+		Assert.True(PlayUntil(user, () => (dialog = UnityEngine.Object.FindObjectOfType<GameOverModalContent>()) != null, 10f));
 		ScoreData run = ProfileManager.GetCurrentProfile().GetMostRecentScoreData();
 		Assert.Equal(2, run.levelReached);
 		Assert.Equal(3, run.numKillZoneCollisions);
-		Assert.True(PlayUntil(() => dialog.finalScoreMesh.GetComponent<TextMesh>().text == run.finalScore.ToString("n0"), 10f));
+		Assert.True(PlayUntil(user, () => dialog.finalScoreMesh.GetComponent<TextMesh>().text == run.finalScore.ToString("n0"), 10f));
 		Assert.Equal(run.highCombo.ToString("n0"), dialog.maxComboMesh.GetComponent<TextMesh>().text);
 		Assert.All(figures, f => Assert.Contains(f, new[] { run.finalScore.ToString("n0"), run.highCombo.ToString("n0") }));
 		Assert.Empty(Engine.errors);
@@ -198,7 +181,7 @@ public class GameTests : GameTest
 		int score = game.scoreManager.currentScore;
 		game.StopGameImmediately();
 
-		Assert.True(PlayUntil(() => PlayerPrefs.GetInt("ScoreLogged") == 1, 30f));
+		Assert.True(PlayUntil(user, () => PlayerPrefs.GetInt("ScoreLogged") == 1, 30f));
 		Assert.Equal("ROSE", PlayerPrefs.GetString("LastSumbmittedPlayerName"));
 		LeaderboardSettings boards = Settings<LeaderboardSettings>.Instance;
 		IScore[] board = boards.scoreLeaderboard.scores;
@@ -268,7 +251,7 @@ public class GameTests : GameTest
 		Assert.True(RunUntil(() => UnityEngine.Object.FindObjectOfType<PauseMenuModalContent>() == null, 2f));
 
 		int pills = game.GetAllEnemies().Count;
-		Assert.True(PlayUntil(() => game.GetAllEnemies().Count < pills, 10f));
+		Assert.True(PlayUntil(user, () => game.GetAllEnemies().Count < pills, 10f));
 		Engine.PressKey(KeyCode.Escape);
 		Run(0.5f);
 		int lives = game.currentLives;

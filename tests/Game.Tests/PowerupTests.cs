@@ -156,7 +156,7 @@ public class PowerupTests : GameTest
 			if (tabletizer == null) return true;
 			pills = CountPills(game);
 			tablets = CountTablets(game);
-			if (MoveTo(game.cursor, tabletizer.transform.position)) Engine.PressButton("Fire");
+			if (ScriptedUser.MoveTo(game.cursor, tabletizer.transform.position, 0.5f)) Engine.PressButton("Fire");
 			return false;
 		}, 8f));
 		Assert.Equal(pills - Product("Tabletizer").data.intValue, CountPills(game));
@@ -317,10 +317,10 @@ public class PowerupTests : GameTest
 					game.powerups.SpawnPowerup(new Vector3(ship.transform.position.x, ship.transform.position.y + 4f, -1.5f), 6);
 					tabletizer = NewestDrop();
 				}
-				if (tablet == null) MoveTo(ship, tabletizer.transform.position);
+				if (tablet == null) ScriptedUser.MoveTo(ship, tabletizer.transform.position, 0.5f);
 				return false;
 			}
-			MoveTo(ship, tablet.transform.position);
+			ScriptedUser.MoveTo(ship, tablet.transform.position, 0.5f);
 			return heard.Contains("TabletKill") && game.guiManager.gunshipController.tabletCollisionEffect.isPlaying;
 		}, 8f));
 
@@ -341,7 +341,7 @@ public class PowerupTests : GameTest
 					Vector3 d = e.transform.position - ship.transform.position;
 					if (e.killsPeople && Mathf.Abs(d.x) + Mathf.Abs(d.y) < Mathf.Abs(gap.x) + Mathf.Abs(gap.y)) gap = d;
 				}
-				MoveTo(ship, crash.transform.position);
+				ScriptedUser.MoveTo(ship, crash.transform.position, 0.5f);
 				return false;
 			}, 8f));
 		}
@@ -479,7 +479,7 @@ public class PowerupTests : GameTest
 		Assert.True(Until(() =>
 		{
 			if (left == null) return true;
-			if (MoveTo(game.cursor, left.transform.position + Vector3.right * 1.5f)) Engine.PressButton("Fire");
+			if (ScriptedUser.MoveTo(game.cursor, left.transform.position + Vector3.right * 1.5f, 0.5f)) Engine.PressButton("Fire");
 			return false;
 		}, 5f));
 		Assert.Contains("TriggerPowerup", heard);
@@ -643,25 +643,12 @@ public class PowerupTests : GameTest
 			Engine.SetAxis("Mouse X", 0f);
 			Engine.SetAxis("Mouse Y", 0f);
 			if (target == null || !target.gameObject.activeInHierarchy) return true;
-			if (MoveTo(game.cursor, target.position + target.rigidbody.velocity * Program.FrameTime)) Engine.PressButton("Fire");
+			if (ScriptedUser.MoveTo(game.cursor, target.position + target.rigidbody.velocity * Program.FrameTime, 0.5f)) Engine.PressButton("Fire");
 			return false;
 		}, 8f);
 		Engine.SetAxis("Mouse X", 0f);
 		Engine.SetAxis("Mouse Y", 0f);
 		return done;
-	}
-
-	/// <summary>
-	/// Moves the cursor by the mouse axes toward the point; true once it is there.
-	/// </summary>
-	static bool MoveTo(LockedCursorMover cursor, Vector3 point)
-	{
-		Vector3 d = point - cursor.transform.position;
-		d.z = 0f;
-		float scale = d.magnitude < 0.5f ? 0f : Mathf.Min(d.magnitude, 4f) / d.magnitude / (Settings<InputSettings>.Instance.mouseSensitivityScale * cursor.sensitivity);
-		Engine.SetAxis("Mouse X", d.x * scale);
-		Engine.SetAxis("Mouse Y", d.y * scale);
-		return scale == 0f;
 	}
 
 	/// <summary>
@@ -681,7 +668,7 @@ public class PowerupTests : GameTest
 				if (pill != null && (pill.colorId == game.player.colorId) != sameColour) Engine.PressButton("Color Change");
 				return false;
 			}
-			Engine.SetButton("Fire", MoveTo(game.guiManager.gunship, new Vector3(pill.transform.position.x, -26f, 0f)));
+			Engine.SetButton("Fire", ScriptedUser.MoveTo(game.guiManager.gunship, new Vector3(pill.transform.position.x, -26f, 0f), 0.5f));
 			return false;
 		}, 10f);
 		Engine.SetButton("Fire", false);

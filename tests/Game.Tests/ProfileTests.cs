@@ -14,17 +14,6 @@ public class ProfileTests : GameTest
 	}
 
 	/// <summary>
-	/// A new start of the program on the same data folder.
-	/// </summary>
-	static void Restart()
-	{
-		NewProcess();
-		Engine.Reset(Engine.dataPath);
-		Scenes.Register();
-		Google.analytics = null;
-	}
-
-	/// <summary>
 	/// The active object of the name (the menu's and dialogs' objects have unique names).
 	/// </summary>
 	static GameObject Named(string name)
