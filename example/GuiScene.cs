@@ -238,6 +238,10 @@ public static partial class Scenes
 		counter.title = GuiLabel("MGTitle", counter.transform, "BONUS", Vector3.zero);
 		counter.tagalong = GuiLabel("MGUnit", counter.transform, "MG", new Vector3(0f, -0.5f, 0f));
 		counter.numberText = GuiLabel("MGCount", counter.transform, "0", Vector3.zero);
+		foreach (TextMesh text in new TextMesh[] { counter.title, counter.tagalong, counter.numberText })
+		{
+			text.anchor = TextAnchor.MiddleCenter;
+		}
 		counter.timeToCountUp = 1f;
 		counter.spacing = 0.5f;
 		return counter;

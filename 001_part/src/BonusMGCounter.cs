@@ -40,7 +40,7 @@ public class BonusMGCounter : MonoBehaviour {
 			numberText.color = c;
 		}
 		float titleXPos = -numberText.renderer.bounds.extents.x-spacing/2+offset;
-		float numXPos = title.renderer.bounds.extents.y+spacing/2+offset;
+		float numXPos = title.renderer.bounds.extents.x+spacing/2+offset;
 		
 		Vector3 pos = numberText.transform.localPosition;
 		pos.x = numXPos;

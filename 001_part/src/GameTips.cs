@@ -30,7 +30,7 @@ public class GameTips : MonoBehaviour {
 	void Update() {
 		// The title is placed left of centre by half the body's width plus half the spacing.
 		float titleXPos = -body.renderer.bounds.extents.x-spacing/2;
-		float bodyXPos = title.renderer.bounds.extents.y+spacing/2;
+		float bodyXPos = title.renderer.bounds.extents.x+spacing/2;
 		
 		Vector3 pos = body.transform.localPosition;
 		pos.x = bodyXPos;
@@ -47,7 +47,7 @@ public class GameTips : MonoBehaviour {
 	}
 	
 	public void RandomTip() {
-		string tip = _tips[(int)(Random.value*_tips.Length)];
+		string tip = _tips[Random.Range(0, _tips.Length)];
 		SetTip(tip);
 	}
 	

@@ -55,9 +55,9 @@ public class InfoTag : MonoBehaviour {
 		if (CheckForNullElements()) { return; }
 		text.text = message;
 		float width = text.renderer.bounds.size.x;
-		// Widen from the current size by the rendered text width plus one unit of padding; a
+		// Widen from the start size by the rendered text width plus one unit of padding; a
 		// 2-unit quad with 3-unit text targets 6.
-		_tagTargetSize = new Vector2(tagQuad.size.x + width + 1, tagQuad.size.y);
+		_tagTargetSize = new Vector2(_startSize.x + width + 1, tagQuad.size.y);
 		// Each call starts another DoFlash coroutine that loops forever, so repeated calls stack
 		// flashes.
 		Flash();
@@ -81,8 +81,8 @@ public class InfoTag : MonoBehaviour {
 	}
 	
 	public bool UpdateWithNewProducts() {
-		// Reset first so the width is added to the start size, not to a tag already widened by an
-		// earlier message.
+		// Reset first so the tag starts again from its start size, not from a tag already widened by
+		// an earlier message.
 		Reset();
 		int numNew = NumNewProducts();
 		if (numNew > 0) {

@@ -42,8 +42,7 @@ public class QuadTranslater : MonoBehaviour
 
 		//loop through our quads and place them out in a horizontal line. we can do so based on the test bounds
 		float movePos = leftBound.position.x;
-		// Every child must be a Quad; a BorderedQuad child would throw an invalid cast here.
-		foreach (Quad quad in _quadsToShift)
+		foreach (GeometricPrimitive quad in _quadsToShift)
 		{
 			quad.transform.position = new Vector3(movePos, quad.transform.position.y, quad.transform.position.z);
 			movePos += _xOffset; 
@@ -80,7 +79,7 @@ public class QuadTranslater : MonoBehaviour
 		float leftmostXPos = _quadsToShift[_leftMostIndex].transform.position.x;
 		
 		//move all other quads
-		for (int j = 1; j < _quadsToShift.Length - 1; j++)
+		for (int j = 1; j < _quadsToShift.Length; j++)
 		{
 			//store the current index of the quad, to use for easy movement calculation
 			int jIndex = _leftMostIndex + j;

@@ -79,7 +79,7 @@ public class ScreenStripeTransition : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		// Stripes are serialized, so they are only created when none exist yet.
-		if (_stripesLeft == null)
+		if (_stripesLeft == null || _stripesLeft.Count == 0)
 			Initialize ();
 		
 		Layout ();

@@ -150,12 +150,12 @@ public class Scrollbar : MonoBehaviour, IColorizable {
 		UpdateMainFillPosition();
 
 		//then move the tip picker to match the height
-		tipFill.transform.localPosition = new Vector3(0, -background.size.y * (_currentValue/maxValue) + background.size.y/2, -0.1f);
+		tipFill.transform.localPosition = new Vector3(0, -background.size.y * GetCurrentDecimalValue() + background.size.y/2, -0.1f);
 		
 		//then move the indicators into place
 		foreach (Wedge w in indicators)
 		{
-			w.transform.localPosition = new Vector3(w.transform.localPosition.x, -background.size.y * (_currentValue/maxValue) + background.size.y/2, w.transform.localPosition.z);
+			w.transform.localPosition = new Vector3(w.transform.localPosition.x, -background.size.y * GetCurrentDecimalValue() + background.size.y/2, w.transform.localPosition.z);
 		}
 		
 		//notify any audio sliders to do their work
@@ -226,13 +226,12 @@ public class Scrollbar : MonoBehaviour, IColorizable {
 		// Offset from the bar centre, e.g. value half of max gives 0, the centre.
 		float barOffset = background.size.y * (value/maxValue) - background.size.y/2;
 		
-		return fillPos + new Vector3(t.position.x, barOffset, t.position.z);
+		return fillPos + new Vector3(0, barOffset, 0);
 	}
 
 	public void SetNewValue(float newValueDecimal) {
-		// Scales the fraction by the range width only, without adding minValue, and does not
-		// redraw immediately.
-		this._currentValue = (maxValue - minValue ) * newValueDecimal;
+		// Maps the fraction onto the range from minValue, and does not redraw immediately.
+		this._currentValue = minValue + (maxValue - minValue ) * newValueDecimal;
 		if (ValueChanged != null) {
 			ValueChanged(new SliderHandlerArgs(_currentValue));
 		}
@@ -338,7 +337,7 @@ public class Scrollbar : MonoBehaviour, IColorizable {
 			float decimalNum = (inputPoint.y - yn1)/ (ys0 - yn1);
 
 			//now simply convert back into our original range for our output
-			calculatedNum = Mathf.Clamp(maxValue * decimalNum, minValue, maxValue);
+			calculatedNum = Mathf.Clamp(minValue + (maxValue - minValue) * decimalNum, minValue, maxValue);
 		}
 			
 		return calculatedNum;		

@@ -265,7 +265,7 @@ public class Slider : MonoBehaviour, IColorizable
 		Vector3 basePos = new Vector3(mainFill.transform.position.x, t.position.y, t.position.z);
 		// Example: width 5, value 2 with maxValue 10 gives 1 - 2.5 = -1.5.
 		float offset = background.size.x * (value / maxValue) - background.size.x / 2;
-		return basePos + new Vector3(offset, t.position.y, t.position.z);
+		return basePos + new Vector3(offset, 0, 0);
 	}
 	
 	public float GetOffsetForValue(float value)

@@ -160,9 +160,9 @@ public class Wedge : GeometricPrimitive {
         for (int i = 0; i < _uv.Length; i += 2)
         {
             // Inner-edge UVs lie along the bottom of the tile and outer-edge UVs along the top,
-            // each spread by its index over the array length.
-            _uv[i] = Vector2.Lerp(new Vector2(uvOffset.x, uvOffset.y), new Vector2(uvOffset.x + uvTiling.x, uvOffset.y), (float)i / (float)_uv.Length);
-            _uv[i + 1] = Vector2.Lerp(new Vector2(uvOffset.x, uvOffset.y + uvTiling.y), new Vector2(uvOffset.x + uvTiling.x, uvOffset.y + uvTiling.y), (float)(i + 1) / (float)_uv.Length);
+            // each pair spread by its angle step, from the first edge to the last.
+            _uv[i] = Vector2.Lerp(new Vector2(uvOffset.x, uvOffset.y), new Vector2(uvOffset.x + uvTiling.x, uvOffset.y), (float)i / (float)(_uv.Length - 2));
+            _uv[i + 1] = Vector2.Lerp(new Vector2(uvOffset.x, uvOffset.y + uvTiling.y), new Vector2(uvOffset.x + uvTiling.x, uvOffset.y + uvTiling.y), (float)i / (float)(_uv.Length - 2));
 
         }
 

@@ -109,6 +109,28 @@ public class AchievementTests : GameTest
 	}
 
 	/// <summary>
+	/// Job: the dialog's progress wedge. Its texture spans the tile from the wedge's first edge to its last, the
+	/// inner and outer rims alike.
+	/// </summary>
+	[Fact]
+	public void ProgressWedgeSpansItsTextureTile()
+	{
+		StartAtMenu();
+		ProfileManager.GetCurrentProfile().AddToBalance(2500);
+		Trigger("Title", "Menu");
+		Trigger("Main", "Achievements");
+		Run(1.5f);
+		Wedge wedge = Row(Object.FindObjectOfType<AchievementModalContent>(), "Earner").progressWedge;
+		Vector2[] uv = wedge.GetComponent<MeshFilter>().sharedMesh.uv;
+		for (int i = 0; i < uv.Length; i += 2)
+		{
+			Assert.Equal(uv[i].x, uv[i + 1].x, 4);
+		}
+		Assert.Equal(wedge.uvOffset.x, uv[0].x, 4);
+		Assert.Equal(wedge.uvOffset.x + wedge.uvTiling.x, uv[uv.Length - 1].x, 4);
+	}
+
+	/// <summary>
 	/// Job: the pause menu's achievements to aim for. With none new in this game, each showing of the section picks
 	/// three different achievements; one earned before carries its check mark, one partly done does not.
 	/// </summary>

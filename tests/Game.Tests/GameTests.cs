@@ -86,6 +86,19 @@ public class GameTests : GameTest
 	}
 
 	/// <summary>
+	/// Job: the stripe transition. From the scene's empty stripe lists, as a loaded scene holds them, the stripes are
+	/// built at the start, and Play wipes through them into the game.
+	/// </summary>
+	[Fact]
+	public void TransitionBuildsItsStripesAndPlayWipesThrough()
+	{
+		StartAtMenu();
+		Assert.Equal(18, UnityEngine.Object.FindObjectOfType<ScreenStripeTransition>().GetComponentsInChildren<BorderedQuad>().Length);
+		StartPlaying();
+		Assert.Empty(Engine.errors);
+	}
+
+	/// <summary>
 	/// Job: a level cleared. With its pills shot, the level's tally shows the score, the level bonus and the perfect
 	/// bonus and adds them into the score; after the reprieve the next level starts with its own palette, and the
 	/// third level, a Power level, is announced by its warning.
@@ -166,6 +179,22 @@ public class GameTests : GameTest
 		Assert.Equal(run.highCombo.ToString("n0"), dialog.maxComboMesh.GetComponent<TextMesh>().text);
 		Assert.All(figures, f => Assert.Contains(f, new[] { run.finalScore.ToString("n0"), run.highCombo.ToString("n0") }));
 		Assert.Empty(Engine.errors);
+	}
+
+	/// <summary>
+	/// Job: the frenzy's MG counter. Shown when the frenzy starts, its count sits its spacing to the right of its title.
+	/// </summary>
+	[Fact]
+	public void FrenzyCounterSetsItsCountBesideItsTitle()
+	{
+		StartAtMenu();
+		FastPills();
+		GameManager game = StartPlaying(2);
+		user.LastLevel = 0;
+		BonusMGCounter counter = game.guiManager.mgCounter;
+		Assert.True(PlayUntil(user, () => counter.gameObject.activeSelf, 40f));
+		Engine.Step(Program.FrameTime);
+		Assert.Equal(counter.spacing, counter.numberText.renderer.bounds.min.x - counter.title.renderer.bounds.max.x, 3);
 	}
 
 	/// <summary>

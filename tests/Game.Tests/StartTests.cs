@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -16,6 +17,38 @@ public class StartTests : GameTest
 		Assert.True(RunUntil(() => Game != null && Game.CheckIfAttractMode(), 20f));
 		Assert.True(RunUntil(() => Game.scoreManager.currentScore > 0, 30f));
 		Assert.Empty(Engine.errors);
+	}
+
+	/// <summary>
+	/// Job: the title's tip. Its title and its body sit the tip's spacing apart.
+	/// </summary>
+	[Fact]
+	public void TitleTipSitsItsSpacingBesideItsTitle()
+	{
+		StartAtMenu();
+		GameTips tips = Object.FindObjectOfType<GameTips>();
+		Assert.Equal(tips.spacing, tips.body.renderer.bounds.min.x - tips.title.renderer.bounds.max.x, 3);
+	}
+
+	/// <summary>
+	/// Job: the clouds behind the demo drift left in one line, each the same step from the next, the one that
+	/// left the line at its left bound moved to its right end.
+	/// </summary>
+	[Fact]
+	public void CloudsDriftInOneEvenLine()
+	{
+		StartAtMenu();
+		Run(3f);
+		List<float> xs = new List<float>();
+		foreach (Quad cloud in Object.FindObjectOfType<QuadTranslater>().GetComponentsInChildren<Quad>())
+		{
+			xs.Add(cloud.transform.position.x);
+		}
+		xs.Sort();
+		for (int i = 1; i < xs.Count; i++)
+		{
+			Assert.Equal(40f * 0.995f, xs[i] - xs[i - 1], 2);
+		}
 	}
 
 	/// <summary>
