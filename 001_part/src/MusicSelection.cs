@@ -46,10 +46,11 @@ public class MusicSelection : RadioButtons
 			}
 			rb.HideText();
 		}
-		// With no match _activePosition is null and the slider arrangement below dereferences it.
+		// With no match the first button is taken, as the slider arrangement below needs one.
 		if (_activePosition == null)
 		{
 			Debug.Log("No start track match was found.");
+			_activePosition = radioButtons[0];
 		}
 
 		// Labels are laid out before availability runs, since that starts a slide based on those

@@ -415,10 +415,10 @@ public class PlayerProfile : UniqueObject {
     bestScoreData.numEnemiesSpawned = (score.numEnemiesSpawned > bestScoreData.numEnemiesSpawned ? score.numEnemiesSpawned : bestScoreData.numEnemiesSpawned);
     bestScoreData.misses = (shouldAverageMisses ? score.misses : bestScoreData.misses);
     bestScoreData.numKillZoneCollisions = (score.numKillZoneCollisions > bestScoreData.numKillZoneCollisions ? score.numKillZoneCollisions : bestScoreData.numKillZoneCollisions);
-    bestScoreData.numPrimaryInputs = (score.averageCombo > bestScoreData.averageCombo ? score.averageCombo : bestScoreData.averageCombo);
+    bestScoreData.numPrimaryInputs = (score.numPrimaryInputs > bestScoreData.numPrimaryInputs ? score.numPrimaryInputs : bestScoreData.numPrimaryInputs);
     bestScoreData.numSameColorEnemiesHit = (shouldAverageMisses ? score.numSameColorEnemiesHit : bestScoreData.numSameColorEnemiesHit);
-    bestScoreData.numShieldImpactKills = (score.averageCombo > bestScoreData.averageCombo ? score.averageCombo : bestScoreData.averageCombo);
-    bestScoreData.numShieldImpacts = (score.numShieldImpactKills > bestScoreData.numShieldImpactKills ? score.numShieldImpactKills : bestScoreData.numShieldImpactKills);
+    bestScoreData.numShieldImpactKills = (score.numShieldImpactKills > bestScoreData.numShieldImpactKills ? score.numShieldImpactKills : bestScoreData.numShieldImpactKills);
+    bestScoreData.numShieldImpacts = (score.numShieldImpacts > bestScoreData.numShieldImpacts ? score.numShieldImpacts : bestScoreData.numShieldImpacts);
     bestScoreData.perfectClears = (score.perfectClears > bestScoreData.perfectClears ? score.perfectClears : bestScoreData.perfectClears);
     bestScoreData.powerupsDropped = (score.powerupsDropped > bestScoreData.powerupsDropped ? score.powerupsDropped : bestScoreData.powerupsDropped);
     bestScoreData.powerupsUsed = (score.powerupsUsed > bestScoreData.powerupsUsed ? score.powerupsUsed : bestScoreData.powerupsUsed);
@@ -433,7 +433,7 @@ public class PlayerProfile : UniqueObject {
       return new ScoreData();
     }
     
-    return scores[0];
+    return scores[scores.Count - 1];
   }
   
   public ScoreData GetPreviousScore() {
@@ -441,7 +441,7 @@ public class PlayerProfile : UniqueObject {
       return new ScoreData();
     }
     
-    return scores[1];
+    return scores[scores.Count - 2];
   }
   
   public ScoreData GetMostRecentScoreData() {

@@ -154,7 +154,7 @@ public class ProductListItem : ScrollableListItem
 			desiredColor.a = 1f;
 		}
 
-        var desiredIconEquippedColor = new Color(iconEquipped.color.r, iconEquipped.color.g, iconEquipped.color.b, _alphaTarget);
+        var desiredIconEquippedColor = new Color(iconEquipped.color.r, iconEquipped.color.g, iconEquipped.color.b, _iconEquippedAlphaTarget);
         var desiredIconEquippedCoverColor = _iconEquippedCoverColor * _iconEquippedCoverAlphaTarget;
 
         if (_listItemState == ScrollableListItemState.Invisible)

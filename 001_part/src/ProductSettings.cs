@@ -116,7 +116,7 @@ public class ProductInfo
     {
         // Level 0 gives the base data and level n gives upgrade n-1; for example level 2 gives
         // upgrades[1].
-        int upgrade = Mathf.Clamp(_currentUpgradeLevel - 1, -1, product.upgrades.Count);
+        int upgrade = Mathf.Clamp(_currentUpgradeLevel - 1, -1, product.upgrades.Count - 1);
         if(upgrade < 0) return product.data;
         return product.upgrades[upgrade].data;
     }

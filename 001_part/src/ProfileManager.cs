@@ -150,9 +150,9 @@ public class ProfileManager : MonoBehaviour {
 			if (Settings<LeaderboardSettings>.Instance.currentPlatform == LEADERBOARD_PLATFORM.STEAM && steam != null && steam.IsAvailable && steam.IsSteamRunning() && steam.Cloud.IsEnabledForApplication() && steam.Cloud.IsEnabledForAccount()) {
 				PlayerProfile pp = LoadProfile(PlayerProfileStorageProvider.Steam, playerId);
 				
-				// The result is added even if it is null; the first-run path above checks for null
-				// and this loop does not.
-				_profiles.Add(pp);
+				// A profile that fails to load (null) is left out, as in the first-run path above.
+				if (pp != null)
+					_profiles.Add(pp);
 			}
 			// otherwise if connected and logged into iCloud, LOAD IT
 			else if (Settings<LeaderboardSettings>.Instance.currentPlatform == LEADERBOARD_PLATFORM.GAMECENTER) {

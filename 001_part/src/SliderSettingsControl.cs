@@ -26,16 +26,15 @@ public class SliderSettingsControl : SettingsControl
 	private void GetSettingValue()
 	{
 		GenericVariable tmpVar = GetPlayerPrefsValue();
-		// The cast needs a float default; an Int default would throw here.
-		slider.currentValue = (float)tmpVar.GetValue();
+		slider.currentValue = System.Convert.ToSingle(tmpVar.GetValue());
 	}
 
 	private void UpdateSettingValue(float newVal)
 	{
 		switch (type)
 		{
-			// Int settings are not written.
 			case SettingsControlType.Int:
+				SetPlayerPrefsData(Mathf.RoundToInt(newVal));
 				break;
 			case SettingsControlType.Float:
 				SetPlayerPrefsData(newVal);

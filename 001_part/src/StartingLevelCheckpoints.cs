@@ -119,7 +119,8 @@ public class StartingLevelCheckpoints : MonoBehaviour {
 
 	/// <summary>
 	/// Pressing an unavailable button keeps the previous active position, but the loop has already
-	/// marked that position inactive; the call below marks it active again.
+	/// marked that position inactive; the call below marks it active again. With none active
+	/// (no start level match), it changes nothing.
 	/// </summary>
 	public void ReportButtonPressed(CheckpointButton button)
 	{
@@ -135,6 +136,7 @@ public class StartingLevelCheckpoints : MonoBehaviour {
 			}
 		}
 
+		if (_activePosition == null) return;
 		_activePosition.SetActive();
 		SetStartLevel();
 		UpdateCheckpointAvailability();

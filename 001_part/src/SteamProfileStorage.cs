@@ -22,30 +22,32 @@ public class SteamProfileStorage : IProfileStorage {
             XmlSerializer serializer = new XmlSerializer(typeof(PlayerProfile));
 
             IntPtr buffer = Marshal.AllocHGlobal(size);
-            // The return value 'read' goes unused. The stream covers the full size that was
-            // reported, so a short read would leave the tail of the buffer uninitialised.
-            int read = cloud.Read(filename, buffer, size);
+            try {
+                // The return value 'read' goes unused. The stream covers the full size that was
+                // reported, so a short read would leave the tail of the buffer uninitialised.
+                int read = cloud.Read(filename, buffer, size);
 
-            unsafe
-            {
-                //create memory stream with a literal pointer to our data. Hacky but fast.
-                byte* ptr = (byte*)buffer.ToPointer();
-                UnmanagedMemoryStream bufferStream = new UnmanagedMemoryStream(ptr, size);
-                
-                // XMl Unmanaged Reader
-                XmlReader sr = XmlReader.Create(bufferStream);
-				
-                // if the xml we read can be deserialized
-                if (serializer.CanDeserialize(sr))
-                    profile = serializer.Deserialize(sr) as PlayerProfile;
-    			
-    			// close our streams
-                sr.Close();
-                bufferStream.Close();
+                unsafe
+                {
+                    //create memory stream with a literal pointer to our data. Hacky but fast.
+                    byte* ptr = (byte*)buffer.ToPointer();
+                    // the streams are closed when done, also when the xml cannot be read
+                    using (UnmanagedMemoryStream bufferStream = new UnmanagedMemoryStream(ptr, size))
+                    using (XmlReader sr = XmlReader.Create(bufferStream))
+                    {
+                        // if the xml we read can be deserialized
+                        if (serializer.CanDeserialize(sr))
+                            profile = serializer.Deserialize(sr) as PlayerProfile;
+                    }
+                }
+            } catch (Exception ex) {
+                // A damaged file loads no profile.
+                Debug.Log(ex);
+                return null;
+            } finally {
+                // free up unmanaged data
+                Marshal.FreeHGlobal(buffer);
             }
-
-            // free up unmanaged data
-            Marshal.FreeHGlobal(buffer);
 
             // unlock any locked achievements
             foreach (AchievementInfo ai in profile.achievements)

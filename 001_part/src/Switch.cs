@@ -44,8 +44,6 @@ public class Switch : MonoBehaviour {
 
 	public bool isActivated {
 		get { return _isActivated; }
-		// Setting this does not move the target until the next click, so external writes are not
-		// reflected visually until then.
-		set { _isActivated = value; }
+		set { _isActivated = value; UpdateForegroundTarget(); }
 	}
 }

@@ -451,6 +451,31 @@ public class ProfileTests : GameTest
 	}
 
 	/// <summary>
+	/// Best play keeps the most inputs, shield impacts and shield impact kills of any game, each from its own count.
+	/// </summary>
+	[Fact]
+	public void BestPlayKeepsTheMostInputsAndShieldImpactsOfAnyGame()
+	{
+		StartAtMenu();
+		ScoreData first = Played(1000, 5, 8, 1, 1, 20, 10, 100, PowerupType.Bomb);
+		first.numPrimaryInputs = 120;
+		first.numShieldImpacts = 30;
+		first.numShieldImpactKills = 25;
+		ScoreData second = Played(3000, 3, 3, 0, 1, 12, 14, 50, PowerupType.SlowMo);
+		second.numPrimaryInputs = 90;
+		second.numShieldImpacts = 40;
+		second.numShieldImpactKills = 5;
+		Profile.AddScore(first);
+		Profile.AddScore(second);
+
+		ScoreData best = Profile.bestScoreData;
+		Assert.Equal(120, best.numPrimaryInputs);
+		Assert.Equal(40, best.numShieldImpacts);
+		Assert.Equal(25, best.numShieldImpactKills);
+		Assert.Empty(Engine.errors);
+	}
+
+	/// <summary>
 	/// The start level rules: the chosen start level holds while it is within the levels and the last mode played was
 	/// not Pro (those start at 1); the highest level reached only rises, unless overridden, which moves the start
 	/// level with it.

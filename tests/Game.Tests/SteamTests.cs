@@ -261,6 +261,52 @@ public class SteamTests : GameTest, IDisposable
 	}
 
 	/// <summary>
+	/// A cloud profile that cannot be read (a damaged profile0.dat) is passed over: the next start on Steam makes a new
+	/// profile with the free products and keeps it in the cloud, leaving the damaged file as it is.
+	/// </summary>
+	[Fact]
+	public void ADamagedCloudProfileIsPassedOverForANewOne()
+	{
+		RunSteam();
+		StartAtMenu();
+		Trigger("Main", "Quit");
+		string damaged = Path.Combine(Engine.dataPath, "SteamCloud", "profile0.dat");
+		File.WriteAllText(damaged, "<?xml version=\"1.0\" encoding=\"utf-8\"?><PlayerProfile id=\"0\" balance=\"900\"><inventory><inventoryitem");
+
+		Restart(Engine.dataPath, new Steam(new SteamID(1), "ROSE"));
+		Assert.Single(ProfileManager.profiles);
+		Assert.Equal("1", Profile.id);
+		Assert.Equal(Settings<ProductSettings>.Instance.GetFreeProducts().Length, Profile.inventory.Count);
+		Profile.AddToBalance(100);
+		Assert.True(File.Exists(Path.Combine(Engine.dataPath, "SteamCloud", "profile1.dat")));
+		Assert.EndsWith("<inventoryitem", File.ReadAllText(damaged));
+		Assert.Empty(Engine.errors);
+	}
+
+	/// <summary>
+	/// A cloud profile kept by a build whose products had more upgrades (Music at level 5 of the 3 here) loads with the
+	/// product at its top level: the settings dialog offers every track.
+	/// </summary>
+	[Fact]
+	public void ACloudProductBeyondItsUpgradesLoadsAtTheTopLevel()
+	{
+		RunSteam();
+		StartAtMenu();
+		Profile.AddToBalance(500);
+		Assert.True(Profile.PurchaseProduct(Settings<ProductSettings>.Instance.GetProductByName("Music")));
+		Trigger("Main", "Quit");
+		string file = Path.Combine(Engine.dataPath, "SteamCloud", "profile0.dat");
+		string xml = File.ReadAllText(file);
+		Assert.Contains("guid=\"product-music\" enabled=\"true\" upgradelevel=\"0\"", xml);
+		File.WriteAllText(file, xml.Replace("guid=\"product-music\" enabled=\"true\" upgradelevel=\"0\"", "guid=\"product-music\" enabled=\"true\" upgradelevel=\"5\""));
+
+		Restart(Engine.dataPath, new Steam(new SteamID(1), "ROSE"));
+		Trigger("Main", "Settings");
+		Assert.True(GameObject.Find("Track4").GetComponent<RadioButton>().isAvailable);
+		Assert.Empty(Engine.errors);
+	}
+
+	/// <summary>
 	/// Job: a Steam build without Steam. Nothing connects; a game runs to its game-over dialog and an achievement
 	/// earned in play is kept; the profile is kept in the prefs and loaded from them on the next start, also when
 	/// Steam then runs but the account does not allow the cloud.
