@@ -145,8 +145,8 @@ public class ChallengeOverModalContent : ModalContent
 			string scoreBoardId = _leaderboardSettings.GetBoardId(SCOREBOARD_TYPE.RECENT);
 			string comboBoardId = _leaderboardSettings.GetBoardId(SCOREBOARD_TYPE.RECENT_COMBO);
 			
-			LocalScore scoreToSubmit = new LocalScore( (long)_finalScore, scoreBoardId, name, string.Format("{0:n0}", _finalScore), sumbitTime);
-			LocalScore comboToSubmit = new LocalScore( (long)_maxCombo, comboBoardId, name, string.Format("{0:n0}", _maxCombo), sumbitTime);
+			LocalScore scoreToSubmit = new LocalScore( (long)_finalScore, scoreBoardId, _profile.name, string.Format("{0:n0}", _finalScore), sumbitTime);
+			LocalScore comboToSubmit = new LocalScore( (long)_maxCombo, comboBoardId, _profile.name, string.Format("{0:n0}", _maxCombo), sumbitTime);
 			scoreToSubmit.ReportScore(null);
 			comboToSubmit.ReportScore(null);
 			
@@ -156,9 +156,8 @@ public class ChallengeOverModalContent : ModalContent
 
 	private void PopulatePerformanceData ()
 	{
-		// This needs _scoreData; if it is null, the call throws even though PopulateScoreData
-		// handled that case.
-		int levelReached = _scoreData.levelReached;
+		// PopulateScoreData has set _level from _scoreData, or left it 0 when there is none.
+		int levelReached = _level;
 		modeMesh.text = _profile.GetLastChallengeModePlayed().ToString() + " mode";
 		progressMesh.text = levelReached.ToString() + " out of " + Settings<ProgressionSettings>.Instance.numChallengeLevels + " levels";
 		ratingMesh.text = Settings<ScoreSettings>.Instance.GetRating(levelReached, LevelType.Flash);

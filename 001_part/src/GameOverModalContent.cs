@@ -201,8 +201,8 @@ public class GameOverModalContent : ModalContent
 				string recentBoardId = _leaderboardSettings.GetBoardId(SCOREBOARD_TYPE.RECENT);
 				string recentComboBoardId = _leaderboardSettings.GetBoardId(SCOREBOARD_TYPE.RECENT_COMBO);
 				
-				LocalScore scoreReport = new LocalScore((long)_finalScore, recentBoardId, gameObject.name, string.Format("{0:n0}", _finalScore), sumbitTime);
-				LocalScore comboReport = new LocalScore(_maxCombo, recentComboBoardId, gameObject.name, string.Format("{0:n0}", _maxCombo), sumbitTime);
+				LocalScore scoreReport = new LocalScore((long)_finalScore, recentBoardId, _profile.name, string.Format("{0:n0}", _finalScore), sumbitTime);
+				LocalScore comboReport = new LocalScore(_maxCombo, recentComboBoardId, _profile.name, string.Format("{0:n0}", _maxCombo), sumbitTime);
 				scoreReport.ReportScore(null);
 				comboReport.ReportScore(null);
 				PlayerPrefs.SetInt("ScoreLogged", -1);
@@ -213,8 +213,8 @@ public class GameOverModalContent : ModalContent
 	
 	private void PopulatePerformanceData()
 	{
-		// Reads _scoreData without a null check, unlike PopulateScoreData.
-		int level = _scoreData.levelReached;
+		// PopulateScoreData has set _level from _scoreData, or left it 0 when there is none.
+		int level = _level;
 		LevelType mode = _profile.GetLastChallengeModePlayed();
 		
 		modeMesh.text = mode.ToString () + " mode";

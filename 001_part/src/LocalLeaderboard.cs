@@ -242,11 +242,13 @@ public class LocalLeaderboard : ILeaderboard
         // The file name comes from _id, so boards for different modes use separate files.
         string filePath = Application.dataPath+"/"+_id+".xml";
          
-        // When the file is missing or unreadable, the defaults are used and the callback is never
-        // called.
+        // When the file is missing the defaults are the board; when it is unreadable they stand in
+        // and the callback is told the load failed.
         if( !File.Exists(filePath) )
         {
             LoadDefaultScores();
+            if (callback != null)
+                callback(true);
             return;
         }
                 
@@ -271,6 +273,8 @@ public class LocalLeaderboard : ILeaderboard
             reader.Close();
             leaderboardFile.Close();
 
+            if (callback != null)
+                callback(false);
             return;
         }
        
@@ -322,7 +326,7 @@ public class LocalLeaderboard : ILeaderboard
     /// </summary>
     public virtual void SubmitScore(IScore newScore)
     {
-        List<LocalScore> newScoreList = new List<LocalScore>(_scores);
+        List<LocalScore> newScoreList = new List<LocalScore>((LocalScore[])scores);
         bool inserted = false;
         
         for( int i = 0; i < newScoreList.Count; i++ )

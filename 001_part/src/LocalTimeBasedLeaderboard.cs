@@ -13,7 +13,7 @@ public class LocalTimeBasedLeaderboard : LocalLeaderboard
 
     public override void SubmitScore(IScore newScore)
     {
-		List<LocalScore> newScoreList = new List<LocalScore>(_scores);
+		List<LocalScore> newScoreList = new List<LocalScore>((LocalScore[])scores);
 
 		LocalScore newLocalScore = (LocalScore)newScore;
 		newLocalScore.rank = 0;

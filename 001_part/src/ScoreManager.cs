@@ -72,12 +72,14 @@ public class ScoreManager : MonoBehaviour
 	}
 	
 	Dictionary<string, ILeaderboard> _leaderBoards;
+	int _leaderboardsLoaded;
 
 	public void LoadLeaderboards()
 	{
 		// The board list is rebuilt each time; the dictionary is created in Start, so this must
 		// not run before Start.
 		_leaderBoards.Clear();
+		_leaderboardsLoaded = 0;
 		
 		foreach (var item in statsTracked) 
 		{
@@ -86,14 +88,13 @@ public class ScoreManager : MonoBehaviour
 			board.userScope = UserScope.Global;
 			board.timeScope = TimeScope.AllTime;
 			
+			// Add throws if two tracked stats return the same Name().
+			_leaderBoards.Add(item.Name(), board);
+
 			// Two loads per stat: the platform call feeds ScoresReady, the board's own load feeds
 			// LeaderboardReady.
 			Social.LoadScores(board.id, ScoresLoaded);
 			board.LoadScores(LeaderboardLoaded);
-
-			
-			// Add throws if two tracked stats return the same Name().
-			_leaderBoards.Add(item.Name(), board);
 		}	
 	}
 	
@@ -117,7 +118,7 @@ public class ScoreManager : MonoBehaviour
 		
 		// LeaderboardReady fires for every board only once the callback count reaches the number
 		// of tracked stats; earlier callbacks do nothing.
-		if (_leaderBoards.Count >= statsTracked.Length)
+		if (++_leaderboardsLoaded >= statsTracked.Length)
 		{
 			foreach(var item in _leaderBoards.Keys)
 			{
@@ -144,7 +145,9 @@ public class ScoreManager : MonoBehaviour
 	
 	public int GetLeaderboardPosition(string leaderboardId)
 	{
-		return _leaderBoards[leaderboardId].localUserScore.rank;
+		// A board the player has no score on yet, or that is still loading, has no rank (0).
+		IScore localUserScore = _leaderBoards[leaderboardId].localUserScore;
+		return localUserScore == null ? 0 : localUserScore.rank;
 	}
 
 	#endregion

@@ -43,7 +43,7 @@ public class ScoreboardModalContent : ModalContent
 		}
 
 		// Not awaited, so the scrollbar reset and button text below run before the scores arrive.
-		StartCoroutine(ConstructScoreboard());
+		StartCoroutine("ConstructScoreboard");
 
 		scrollbar.currentValue = 0;
 
@@ -62,7 +62,7 @@ public class ScoreboardModalContent : ModalContent
 		while (Settings<LeaderboardSettings>.Instance.scoreLeaderboard.loading) { yield return false; }
 		scoreList.ClearList();
 
-		StartCoroutine(PopulateScoreboard());
+		StartCoroutine("PopulateScoreboard");
 	}
 
 	private IEnumerator PopulateScoreboard()
@@ -202,6 +202,7 @@ public class ScoreboardModalContent : ModalContent
 	{
 		// The string form of Stop and Start is used so a running fill can be stopped before
 		// restarting.
+		StopCoroutine("ConstructScoreboard");
 		StopCoroutine("PopulateScoreboard");
 		scoreList.ClearList();
 

@@ -26,6 +26,11 @@ public class SteamLeaderboard : ILeaderboard
 
 	bool _loading;
 
+	// Download results come back in the order they were asked for, through one event shared by
+	// every board; _resultsAhead counts the results due to other boards before this one's.
+	static int _downloadsPending;
+	int _resultsAhead;
+
 	public SteamLeaderboard(string newId, uint range, string newTitle)
 	{
 		_id = newId;
@@ -129,8 +134,7 @@ public class SteamLeaderboard : ILeaderboard
 
 		if (steam.IsAvailable && steam.IsSteamRunning())
 		{
-			// _loading is cleared only when a download result arrives; if the find fails with an
-			// IO error it stays true and scores never retries the load.
+			// _loading is cleared when the download result arrives, or when the find fails.
 			_loading = true;
 			// Each handler unsubscribes itself on its first callback, so each request gets exactly
 			// one result.
@@ -147,11 +151,13 @@ public class SteamLeaderboard : ILeaderboard
 
 		if (ioFailure)
 		{
+			_loading = false;
 			return;
 		}
 
 		_steamHandle = result.Leaderboard;
 
+		_resultsAhead = _downloadsPending++;
 		steam.Stats.LeaderboardScoresDownloaded += LeaderboardScoresReceived;
 
 		// Only ranks 0..100 are requested, which is why a missing local user is given rank 101
@@ -161,6 +167,12 @@ public class SteamLeaderboard : ILeaderboard
 
 	void LeaderboardScoresReceived(LeaderboardScoresDownloaded result, bool ioFailure)
 	{
+		if (_resultsAhead-- > 0)
+		{
+			return;
+		}
+
+		_downloadsPending--;
 		_loading = false;
 		steam.Stats.LeaderboardScoresDownloaded -= LeaderboardScoresReceived;
 

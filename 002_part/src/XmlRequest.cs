@@ -65,15 +65,15 @@ public class XmlRequest
     }
 
     /// <summary>
-    /// Keys and values are joined without URL encoding, so {a:1, b:2} gives "a=1&amp;b=2" in
+    /// Keys and values are URL encoded and joined, so {a:1, b:"x y"} gives "a=1&amp;b=x+y" in
     /// Hashtable order. A null value throws.
     /// </summary>
     private string EncodePostData(Hashtable data)
     {
         var result = string.Empty;
         foreach (DictionaryEntry d in data)
-            result += d.Key.ToString() + '='
-                + d.Value.ToString() + '&';
+            result += WebUtility.UrlEncode(d.Key.ToString()) + '='
+                + WebUtility.UrlEncode(d.Value.ToString()) + '&';
 
         // An empty table gives an empty body.
         if (result.Length == 0)

@@ -277,6 +277,30 @@ public class BoardTests : GameTest
 	}
 
 	/// <summary>
+	/// Job: the platform boards' ready event, on a platform whose boards load later (as an online one does): after a
+	/// game each board is announced once, when the last one has loaded.
+	/// </summary>
+	[Fact]
+	public void BoardsLoadedLaterAreEachAnnouncedOnceWhenAllHaveLoaded()
+	{
+		SignedInPlatform platform = new SignedInPlatform("@ace");
+		platform.pending = new List<Action>();
+		Social.Active = platform;
+		StartAtMenu();
+		List<string> ready = new List<string>();
+		Game.scoreManager.LeaderboardReady += board => ready.Add(board.id);
+		PlayToGameOver(2000000);
+		platform.pending[0]();
+		platform.pending[1]();
+		Assert.Equal(4, platform.pending.Count);
+		platform.pending[2]();
+		Assert.Empty(ready);
+		platform.pending[3]();
+		Assert.Equal(new[] { "HighScore", "LongestCombo" }, ready);
+		Assert.Empty(Engine.errors);
+	}
+
+	/// <summary>
 	/// A platform whose user is signed in: reports are recorded, and each board answers the scores given to it,
 	/// ranked from 1.
 	/// </summary>
@@ -284,6 +308,10 @@ public class BoardTests : GameTest
 	{
 		readonly Dictionary<string, List<Score>> boards = new Dictionary<string, List<Score>>();
 		public readonly Dictionary<string, long> Reported = new Dictionary<string, long>();
+		/// <summary>
+		/// When set, reports and board loads are answered later: they wait here until the test answers them.
+		/// </summary>
+		public List<Action> pending;
 
 		public SignedInPlatform(string name) { userName = name; }
 
@@ -302,7 +330,8 @@ public class BoardTests : GameTest
 		public void ReportScore(long score, string board, Action<bool> callback)
 		{
 			Reported[board] = score;
-			callback(true);
+			if (pending != null) pending.Add(() => callback(true));
+			else callback(true);
 		}
 
 		public void LoadScores(string board, Action<IScore[]> callback)
@@ -310,7 +339,7 @@ public class BoardTests : GameTest
 			callback(boards.ContainsKey(board) ? boards[board].ToArray() : new IScore[0]);
 		}
 
-		public ILeaderboard CreateLeaderboard() { return new Board(); }
+		public ILeaderboard CreateLeaderboard() { return new Board(this); }
 
 		sealed class Score : IScore
 		{
@@ -325,6 +354,8 @@ public class BoardTests : GameTest
 
 		sealed class Board : ILeaderboard
 		{
+			readonly SignedInPlatform platform;
+			public Board(SignedInPlatform platform) { this.platform = platform; }
 			public bool loading { get { return false; } }
 			public string id { get; set; }
 			public UserScope userScope { get; set; }
@@ -335,7 +366,11 @@ public class BoardTests : GameTest
 			public IScore[] scores { get { return new IScore[0]; } }
 			public string title { get { return id; } }
 			public void SetUserFilter(string[] userIDs) { }
-			public void LoadScores(Action<bool> callback) { callback(true); }
+			public void LoadScores(Action<bool> callback)
+			{
+				if (platform.pending != null) platform.pending.Add(() => callback(true));
+				else callback(true);
+			}
 		}
 	}
 

@@ -298,6 +298,7 @@ public class ChallengeTests : GameTest
 		Assert.Equal("Floodscore", boards.scoreLeaderboard.id);
 		Assert.Single(boards.scoreLeaderboard.scores, s => s.userID == "LIL" && s.value == score);
 		Assert.Contains(boards.comboLeaderboard.scores, s => s.userID == "LIL");
+		Assert.Single(boards.scoreTimeLeaderboard.scores, s => s.userID == ProfileManager.GetCurrentProfile().name && s.value == score);
 		boards.SetBoardsToLoad(LevelType.Normal);
 		Assert.DoesNotContain(boards.scoreLeaderboard.scores, s => s.userID == "LIL");
 		boards.SetBoardsToLoad(LevelType.Flood);

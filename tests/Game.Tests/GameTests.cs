@@ -186,7 +186,7 @@ public class GameTests : GameTest
 		LeaderboardSettings boards = Settings<LeaderboardSettings>.Instance;
 		IScore[] board = boards.scoreLeaderboard.scores;
 		Assert.Contains(board, s => s.userID == "ROSE" && s.value == score);
-		Assert.Contains(boards.scoreTimeLeaderboard.scores, s => s.value == score);
+		Assert.Contains(boards.scoreTimeLeaderboard.scores, s => s.value == score && s.userID == ProfileManager.GetCurrentProfile().name);
 		GameOverModalContent dialog = UnityEngine.Object.FindObjectOfType<GameOverModalContent>();
 		Assert.Equal(score.ToString("n0"), dialog.finalScoreMesh.GetComponent<TextMesh>().text);
 		Assert.True(dialog.scoreSection.activeSelf);

@@ -187,6 +187,28 @@ public class SteamTests : GameTest, IDisposable
 	}
 
 	/// <summary>
+	/// Job: the Steam scoreboard dialog switched to the global board while the friends board it opened on is still
+	/// downloading: the list holds only the global board's own rows.
+	/// </summary>
+	[Fact]
+	public void SwitchingWhileTheFriendsBoardLoadsListsOnlyTheGlobalBoard()
+	{
+		Scenes.StartSteam();
+		StartAtMenu();
+		Assert.True(RunUntil(BoardsLoaded, 1f));
+		Trigger("Title", "Menu");
+		Trigger("Main", "Scoreboards");
+		Settings<MenuSettings>.Instance.Trigger(Scenes.Pair("Scoreboard Select", "Normal"));
+		ScoreboardModalContent page = null;
+		Assert.True(RunUntil(() => (page = Object.FindObjectOfType<ScoreboardModalContent>()) != null && Boards.scoreFriendLeaderboard.loading, 5f));
+		page.switchButton.OnCursorDown(Vector3.zero);
+		Run(1f);
+		Assert.Equal("High Scores", page.switchButton.subheader.text);
+		Assert.Equal(new[] { "1ST PLACE IVY 900,000 40", "2ND PLACE OAK 600,000 30", "3RD PLACE ELM 300,000 20" }, Rows(page));
+		Assert.Empty(Engine.errors);
+	}
+
+	/// <summary>
 	/// Job: Steam stats and achievements. At the start the stats are requested, and asked for again while Steam fails
 	/// to give them; after each game the profile pushes its counters, and an achievement earned in play is set on
 	/// Steam.
