@@ -92,6 +92,7 @@ public class AnimatedComboBar : MonoBehaviour
 			if (_currentFrame == _totalFrames)
 			{
 				ChangeGlowAlpha(1);
+				_depleteTimer = depleteTime;
 				_state = ComboState.Depleting;
 			}	
 			break;
@@ -177,6 +178,8 @@ public class AnimatedComboBar : MonoBehaviour
 		if (!powerups)
 		{
 			UpdateComboState(0);
+			_currentFrame = 0;
+			_needleAngle = 0;
 			UpdateNeedlePosition();
 		}
 	}

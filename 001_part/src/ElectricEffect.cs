@@ -85,15 +85,16 @@ public class ElectricEffect : MonoBehaviour
 		//Otherwise move towards the next enemy to kill, kill it, and then 
 		else
 		{
-			if(_currentTarget == null && enemiesToDestroy.Count == 0)
+			// A target destroyed, or killed (put back in the pool) by other means, is dropped and the
+			// next one is taken below.
+			if(_currentTarget == null || !_currentTarget.gameObject.activeSelf)
 			{
-				Debug.Log("Current target is null && enemiesToDestory is 0.");
-				return;	
+				_currentTarget = null;
 			}
 			
 			// A hit counts when within 1 unit, or when the distance grew, so a fast tracer that
 			// overshoots still kills.
-			if (Vector3.Distance(transform.position, _currentTarget.transform.position) < 1 ||
+			else if (Vector3.Distance(transform.position, _currentTarget.transform.position) < 1 ||
 				Vector3.Distance(transform.position, _currentTarget.transform.position) > _lastDistance)
 			{
 				gameManager.ExplodePill(_currentTarget, Settings<GameplaySettings>.Instance.electricityCountsToCombo);
@@ -131,12 +132,16 @@ public class ElectricEffect : MonoBehaviour
 					return;
 				}
 				
-				// Destroyed pills compare equal to null and are skipped. If all are gone,
-				// _currentTarget stays null and the next line throws.
-				while(_currentTarget == null && enemiesToDestroy.Count > 0)
+				// Destroyed pills compare equal to null and are skipped, as are killed ones. If all are
+				// gone, the next frame refills or ends.
+				while((_currentTarget == null || !_currentTarget.gameObject.activeSelf) && enemiesToDestroy.Count > 0)
 				{
 					_currentTarget = enemiesToDestroy[0];
 					enemiesToDestroy.RemoveAt(0);
+				}
+				if(_currentTarget == null || !_currentTarget.gameObject.activeSelf)
+				{
+					return;
 				}
 			}
 			

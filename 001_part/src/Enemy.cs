@@ -62,11 +62,12 @@ public class Enemy : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Pooled pills come back enabled: collisions restored, and pattern id reset to ulong.MaxValue,
-	/// which means no pattern.
+	/// Pooled pills come back enabled: collisions restored, no firework, and pattern id reset to
+	/// ulong.MaxValue, which means no pattern.
 	/// </summary>
 	void OnEnable() {
 		exploded = false;
+		_isFirework = false;
 		collider.enabled = true;
 		_patternId = ulong.MaxValue;
 	}

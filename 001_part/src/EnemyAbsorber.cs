@@ -98,6 +98,7 @@ public class EnemyAbsorber : MonoBehaviour {
 	/// </summary>
 	private void DoNormalPillHit(Enemy hitEnemy) {
 		
+		bool wasBomb = hitEnemy.explody;		// a same-colour bomb is spent by the blast
 		BlastEnemy(hitEnemy);		// blast the enemy
 		AbsorbEnemy(hitEnemy.gameObject);		// encapsulate it in our blasto absorbo thing
 		BlastInfo blastData = new BlastInfo(transform.position, GameSettings.getSettings().intakeRadius, hitEnemy.colorId == this.colorId,
@@ -107,7 +108,7 @@ public class EnemyAbsorber : MonoBehaviour {
 		
 		 // track for silver star achievement
 		gameManager.FireAchievementEventIfNotInAttractModeOrGameOver(hitEnemy.killsPeople ? AchEventType.PlayerPillKill : AchEventType.PlayerTabletKill);
-		if(hitEnemy.explody)
+		if(wasBomb)
 			gameManager.FireAchievementEventIfNotInAttractModeOrGameOver(AchEventType.PlayerBombKill);
 	}
 	

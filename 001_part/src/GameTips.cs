@@ -47,7 +47,7 @@ public class GameTips : MonoBehaviour {
 	}
 	
 	public void RandomTip() {
-		string tip = _tips[(int)(Random.value*_tips.Length)];
+		string tip = _tips[Mathf.Min((int)(Random.value*_tips.Length), _tips.Length - 1)];
 		SetTip(tip);
 	}
 	

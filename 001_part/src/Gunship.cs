@@ -289,13 +289,12 @@ public class Gunship : MonoBehaviour
             if (gameManager.gunshipMode)
             {
                 Enemy e = collision.gameObject.GetComponent<Enemy>();
-                // e is null for non-enemies. On the invincible branch, e.colorId is read, so that
-                // path depends on e being set.
+                // e is null for non-enemies, which the invincible branch absorbs in colour 0.
                 if (e == null || e.killsPeople)
                 {
                     if (gameManager.powerups.isInvincible)
                     {
-                        gameManager.SpawnAbsorber(collision.gameObject.transform.position, e.colorId);
+                        gameManager.SpawnAbsorber(collision.gameObject.transform.position, e == null ? 0 : e.colorId);
                     }
                     else
                     {

@@ -12,6 +12,9 @@ public class KillEnemyAfterTime : MonoBehaviour
     /// </summary>
     public void KillInABit(float time)
     {
+        // A second call restarts the flash instead of running beside the first.
+        StopAllCoroutines();
+        Reset();
         StartCoroutine(ShrinknKill(time));
     }
 

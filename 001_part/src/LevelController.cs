@@ -153,7 +153,9 @@ public class LevelController : MonoBehaviour {
 
   public void ForceBeatGame () {
     // Set one short of numLevels, so the next AdvanceLevel reaches numLevels and beats the game.
+    // Progression is kept in step, so the Update check does not load the old level back.
     _currentLevel = _progressionSettings.numLevels - 1;
+    _progressionSettings.currentLevel = _currentLevel;
   }
 
   public void ReportPointGain (int scoreValue) {

@@ -96,10 +96,10 @@ public class LevelEndSpawnPatterns : MonoBehaviour
 		float nonCircleArc = 60;
 
 		Vector3 pos = Vector3.right * radius;
-		pos = Quaternion.AngleAxis(-nonCircleArc/2f, Vector3.forward) * pos; 
+		pos = Quaternion.AngleAxis(nonCircleArc/2f, Vector3.forward) * pos; 
 
-		// Dividing by count plus 2 leaves extra space past the last tablet. The 60-degree opening
-		// stays centred on +X because the start is rotated back by half of it.
+		// Dividing by count plus 2 leaves extra space past the last tablet. The start is rotated on
+		// by half of the 60-degree opening and the steps go round from there, so the opening is at +X.
 		float gap = (360f - nonCircleArc)/((float)numTablets + 2);
 
 		for (int t = 0; t<numTablets; t++)

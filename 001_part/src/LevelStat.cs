@@ -79,8 +79,8 @@ public class LevelStat : MonoBehaviour {
 		while(_numberDestination <= dest) {
 			// Moves 30 percent of the remaining gap per frame, e.g. 0 toward 1000 goes 300, 510,
 			// 657.
-			_numberDestination = (ulong)Mathf.Lerp(_numberDestination, dest, .3f);
-			// Lerp approaches but never lands, so within 5 of the target the loop stops and snaps.
+			_numberDestination += (ulong)((dest - _numberDestination) * .3f);
+			// The steps approach but never land, so within 5 of the target the loop stops and snaps.
 			if ((dest - _numberDestination) < 5) {
 				_sfx.audio.Stop();
 				break;

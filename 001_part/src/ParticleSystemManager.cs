@@ -612,6 +612,7 @@ public class ParticleSystemManager : MonoBehaviour {
             SetFragScales(thisSize);
             yield return false;
         }
+        SetFragScales(newSize);
         _lastScale = newSize;
     }
 
@@ -640,6 +641,9 @@ public class ParticleSystemManager : MonoBehaviour {
     /// </summary>
     public void WhiteAllTrails() {
         for (int i = 0; i < enemyTrailEmitters.Length; i++) {
+            if (enemyTrailEmitters[i] == null) {
+                continue;
+            }
             foreach (ParticleEmitter emitter in _trailEmitters[i]) {
                 WhiteTrail(emitter);
             }

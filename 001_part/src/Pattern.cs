@@ -102,6 +102,12 @@ public class Pattern : MonoBehaviour
 		{
 			colors.Add(-1);
 		}
+		
+		// Spawns with no stored inherited velocity get none.
+		while(inheritedVelocities.Count < vectors.Count)
+		{
+			inheritedVelocities.Add(Vector3.zero);
+		}
 	}
 	
 	void OnDrawGizmosSelected()

@@ -454,6 +454,8 @@ public class PowerupManager : MonoBehaviour
         // enter and exit coroutines are started with strings.
         StopCoroutine("EnterGunshipMode");
         StopCoroutine("ExitGunshipMode");
+        // Both slow time while they run, so full speed comes back here.
+        Time.timeScale = 1;
         this._gunshipDuration = 0;
         this._guiManager.gunship.gameObject.SetActive(false);
         this._guiManager.cursor.gameObject.SetActive(true);

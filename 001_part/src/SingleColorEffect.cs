@@ -40,9 +40,10 @@ public class SingleColorEffect : MonoBehaviour, IColorizable
 			trailMaterial.SetColor("_TintColor", particles.startColor);	
 		}
 		
-		// With no target the effect stays alive and idle.
-		if(target == null)
+		// A target destroyed, or killed (put back in the pool) by other means, ends the effect.
+		if(target == null || !target.gameObject.activeSelf)
 		{
+			Destroy(gameObject);
 			return;
 		}
 		

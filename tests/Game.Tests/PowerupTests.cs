@@ -41,6 +41,34 @@ public class PowerupTests : GameTest
 	}
 
 	/// <summary>
+	/// Job: Clear. Pills the bolt is heading for that a bomb's blast takes first are skipped, not exploded again;
+	/// the bolt goes on to the pills still there and leaves.
+	/// </summary>
+	[Fact]
+	public void LightningSkipsPillsBlownUpBeforeItReachesThem()
+	{
+		GameManager game = StartGame("Lightning");
+		Powerup lightning = Drop(game, 1);
+		Assert.True(Until(() => game.GetAllOnScreenPills().Count >= 3, 5f));
+		Assert.True(Shoot(game, lightning.transform));
+		ElectricEffect bolt = Object.FindObjectOfType<ElectricEffect>();
+		bolt._currentTarget.DestroyForReprieve(true);
+		bolt.enemiesToDestroy.ForEach(e => e.DestroyForReprieve(true));
+
+		int combo = game.combos.currentComboLength;
+		int killed = 0;
+		List<Enemy> live = new List<Enemy>();
+		Deaths(game, live);
+		Assert.True(Until(() =>
+		{
+			killed += Deaths(game, live);
+			return bolt == null;
+		}, 8f));
+		Assert.Equal(killed, game.combos.currentComboLength - combo);
+		Assert.Empty(Engine.errors);
+	}
+
+	/// <summary>
 	/// Job: SlowMo. Shooting the powerup slows time and the music for the product's seconds; near the end time
 	/// eases back, then runs at full speed again.
 	/// </summary>
@@ -198,6 +226,37 @@ public class PowerupTests : GameTest
 		Assert.False(near.gameObject.activeSelf);
 		Assert.True(next.gameObject.activeSelf);
 		Assert.True(Until(() => !next.gameObject.activeSelf, GameSettings.getSettings().bombChainTime + 0.2f));
+		Assert.Empty(Engine.errors);
+	}
+
+	/// <summary>
+	/// Job: Bomb. A marked pill the player blows up counts as the player's bomb kill, which starts the count of
+	/// bombs left to the shield over (an achievement for 2 of them in a row is not earned across it).
+	/// </summary>
+	[Fact]
+	public void BlowingUpAMarkedPillIsThePlayersBombKill()
+	{
+		GameManager game = StartGame();
+		AchievementSettings settings = Settings<AchievementSettings>.Instance;
+		Achievement shield = new Achievement();
+		shield.guid = "achievement-shield-bombs";
+		shield.title = "Shield Bombs";
+		shield.listener.methodName = "AchKillXBombsWithShieldAfterLevelY";
+		shield.listener.parameters.AddRange(AchievementListener.ExtractParameters(typeof(AchievementLogic).GetMethod("AchKillXBombsWithShieldAfterLevelY")));
+		shield.listener.parameters[0].intValue = 2;
+		settings.achievements.Add(shield);
+		settings.enabled = false;
+		settings.enabled = true;
+
+		Assert.True(Until(() => game.GetAllOnScreenPills().Exists(e => e.killsPeople && e.transform.position.y < 20f), 8f));
+		Assert.True(Shoot(game, Drop(game, 0).transform));
+		Enemy target = game.GetAllOnScreenPills().Find(e => e.explody);
+		if (target.colorId != game.player.colorId) Engine.PressButton("Color Change");
+		settings.AchievementEvent(AchEventType.ShieldBombKill);
+		Assert.True(Shoot(game, target.transform));
+		Assert.Contains("Splodeboom", heard);
+		settings.AchievementEvent(AchEventType.ShieldBombKill);
+		Assert.False(ProfileManager.GetCurrentProfile().CheckIfAchievementEarned(shield));
 		Assert.Empty(Engine.errors);
 	}
 
