@@ -25,9 +25,10 @@ public class KillEnemyAfterTime : MonoBehaviour
         _swapTimer = time/GameSettings.getSettings().tabletFlashPercentage;
         while (_sizeTimer <= time)
         {
-            // Dividing by timeScale cancels out slow motion.
-            _sizeTimer += Time.deltaTime/Time.timeScale;
-            _swapTimer -= Time.deltaTime/Time.timeScale;
+            // Dividing by timeScale cancels out slow motion; at a timeScale of 0 (paused) the timers hold.
+            float step = Time.timeScale > 0f ? Time.deltaTime/Time.timeScale : 0f;
+            _sizeTimer += step;
+            _swapTimer -= step;
             if (_swapTimer <= 0)
             {
                 _swapTimer = (time - _sizeTimer)/GameSettings.getSettings().tabletFlashPercentage;

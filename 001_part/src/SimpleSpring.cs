@@ -31,9 +31,9 @@ public class SimpleSpring : MonoBehaviour
 		Vector3 dist = transform.localPosition - _anchor;
 		
 		force = -stiffness*dist - damping*_velocity;
-		// Dividing by timeScale keeps the spring speed the same during slow motion; a timeScale of
-		// 0 gives a non-finite value.
-		force *= Time.deltaTime / Time.timeScale;
+		// Dividing by timeScale keeps the spring speed the same during slow motion; at a timeScale
+		// of 0 (paused) the spring holds still.
+		force *= Time.timeScale > 0f ? Time.deltaTime / Time.timeScale : 0f;
 		
 		_velocity += force;
 		
