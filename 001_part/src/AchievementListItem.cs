@@ -39,6 +39,7 @@ public class AchievementListItem : ScrollableListItem {
 		achievementNameText.text = ach.title;
 		achievementDescriptionText.text = ach.description;
 		checkmark.renderer.enabled = true;
+		progressSection.SetActive(true);
 		achievementNameText.GetComponent<TextColorChanger>().enabled = true;
 		achievementDescriptionText.color = activatedColor;
 		newTag.SetActive(false);

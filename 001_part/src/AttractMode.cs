@@ -194,9 +194,9 @@ public class AttractMode : MonoBehaviour {
 			}
 		}
 		
-		// Targets still above hitHeight are skipped this round and picked again on the next loop
-		// pass.
-		if ( newTarget.localPosition.y > hitHeight) yield break;
+		// Targets gone during the colour change wait, or still above hitHeight, are skipped this
+		// round; the next loop pass picks again.
+		if (newTarget == null || newTarget.localPosition.y > hitHeight) yield break;
 		
 		// Fewer than 5 pills on screen slows the pace between shots.
 		if (_enemiesList.Count < 5) currentHitDelay = slowHitDelay;
@@ -208,8 +208,8 @@ public class AttractMode : MonoBehaviour {
 		// Waits until the cursor is within 1.5 units of the target in the screen plane, ignoring
 		// depth.
 		while (Vector3.Distance(newTarget.position, new Vector3(_cursor.transform.position.x, _cursor.transform.position.y, newTarget.position.z)) > 1.5f) {
-			if (newTarget == null) break;
 			yield return 0;
+			if (newTarget == null) yield break;
 		}
 		_cursor.SendMessage("InputMouseClicked");
 		// A random offset of up to one unit keeps the demo's shots from all landing dead centre.

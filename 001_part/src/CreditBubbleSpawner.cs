@@ -23,8 +23,8 @@ public class CreditBubbleSpawner : MonoBehaviour {
 
 	void LoadCredits() {
 		_creditPairs = new List<CreditPair>();
-		// Splits on "\n" only, so a file with CRLF endings leaves a trailing "\r" on each name.
-		string[] lines = credits.text.Split(new string[] {"\n"}, System.StringSplitOptions.None);
+		// Splits on "\r\n" as well as "\n", so a file with CRLF endings leaves no "\r" on a name.
+		string[] lines = credits.text.Split(new string[] {"\r\n", "\n"}, System.StringSplitOptions.None);
 		foreach(string line in lines) {
 			string[] creditPair = line.Split(new string[] {","}, System.StringSplitOptions.None);
 			// Lines without exactly one comma are skipped, so a name containing a comma drops the

@@ -69,9 +69,9 @@ public class CreditExplosion : MonoBehaviour {
 		// Calculate initial X position
 		// We'll consider the total kerning into account here
 		float kern = kerning;
-		// Width is glyph widths plus one kerning gap between letters, e.g. three 1-wide letters
-		// with kerning 1.2 give 3 + 2.4 = 5.4.
-		float width = GetWordWidth(letters) + ((kern) * (letters.Count - 1));
+		// Width is glyph widths plus one kerning gap per letter, as placed below, e.g. three
+		// 1-wide letters with kerning 1.2 give 3 + 3.6 = 6.6.
+		float width = GetWordWidth(letters) + ((kern) * (letters.Count));
 		var startPos = transform.position - (Vector3.right * (width / 2.0f));
 
 		// Calculate start X position, then offset it vertically
@@ -89,8 +89,7 @@ public class CreditExplosion : MonoBehaviour {
 		foreach(CreditLetter letter in letters) {
 			letter.renderer.enabled = true;
 			letter.transform.position = transform.position;
-			// A space is measured as two kerning units since its rendered bounds are used
-			// elsewhere.
+			// A space is measured as two kerning units, here and in GetWordWidth.
 			float charWidth = letter.content == " " ? kerning * 2f : letter.GetCharWidth();
 			// Half the glyph plus half a gap before placing, the other half after, so each letter
 			// lands at its own centre.
@@ -107,7 +106,7 @@ public class CreditExplosion : MonoBehaviour {
 	public float GetWordWidth(List<CreditLetter> letters) {
 		float width = 0f;
 		foreach(CreditLetter letter in letters) {
-			width += letter.GetCharWidth();
+			width += letter.content == " " ? kerning * 2f : letter.GetCharWidth();
 		}
 		return width;
 	}

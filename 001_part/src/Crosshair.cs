@@ -130,6 +130,9 @@ public class Crosshair : MonoBehaviour
 		
 		glow.size = _preFlashSize;
 		glow.GetComponent<QuadColorChanger>().UpdateColor();
+		Color c = glow.color;
+		c.a = _preFlashAlpha;
+		glow.color = c;
 		
 		foreach(SimpleSpring corner in corners)
 			corner.Reset();

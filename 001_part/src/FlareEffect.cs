@@ -33,7 +33,8 @@ public class FlareEffect : MonoBehaviour
 			mod.Manager = manager;
 			if (manager == null)
 			{
-				return;
+				mod.Controller = null;
+				continue;
 			}
 			
 			mod.Controller = manager.GetComponent<VisFrequencyController>();

@@ -90,7 +90,7 @@ public class GlobalHudSettings : Settings<GlobalHudSettings> {
         // queue.
         Achievement achievement = _achievementsToShow.Dequeue();
         if (achievement == null) {
-            yield return false;
+            yield break;
         }
 
         _currentAchUnlocked = Instantiate(achUnlockedPrefab) as AchievementUnlocked;

@@ -167,8 +167,9 @@ public class LockedCursorMover : MonoBehaviour
 				// Already-hovered objects get no second enter message.
 				_overNoLonger.Remove(hit.transform.gameObject);
 			}
-			else
+			else if (!_overLastFrame.Contains(hit.transform.gameObject))
 			{
+				// An object an earlier camera already hit this frame gets no second enter message.
 				hit.transform.gameObject.SendMessage("OnCursorEnter", SendMessageOptions.DontRequireReceiver);
 			}
 			
@@ -177,10 +178,10 @@ public class LockedCursorMover : MonoBehaviour
 			hit.transform.gameObject.SendMessage("OnCursorOver", cameraToUse.WorldToScreenPoint(transform.position), SendMessageOptions.DontRequireReceiver);
 		}
 		
-		/* Check for cursor exit events */
+		/* Check for cursor exit events, once the last camera has taken out what it still hits */
 		foreach (GameObject go in _overNoLonger)
 		{
-			if (go != null)
+			if (go != null && camera == camerasToTest[camerasToTest.Count - 1])
 			{
 				go.SendMessage("OnCursorExit", SendMessageOptions.DontRequireReceiver);
 			}
@@ -192,10 +193,11 @@ public class LockedCursorMover : MonoBehaviour
 			r = camera.ScreenPointToRay(cameraToUse.WorldToScreenPoint(transform.position));
 			hits = Physics.RaycastAll(r, 10000.0f, camera.cullingMask);
 
+			// RaycastAll's hit order is not by distance, so the hits are sorted and only the
+			// nearest gets the down message.
+			Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
 			foreach (RaycastHit hit in hits)
 			{
-				// Only the first hit gets the down message; RaycastAll's hit order is not by
-				// distance.
 				hit.transform.gameObject.SendMessage("OnCursorDown", cameraToUse.WorldToScreenPoint(transform.position), SendMessageOptions.DontRequireReceiver);
 				break;
 			}

@@ -19,13 +19,13 @@ public class Player : MonoBehaviour
 		    return;
 		}
 		// The mover is searched for lazily each frame until one exists. Until then _myMover is
-		// null and firing throws.
+		// null and firing does nothing.
 		if (_myMover == null && FindObjectsOfType(typeof(LockedCursorMover)).Length > 0)
 		{
 		    _myMover = FindObjectsOfType(typeof(LockedCursorMover))[0] as LockedCursorMover;
 		}
 		
-		if (gameManager.inputs.GetFireKeyInput() && _myMover.gameObject.activeSelf && gameManager.CheckIfAllowAbsorber())
+		if (gameManager.inputs.GetFireKeyInput() && _myMover != null && _myMover.gameObject.activeSelf && gameManager.CheckIfAllowAbsorber())
 		{
 		     gameManager.ReportFireInput();	
 			 gameManager.SpawnAbsorber(_myMover.transform.position, colorId);			

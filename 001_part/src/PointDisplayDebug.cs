@@ -17,7 +17,7 @@ public class PointDisplayDebug : MonoBehaviour
         foreach (Touch t in Input.touches)
         {
             // Only detect touch if the touch went down.
-            if (t.phase == TouchPhase.Began)
+            if (t.phase == TouchPhase.Began && useCamera != null)
             {
                 // The z depth is the camera's distance to the z=0 plane, so the point lands on
                 // that plane when the camera sits on negative z.
@@ -25,7 +25,6 @@ public class PointDisplayDebug : MonoBehaviour
                         new Vector3(t.position.x, t.position.y,
                             -(useCamera.transform.position.z)));
 
-                // Unlike the mouse paths, touches do not check useCamera for null.
                 manager.SpawnPointsDisplay(spawnPos,
                                             Random.Range(100, 9999),
                                             0, true);

@@ -18,6 +18,7 @@ public class TwoOptionTextSwitcher : MonoBehaviour
 	public string selectSoundName = "ModalSelect";
 	
 	private bool _canSwap = false;
+	private bool _isSwapping = false;
 	private int _activeIndex;
 	
 	// Use this for initialization
@@ -32,9 +33,8 @@ public class TwoOptionTextSwitcher : MonoBehaviour
 	}
 
 	void OnCursorDown() {
-		// Clicks are ignored until SetCanSwap(true); a click during a running swap starts a second
-		// coroutine.
-		if (_canSwap) {
+		// Clicks are ignored until SetCanSwap(true), and while a swap is still running.
+		if (_canSwap && !_isSwapping) {
 			Settings<SfxSettings>.Instance.PlaySound(selectSoundName);
 			StartCoroutine(SwitchOptions());
 		}
@@ -49,6 +49,7 @@ public class TwoOptionTextSwitcher : MonoBehaviour
 		int notActive = _activeIndex == 0 ? 0 : 1;
 		float timeInSwap = 0.0f;
 		float perc = 0.0f;
+		_isSwapping = true;
 		
 		colorChangers[nowActive].useStaticColor = false;
 		colorChangers[notActive].useStaticColor = true;
@@ -74,6 +75,7 @@ public class TwoOptionTextSwitcher : MonoBehaviour
 		}
 		
 		_activeIndex = nowActive;
+		_isSwapping = false;
 		// The argument is true when the second option is now active.
 		toNotify.SendMessage("Swapped", _activeIndex == 1);
 	}

@@ -56,9 +56,8 @@ internal class FieldValue
     public bool UpdateValue()
     {
         object newValue = field.GetValue(target);
-        // A null stored value always counts as a change, so a field that stays null reports a
-        // change on every call.
-        if (this.value != null && value.Equals(newValue))
+        // object.Equals also matches two nulls, so a field that stays null reports no change.
+        if (object.Equals(this.value, newValue))
         {
             return false;
         }

@@ -6,6 +6,9 @@ namespace UnityEngine
 		internal Collider m_Collider;
 		internal float m_Distance;
 
+		/// How far along the ray the hit lies.
+		public float distance { get { return m_Distance; } }
+
 		/// The hit body's transform, else the collider's (as in Unity).
 		public Transform transform
 		{

@@ -18,10 +18,16 @@ namespace UnityEngine
 		public Quaternion localRotation { get { return m_LocalRotation; } set { m_LocalRotation = value; } }
 		public Vector3 localScale { get { return m_LocalScale; } set { m_LocalScale = value; } }
 
+		/// The place of a destroyed transform can no longer be read or set, as in Unity.
 		public Vector3 position
 		{
-			get { return m_Parent == null ? m_LocalPosition : m_Parent.TransformPoint(m_LocalPosition); }
-			set { m_LocalPosition = m_Parent == null ? value : m_Parent.InverseTransformPoint(value); }
+			get { CheckAlive(); return m_Parent == null ? m_LocalPosition : m_Parent.TransformPoint(m_LocalPosition); }
+			set { CheckAlive(); m_LocalPosition = m_Parent == null ? value : m_Parent.InverseTransformPoint(value); }
+		}
+
+		void CheckAlive()
+		{
+			if (m_Destroyed) throw new MissingReferenceException("The object of type 'Transform' has been destroyed but you are still trying to access it.");
 		}
 
 		public Quaternion rotation

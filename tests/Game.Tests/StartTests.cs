@@ -1,3 +1,4 @@
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -15,6 +16,26 @@ public class StartTests : GameTest
 		Assert.NotNull(Object.FindObjectOfType<IntakeMenuController>());
 		Assert.True(RunUntil(() => Game != null && Game.CheckIfAttractMode(), 20f));
 		Assert.True(RunUntil(() => Game.scoreManager.currentScore > 0, 30f));
+		Assert.Empty(Engine.errors);
+	}
+
+	/// <summary>
+	/// Job: the demo. When the powerup its cursor flies to falls into the kill zone before the cursor gets there,
+	/// the demo drops it and goes on shooting.
+	/// </summary>
+	[Fact]
+	public void DemoGoesOnWhenThePowerupItAimsAtIsGone()
+	{
+		GameManager game = StartAtMenu();
+		game.attractMode.chanceOfHittingSpecialItem = 1f;
+		game.powerups.SpawnPowerup(new Vector3(20f, 10f, 0f), 0);
+		Powerup powerup = Object.FindObjectOfType<Powerup>();
+		FieldInfo target = typeof(LockedCursorMover).GetField("_lerpTarget", BindingFlags.NonPublic | BindingFlags.Instance);
+		Assert.True(RunUntil(() => (Transform)target.GetValue(game.cursor) == powerup.transform, 5f));
+		powerup.transform.position = Object.FindObjectOfType<KillZoneController>().transform.position;
+		Assert.True(RunUntil(() => powerup == null, 1f));
+		int score = game.scoreManager.currentScore;
+		Assert.True(RunUntil(() => game.scoreManager.currentScore > score, 10f));
 		Assert.Empty(Engine.errors);
 	}
 
