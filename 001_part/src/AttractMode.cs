@@ -202,8 +202,6 @@ public class AttractMode : MonoBehaviour {
 		if (_enemiesList.Count < 5) currentHitDelay = slowHitDelay;
 		else currentHitDelay = fastHitDelay;
 		
-		if (newTarget == null) yield break;
-		
 		_cursor.SendMessage("SwitchTarget", newTarget, SendMessageOptions.DontRequireReceiver);
 		// Waits until the cursor is within 1.5 units of the target in the screen plane, ignoring
 		// depth.

@@ -16,7 +16,7 @@ public class ComboCallout : MonoBehaviour {
 	
 	public void SetCombo(int combo) {
 		// Picks a random phrase. The subtitle always shows the count, e.g. "5 X COMBO".
-		title.text = _phrases[Mathf.Min((int)(Random.value*_phrases.Length), _phrases.Length - 1)];
+		title.text = _phrases[Random.Range(0, _phrases.Length)];
 		
 		subtitle.text = combo.ToString() + " X COMBO";
 	}

@@ -87,7 +87,7 @@ public class ElectricEffect : MonoBehaviour
 		{
 			// A target destroyed, or killed (put back in the pool) by other means, is dropped and the
 			// next one is taken below.
-			if(_currentTarget == null || !_currentTarget.gameObject.activeSelf)
+			if(TargetGone())
 			{
 				_currentTarget = null;
 			}
@@ -134,12 +134,12 @@ public class ElectricEffect : MonoBehaviour
 				
 				// Destroyed pills compare equal to null and are skipped, as are killed ones. If all are
 				// gone, the next frame refills or ends.
-				while((_currentTarget == null || !_currentTarget.gameObject.activeSelf) && enemiesToDestroy.Count > 0)
+				while(TargetGone() && enemiesToDestroy.Count > 0)
 				{
 					_currentTarget = enemiesToDestroy[0];
 					enemiesToDestroy.RemoveAt(0);
 				}
-				if(_currentTarget == null || !_currentTarget.gameObject.activeSelf)
+				if(TargetGone())
 				{
 					return;
 				}
@@ -150,6 +150,13 @@ public class ElectricEffect : MonoBehaviour
 		}
 	}
 
+	/// <summary>
+	/// True when there is no target, or it was destroyed or killed (put back in the pool) by other means.
+	/// </summary>
+	private bool TargetGone()
+	{
+		return _currentTarget == null || !_currentTarget.gameObject.activeSelf;
+	}
 	
 	private bool CheckForMoreEnemies()
 	{

@@ -810,8 +810,8 @@ public class GameGUIManager : MonoBehaviour
 	{
 		string subText = combo.ToString() + " X COMBO";
 		// Reaching exactly powerupFrequency shows the max-combo message. Otherwise a random phrase
-		// is picked. Random.value may return 1, so the index is kept below _phrases.Length.
-		AddCallout( new CalloutParameters( combo == _gameManager.powerupFrequency ? maxComboMessage : _phrases[ Mathf.Min( ( int )( UnityEngine.Random.value * _phrases.Length ), _phrases.Length - 1 ) ], subText, true ) );
+		// is picked; the index is drawn below _phrases.Length.
+		AddCallout( new CalloutParameters( combo == _gameManager.powerupFrequency ? maxComboMessage : _phrases[ UnityEngine.Random.Range( 0, _phrases.Length ) ], subText, true ) );
 	}
 
 	public void DoComboLossCallout( int combo )
@@ -917,7 +917,7 @@ public class GameGUIManager : MonoBehaviour
 
 	public void UnlockModeCallout( bool isCollege )
 	{
-		AddCallout( new CalloutParameters( isCollege ? "COLLEGE UNLOCKED" : "PRESSURE UNLOCKED", _phrases[ Mathf.Min( ( int )( UnityEngine.Random.value * _phrases.Length ), _phrases.Length - 1 ) ], true ) );
+		AddCallout( new CalloutParameters( isCollege ? "COLLEGE UNLOCKED" : "PRESSURE UNLOCKED", _phrases[ UnityEngine.Random.Range( 0, _phrases.Length ) ], true ) );
 	}
 
 	public void UnlockPowerupCallout( string powerupName )
@@ -927,7 +927,7 @@ public class GameGUIManager : MonoBehaviour
 
 	public void AddStringCallout( string content, string subContent )
 	{
-		string subTextContent = subContent == string.Empty ? _phrases[ Mathf.Min( ( int )( UnityEngine.Random.value * _phrases.Length ), _phrases.Length - 1 ) ] : subContent;
+		string subTextContent = subContent == string.Empty ? _phrases[ UnityEngine.Random.Range( 0, _phrases.Length ) ] : subContent;
 		AddStringCallout( content, subTextContent, true );
 	}
 
