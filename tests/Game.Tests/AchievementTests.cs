@@ -184,15 +184,7 @@ public class AchievementTests : GameTest
 		AchievementSettings settings = Settings<AchievementSettings>.Instance;
 		PlayerProfile profile = ProfileManager.GetCurrentProfile();
 		Achievement popper = settings.GetAchievementByName("Pill Popper");
-		Achievement pair = new Achievement();
-		pair.guid = "achievement-pill-pair";
-		pair.title = "Pill Pair";
-		pair.listener.methodName = "AchKillTotalNumberOfPills";
-		pair.listener.parameters.AddRange(AchievementListener.ExtractParameters(typeof(AchievementLogic).GetMethod("AchKillTotalNumberOfPills")));
-		pair.listener.parameters[0].intValue = 2;
-		settings.achievements.Add(pair);
-		settings.enabled = false;
-		settings.enabled = true;
+		Achievement pair = AddAchievement("achievement-pill-pair", "Pill Pair", "AchKillTotalNumberOfPills", 2);
 
 		Fire(AchEventType.KillPill, 2);
 		Assert.True(profile.CheckIfAchievementEarned(pair));

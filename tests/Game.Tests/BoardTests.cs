@@ -330,6 +330,14 @@ public class BoardTests : GameTest
 		public void ReportScore(long score, string board, Action<bool> callback)
 		{
 			Reported[board] = score;
+			Answer(callback);
+		}
+
+		/// <summary>
+		/// Answers a report or a board load at once, or later when answers are held.
+		/// </summary>
+		void Answer(Action<bool> callback)
+		{
 			if (pending != null) pending.Add(() => callback(true));
 			else callback(true);
 		}
@@ -366,11 +374,7 @@ public class BoardTests : GameTest
 			public IScore[] scores { get { return new IScore[0]; } }
 			public string title { get { return id; } }
 			public void SetUserFilter(string[] userIDs) { }
-			public void LoadScores(Action<bool> callback)
-			{
-				if (platform.pending != null) platform.pending.Add(() => callback(true));
-				else callback(true);
-			}
+			public void LoadScores(Action<bool> callback) { platform.Answer(callback); }
 		}
 	}
 

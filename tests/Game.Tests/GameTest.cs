@@ -114,6 +114,25 @@ public abstract class GameTest
 		return Game;
 	}
 
+	/// <summary>
+	/// Adds an achievement earned by the named AchievementLogic listener with its first parameter set, as the achievement
+	/// settings would hold it, and restarts the settings so its listener is registered.
+	/// </summary>
+	protected static Achievement AddAchievement(string guid, string title, string method, int firstParameter)
+	{
+		AchievementSettings settings = Settings<AchievementSettings>.Instance;
+		Achievement achievement = new Achievement();
+		achievement.guid = guid;
+		achievement.title = title;
+		achievement.listener.methodName = method;
+		achievement.listener.parameters.AddRange(AchievementListener.ExtractParameters(typeof(AchievementLogic).GetMethod(method)));
+		achievement.listener.parameters[0].intValue = firstParameter;
+		settings.achievements.Add(achievement);
+		settings.enabled = false;
+		settings.enabled = true;
+		return achievement;
+	}
+
 	protected static GameManager Game
 	{
 		get { return Settings<GlobalReferenceSettings>.Instance == null ? null : Settings<GlobalReferenceSettings>.Instance.game; }

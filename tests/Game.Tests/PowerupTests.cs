@@ -238,15 +238,7 @@ public class PowerupTests : GameTest
 	{
 		GameManager game = StartGame();
 		AchievementSettings settings = Settings<AchievementSettings>.Instance;
-		Achievement shield = new Achievement();
-		shield.guid = "achievement-shield-bombs";
-		shield.title = "Shield Bombs";
-		shield.listener.methodName = "AchKillXBombsWithShieldAfterLevelY";
-		shield.listener.parameters.AddRange(AchievementListener.ExtractParameters(typeof(AchievementLogic).GetMethod("AchKillXBombsWithShieldAfterLevelY")));
-		shield.listener.parameters[0].intValue = 2;
-		settings.achievements.Add(shield);
-		settings.enabled = false;
-		settings.enabled = true;
+		Achievement shield = AddAchievement("achievement-shield-bombs", "Shield Bombs", "AchKillXBombsWithShieldAfterLevelY", 2);
 
 		Assert.True(Until(() => game.GetAllOnScreenPills().Exists(e => e.killsPeople && e.transform.position.y < 20f), 8f));
 		Assert.True(Shoot(game, Drop(game, 0).transform));
