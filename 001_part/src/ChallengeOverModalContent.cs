@@ -156,7 +156,7 @@ public class ChallengeOverModalContent : ModalContent
 
 	private void PopulatePerformanceData ()
 	{
-		// PopulateScoreData has set _level from _scoreData, or left it 0 when there is none.
+		// PopulateScoreData has set _level from _scoreData; with none it keeps its last value (0 at first).
 		int levelReached = _level;
 		modeMesh.text = _profile.GetLastChallengeModePlayed().ToString() + " mode";
 		progressMesh.text = levelReached.ToString() + " out of " + Settings<ProgressionSettings>.Instance.numChallengeLevels + " levels";

@@ -213,7 +213,7 @@ public class GameOverModalContent : ModalContent
 	
 	private void PopulatePerformanceData()
 	{
-		// PopulateScoreData has set _level from _scoreData, or left it 0 when there is none.
+		// PopulateScoreData has set _level from _scoreData; with none it keeps its last value (0 at first).
 		int level = _level;
 		LevelType mode = _profile.GetLastChallengeModePlayed();
 		
