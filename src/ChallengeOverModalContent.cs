@@ -31,7 +31,7 @@ public class ChallengeOverModalContent : ModalContent
 
 	private Sfx _sfx;
 
-	System.DateTime sumbitTime = new System.DateTime();
+	System.DateTime submitTime = new System.DateTime();
 
 	private PlayerProfile _profile { get { return ProfileManager.GetCurrentProfile(); } }
 	private ScoreData _scoreData { get { return _profile.GetMostRecentChallengeScoreData(); } }
@@ -44,7 +44,7 @@ public class ChallengeOverModalContent : ModalContent
 
 	void Start ()
 	{
-		Settings<MenuSettings>.Subscribe((Component)this);
+		Settings<MenuSettings>.Subscribe(this);
 	}
 
 	void Update ()
@@ -60,7 +60,7 @@ public class ChallengeOverModalContent : ModalContent
 	{
 		if (_sfx != null) Destroy(_sfx.gameObject);
 
-		Settings<MenuSettings>.Unsubscribe((Component)this);
+		Settings<MenuSettings>.Unsubscribe(this);
 		base.StopAllCoroutines();
 	}
 
@@ -140,13 +140,13 @@ public class ChallengeOverModalContent : ModalContent
 		// submit go through. The submit time is shared with the later local submit.
 		if (PlayerPrefs.GetInt("ScoreLogged") == 0)
 		{
-			sumbitTime = System.DateTime.Now;
+			submitTime = System.DateTime.Now;
 			
 			string scoreBoardId = _leaderboardSettings.GetBoardId(SCOREBOARD_TYPE.RECENT);
 			string comboBoardId = _leaderboardSettings.GetBoardId(SCOREBOARD_TYPE.RECENT_COMBO);
 			
-			LocalScore scoreToSubmit = new LocalScore( (long)_finalScore, scoreBoardId, _profile.name, string.Format("{0:n0}", _finalScore), sumbitTime);
-			LocalScore comboToSubmit = new LocalScore( (long)_maxCombo, comboBoardId, _profile.name, string.Format("{0:n0}", _maxCombo), sumbitTime);
+			LocalScore scoreToSubmit = new LocalScore( (long)_finalScore, scoreBoardId, _profile.name, string.Format("{0:n0}", _finalScore), submitTime);
+			LocalScore comboToSubmit = new LocalScore( _maxCombo, comboBoardId, _profile.name, string.Format("{0:n0}", _maxCombo), submitTime);
 			scoreToSubmit.ReportScore(null);
 			comboToSubmit.ReportScore(null);
 			
@@ -215,11 +215,11 @@ public class ChallengeOverModalContent : ModalContent
 		}
 		else if (lastHighScoreType != HighScoreType.None)
 		{
-			StartCoroutine(FlipToScoreSumbit());
+			StartCoroutine(FlipToScoreSubmit());
 		}
 	}
 
-	private IEnumerator FlipToScoreSumbit ()
+	private IEnumerator FlipToScoreSubmit ()
 	{
 		Settings<SfxSettings>.Instance.PlaySound("ModalNewHighScore");
 		
@@ -272,7 +272,7 @@ public class ChallengeOverModalContent : ModalContent
 
 	private void SnapToFinal ()
 	{
-		scoreSection.gameObject.SetActive(true);
+		scoreSection.SetActive(true);
 
 		CountUpText[] texts = new CountUpText[]{finalScoreMesh, maxComboMesh, levelMesh, mgEarnedMesh};
 		foreach (CountUpText text in texts)
@@ -295,17 +295,17 @@ public class ChallengeOverModalContent : ModalContent
 		
 		// Bars are stripped from the entered text before use. An empty name falls back to the last
 		// saved name, or to "PLAYER" if none is saved. Only a non-empty name is saved.
-		string submitName = submitNameTextMesh.text.Replace("|", string.Empty);
-		if (submitName == null || submitName == string.Empty)
+		string playerName = submitNameTextMesh.text.Replace("|", string.Empty);
+		if (playerName == null || playerName == string.Empty)
 		{
 			if (!PlayerPrefs.HasKey("LastSumbmittedPlayerName") )
 			{
-				submitName = "PLAYER";
+				playerName = "PLAYER";
 			}else{
-				submitName = PlayerPrefs.GetString("LastSumbmittedPlayerName");
+				playerName = PlayerPrefs.GetString("LastSumbmittedPlayerName");
 			}
 		}else{
-			PlayerPrefs.SetString("LastSumbmittedPlayerName", submitName);
+			PlayerPrefs.SetString("LastSumbmittedPlayerName", playerName);
 		}
 		
 		if (Settings<LeaderboardSettings>.Instance.currentPlatform == LEADERBOARD_PLATFORM.STEAM)
@@ -316,14 +316,14 @@ public class ChallengeOverModalContent : ModalContent
 			string scoreBoardId = _leaderboardSettings.GetBoardId(SCOREBOARD_TYPE.LOCAL);
 			string comboBoardId = _leaderboardSettings.GetBoardId(SCOREBOARD_TYPE.LOCAL_COMBO);
 			
-			LocalScore scoreToSubmit = new LocalScore( (long)_finalScore, scoreBoardId, submitName, string.Format("{0:n0}", _finalScore), sumbitTime);
-			LocalScore comboToSubmit = new LocalScore( (long)_maxCombo, comboBoardId, submitName, string.Format("{0:n0}", _maxCombo), sumbitTime);
+			LocalScore scoreToSubmit = new LocalScore( (long)_finalScore, scoreBoardId, playerName, string.Format("{0:n0}", _finalScore), submitTime);
+			LocalScore comboToSubmit = new LocalScore( _maxCombo, comboBoardId, playerName, string.Format("{0:n0}", _maxCombo), submitTime);
 			scoreToSubmit.ReportScore(null);
 			comboToSubmit.ReportScore(null);
 		}
 		
-		submitScoreSection.gameObject.SetActive(false);
-		scoreSection.gameObject.SetActive(true);
+		submitScoreSection.SetActive(false);
+		scoreSection.SetActive(true);
 		
 		// Setting this to 1 stops the replay or close paths from submitting again.
 		PlayerPrefs.SetInt("ScoreLogged", 1);
