@@ -194,9 +194,7 @@ public class ChallengeMode : MonoBehaviour
 			return;
 		}
 
-		Callback.voidDelegate callback = DoGamePlay; 
-		
-		StartCoroutine(_levels.FireLevelStartEvent(callback));
+		StartCoroutine(_levels.FireLevelStartEvent(DoGamePlay));
 	}
 	
 	private IEnumerator DoCompleteChallengeAnimation()
@@ -231,8 +229,7 @@ public class ChallengeMode : MonoBehaviour
 		// on.
 		_profile.SetBonusLevelDatum(_levels.levelType, _levels.currentLevel);
 		
-		var so = _scores.GetLevelStats();
-		_guiManager.SpawnLevelStatDisplay(so, ReportPointGain);
+		_guiManager.SpawnLevelStatDisplay(_scores.GetLevelStats(), ReportPointGain);
     	
 		// With numChallengeLevels at 10, clearing level 10 completes the challenge instead of
 		// loading level 11.
@@ -330,9 +327,9 @@ public class ChallengeMode : MonoBehaviour
 	/// </summary>
 	public bool CheckIfComboResetAllowed()
 	{
-		var reprieve = !CheckIfReprieve();
+		var notInReprieve = !CheckIfReprieve();
 		var spamTimerOver = CheckIfClickSpamTimeOver();
 		
-		return reprieve && spamTimerOver;
+		return notInReprieve && spamTimerOver;
 	}
 }
