@@ -80,12 +80,12 @@ public class ColorBlindnessSettings : ButtonManager
 	private void UpdateColorBlindSettings(COLORBLINDNESS_SETTING newSettingValue)
 	{
 		_currentSetting = newSettingValue;
-		ColorBlindSetting ck = GetSettingObjectFromValue(_currentSetting);
+		ColorBlindSetting selectedSetting = GetSettingObjectFromValue(_currentSetting);
 
 		UpdateProfile(_currentSetting);
-		StartCoroutine(TryUpdatePalette(ck.paletteIndex));
-		UpdateSelectorPosition(ck.icon.position);
-		UpdateTextFormatting(ck);
+		StartCoroutine(TryUpdatePalette(selectedSetting.paletteIndex));
+		UpdateSelectorPosition(selectedSetting.icon.position);
+		UpdateTextFormatting(selectedSetting);
 	}
 
 	private void UpdateProfile(COLORBLINDNESS_SETTING newSettingValue)

@@ -25,17 +25,17 @@ public class ColorIdParticleColorChanger : ColorChanger
 			return;
 		}
 		
-		float gravity = 0.0f;
+		float comboFraction = 0.0f;
 		
 		if (gameManager != null)
 		{
-			// Gravity fraction is combo length over the first combo stage length; at the full
+			// Combo fraction is combo length over the first combo stage length; at the full
 			// stage length gravity reaches zero.
-			gravity = (float)gameManager.currentComboLength / GameSettings.getSettings().comboStageLengths[0];
+			comboFraction = (float)gameManager.currentComboLength / GameSettings.getSettings().comboStageLengths[0];
 		}
 		
 		// Example: maxGrav 0.7 and fraction 1.5 give -0.35, so the particles rise.
-		_particles.gravityModifier = maxGrav - ((gravity) * maxGrav);
+		_particles.gravityModifier = maxGrav - ((comboFraction) * maxGrav);
 		
 		// Max-combo particles play only when the combo has passed the first stage and gravity has
 		// turned negative.
