@@ -125,8 +125,7 @@ public class AnimatedComboBar : MonoBehaviour
 	void ChangeGlowAlpha(float newAlpha)
 	{
 		Color oldColor = comboBarGlow.color;
-		Color newColor = new Color(oldColor.r, oldColor.g, oldColor.b, newAlpha);
-		comboBarGlow.color = newColor;
+		comboBarGlow.color = new Color(oldColor.r, oldColor.g, oldColor.b, newAlpha);
 	}
 	
 	#endregion
@@ -136,18 +135,17 @@ public class AnimatedComboBar : MonoBehaviour
 	void UpdateGlowDisplay()
 	{
 		Color oldColor = comboBarGlow.color;
-		Color oldColoredTrans = new Color(oldColor.r, oldColor.g, oldColor.b, 1);
-		Color oldColoredOpaque = new Color(oldColor.r, oldColor.g, oldColor.b, 0);
-		// The names are swapped: the 'Trans' colour has alpha 1 and the 'Opaque' one has alpha 0.
-		Color oldColor2 = _reachedMaxCombo ? oldColoredTrans : oldColoredOpaque; // re-use the old color
+		Color opaqueColor = new Color(oldColor.r, oldColor.g, oldColor.b, 1);
+		Color clearColor = new Color(oldColor.r, oldColor.g, oldColor.b, 0);
+		Color peakColor = _reachedMaxCombo ? opaqueColor : clearColor; // re-use the old color
 		
 		// force white if it's set
 		if (useWhite)
-			oldColor2 = Color.white;
+			peakColor = Color.white;
 		
 		// The timer is doubled, so the glow stays at full strength until the deplete is half done,
 		// and then fades out.
-		comboBarGlow.color = Color.Lerp(oldColoredOpaque, oldColor2, _depleteTimer * 2 / depleteTime);
+		comboBarGlow.color = Color.Lerp(clearColor, peakColor, _depleteTimer * 2 / depleteTime);
 	}
 	
 	void UpdateDepleteDisplay()
@@ -192,7 +190,7 @@ public class AnimatedComboBar : MonoBehaviour
 			_state = ComboState.Depleting;
 			// Scales the time by the current fill so a half-full bar empties in half of
 			// depleteTime.
-			_depleteTimer = depleteTime * ((float)_currentFrame / (float)_totalFrames);
+			_depleteTimer = depleteTime * ((float)_currentFrame / _totalFrames);
 		}
 		
 		// set max combo stuff
@@ -200,14 +198,14 @@ public class AnimatedComboBar : MonoBehaviour
 			_state = ComboState.Maxed;
 
 		// now update how big we are
-		float comboBarRatio = (float)(currentCombo % _gameSettings.powerupFrequency) / (float)_gameSettings.powerupFrequency;
+		float comboBarRatio = (float)(currentCombo % _gameSettings.powerupFrequency) / _gameSettings.powerupFrequency;
 		UpdateComboState(comboBarRatio);
 	}
 	
 	void UpdateNeedlePosition()
 	{
 		// 180 degrees from the left of the gauge to the right of our unfilled frame
-		float ratio = (float)_currentFrame / (float)(_animationFrames.Length - 1);
+		float ratio = (float)_currentFrame / (_animationFrames.Length - 1);
 		ratio = Mathf.Clamp(ratio, 0, 1);
 		
 		// 180 degrees of freedoooom
