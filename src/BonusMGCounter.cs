@@ -28,7 +28,7 @@ public class BonusMGCounter : MonoBehaviour {
 			// Counts from _lastTargetValue to _targetValue over timeToCountUp seconds. Lerp clamps
 			// at 1, so it stops at the target. Example: 1,000 to 2,000 with timeToCountUp 2 shows
 			// 1,250 after 0.5 s.
-			_displayValue = (ulong)Mathf.Lerp((float)_lastTargetValue, (float)_targetValue, _timeCounting / timeToCountUp);
+			_displayValue = (ulong)Mathf.Lerp(_lastTargetValue, _targetValue, _timeCounting / timeToCountUp);
 			numberText.text = string.Format("{0:n0}", _displayValue);
 		}
 		// The fade shares timeToCountUp as its duration.

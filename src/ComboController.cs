@@ -27,7 +27,7 @@ public class ComboController : MonoBehaviour {
 		}
 		// Ambience reaches 1 at three times the default powerup frequency; with frequency 10, a
 		// 15-kill combo gives 0.5.
-		_musicSettings.SetAmbienceLevel((float)_currentComboLength/(float)(Settings<PowerupSettings>.Instance.defaultPowerupFrequency*3));
+		_musicSettings.SetAmbienceLevel((float)_currentComboLength/(Settings<PowerupSettings>.Instance.defaultPowerupFrequency*3));
 		CheckMaxCombo();
 		// Pro challenges still count combos and max-combo callouts but skip the bar and powerup
 		// drops.
