@@ -53,10 +53,10 @@ public class AchievementListItem : ScrollableListItem {
 			nameChanger.UpdateColor();
 		} else if (info != null && info.progress > 0.0f) {
 			// Counts up to progress times max, e.g. 0.4 of 25 gives 10.
-			ulong startValue = (ulong)(info.progress * info.max);
+			ulong targetValue = (ulong)(info.progress * info.max);
 			checkmark.renderer.enabled = false;
 			
-			progressText.SetTargetValue(startValue);
+			progressText.SetTargetValue(targetValue);
 			progressText.Play();
 			
 			bottomProgressText.text = info.max.ToString();
@@ -95,23 +95,23 @@ public class AchievementListItem : ScrollableListItem {
 	
 	public override void UpdateDisplay(bool updateImmediately = false) {
 		// Only alpha is changed; the existing RGB of each element is kept.
-		Color targetColor = new Color(achievementNameText.color.r, achievementNameText.color.g, achievementNameText.color.b, _alphaTarget);
-		Color targetColor2 = new Color(achievementDescriptionText.color.r, achievementDescriptionText.color.g, achievementDescriptionText.color.b, _alphaTarget);
-		Color targetColor3 = new Color(topProgressText.color.r, topProgressText.color.g, topProgressText.color.b, _alphaTarget);
-		Color targetColor4 = new Color(bottomProgressText.color.r, bottomProgressText.color.g, bottomProgressText.color.b, _alphaTarget);
-		achievementNameText.color = Color.Lerp(achievementNameText.color, targetColor, _alphaLerpSpeed);
-		achievementDescriptionText.color = Color.Lerp(achievementDescriptionText.color, targetColor2, _alphaLerpSpeed);
-		topProgressText.color = Color.Lerp(topProgressText.color, targetColor3, _alphaLerpSpeed);
-		bottomProgressText.color = Color.Lerp(bottomProgressText.color, targetColor4, _alphaLerpSpeed);
+		Color nameTargetColor = new Color(achievementNameText.color.r, achievementNameText.color.g, achievementNameText.color.b, _alphaTarget);
+		Color descriptionTargetColor = new Color(achievementDescriptionText.color.r, achievementDescriptionText.color.g, achievementDescriptionText.color.b, _alphaTarget);
+		Color topProgressTargetColor = new Color(topProgressText.color.r, topProgressText.color.g, topProgressText.color.b, _alphaTarget);
+		Color bottomProgressTargetColor = new Color(bottomProgressText.color.r, bottomProgressText.color.g, bottomProgressText.color.b, _alphaTarget);
+		achievementNameText.color = Color.Lerp(achievementNameText.color, nameTargetColor, _alphaLerpSpeed);
+		achievementDescriptionText.color = Color.Lerp(achievementDescriptionText.color, descriptionTargetColor, _alphaLerpSpeed);
+		topProgressText.color = Color.Lerp(topProgressText.color, topProgressTargetColor, _alphaLerpSpeed);
+		bottomProgressText.color = Color.Lerp(bottomProgressText.color, bottomProgressTargetColor, _alphaLerpSpeed);
 		
 		foreach(GeometricPrimitive prim in primitivesToUpdate) {
-			Color targetColor5 = new Color(prim.color.r, prim.color.g, prim.color.b, _alphaTarget);
-			prim.color = Color.Lerp(prim.color, targetColor5, _alphaLerpSpeed);
+			Color targetColor = new Color(prim.color.r, prim.color.g, prim.color.b, _alphaTarget);
+			prim.color = Color.Lerp(prim.color, targetColor, _alphaLerpSpeed);
 		}
 		
 		foreach(TextMesh tm in textMeshesToUpdate) {
-			Color targetColor5 = new Color(tm.color.r, tm.color.g, tm.color.b, _alphaTarget);
-			tm.color = Color.Lerp(tm.color, targetColor5, _alphaLerpSpeed);
+			Color targetColor = new Color(tm.color.r, tm.color.g, tm.color.b, _alphaTarget);
+			tm.color = Color.Lerp(tm.color, targetColor, _alphaLerpSpeed);
 		}
 	}
 	
