@@ -78,8 +78,7 @@ public class AchievementModalContent : ModalContent
 
 	private void PopulateHead ()
 	{
-		string achievementProgress = GetAchievementProgressString();
-		UpdateAchievementProgressDisplay(achievementProgress);
+		UpdateAchievementProgressDisplay(GetAchievementProgressString());
 	}
 
 	private void UpdateAchievementProgressDisplay (string achievementProgress)

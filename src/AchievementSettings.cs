@@ -129,8 +129,7 @@ public class AchievementSettings : Settings<AchievementSettings>
                     // with the achievement.
                     if (info.Name == a.listener.methodName)
                     {
-                        AchievementMethod exmethod = new AchievementMethod(a, info);
-                        achievementMethods.Add(exmethod);
+                        achievementMethods.Add(new AchievementMethod(a, info));
                     }
                 }
             }
@@ -217,8 +216,7 @@ public class AchievementListener
         List<GenericVariable> parameters = new List<GenericVariable>();
         foreach(ParameterInfo info in infos)
         {
-            GenericVariable variable = new GenericVariable(info);
-            parameters.Add(variable);
+            parameters.Add(new GenericVariable(info));
         }
         return parameters.ToArray();
     }
