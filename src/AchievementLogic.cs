@@ -84,7 +84,7 @@ public class AchievementLogic : NamedValueHolder
 		// Progress is lifetimeBalance / mgEarned. It can exceed 1, for example 1.5 with a balance
 		// of 1500 against a target of 1000. A zero target would divide by zero and give an
 		// infinite or NaN float, not an exception.
-		ProfileManager.GetCurrentProfile().UpdateAchievementProgress(_currentAchievement, (float)ProfileManager.GetCurrentProfile().lifetimeBalance / (float)mgEarned, mgEarned);
+		ProfileManager.GetCurrentProfile().UpdateAchievementProgress(_currentAchievement, (float)ProfileManager.GetCurrentProfile().lifetimeBalance / mgEarned, mgEarned);
 		return ProfileManager.GetCurrentProfile().lifetimeBalance >= mgEarned;
 	}
 
@@ -480,7 +480,7 @@ public class AchievementLogic : NamedValueHolder
 		if (CheckEventType(AchEventType.KillPill))
 		{
 			SetInt("lifetimePillKill", GetInt("lifetimePillKill") + 1);
-			ProfileManager.GetCurrentProfile().UpdateAchievementProgress(_currentAchievement, (float)GetInt("lifetimePillKill") / (float)amount, amount);
+			ProfileManager.GetCurrentProfile().UpdateAchievementProgress(_currentAchievement, (float)GetInt("lifetimePillKill") / amount, amount);
 			return GetInt("lifetimePillKill") >= amount;
 		}
 		return false;
@@ -499,7 +499,7 @@ public class AchievementLogic : NamedValueHolder
 		if (CheckEventType(AchEventType.SwitchColor))
 		{
 			SetInt("lifetimeColorSwitches", GetInt("lifetimeColorSwitches") + 1);
-			ProfileManager.GetCurrentProfile().UpdateAchievementProgress(_currentAchievement, (float)GetInt("lifetimeColorSwitches") / (float)amount, amount);
+			ProfileManager.GetCurrentProfile().UpdateAchievementProgress(_currentAchievement, (float)GetInt("lifetimeColorSwitches") / amount, amount);
 			return GetInt("lifetimeColorSwitches") >= amount;
 		}
 		return false;
@@ -517,7 +517,7 @@ public class AchievementLogic : NamedValueHolder
 		}
 		// Only PowerupDrop reaches this point, because it is the sole other listened event.
 		SetInt("lifetimePowerupDropped", GetInt("lifetimePowerupDropped") + 1);
-		ProfileManager.GetCurrentProfile().UpdateAchievementProgress(_currentAchievement, (float)GetInt("lifetimePowerupDropped") / (float)amount, amount);
+		ProfileManager.GetCurrentProfile().UpdateAchievementProgress(_currentAchievement, (float)GetInt("lifetimePowerupDropped") / amount, amount);
 		return GetInt("lifetimePowerupDropped") >= amount;
 	}
 
@@ -525,7 +525,7 @@ public class AchievementLogic : NamedValueHolder
 	public bool AchPurchaseEverything()
 	{
 		// Progress is owned items divided by the catalogue total.
-		ProfileManager.GetCurrentProfile().UpdateAchievementProgress(_currentAchievement, (float)ProfileManager.GetCurrentProfile().GetTotalItems() / (float)Settings<ProductSettings>.Instance.GetTotalItems(), Settings<ProductSettings>.Instance.GetTotalItems());
+		ProfileManager.GetCurrentProfile().UpdateAchievementProgress(_currentAchievement, (float)ProfileManager.GetCurrentProfile().GetTotalItems() / Settings<ProductSettings>.Instance.GetTotalItems(), Settings<ProductSettings>.Instance.GetTotalItems());
 		// Stats are pushed only on the Steam platform and only when the Steam interface exists.
 		// Other platforms update local progress only.
 		if (Settings<LeaderboardSettings>.Instance.currentPlatform == LEADERBOARD_PLATFORM.STEAM && Steamworks.SteamInterface != null)
@@ -698,7 +698,7 @@ public class AchievementLogic : NamedValueHolder
 	[AchListenerAttribute(AchEventType.AchievementUnlock)]
 	public bool AchAchievementCount(int number)
 	{
-		ProfileManager.GetCurrentProfile().UpdateAchievementProgress(_currentAchievement, (float)ProfileManager.GetCurrentProfile().GetEarnedAchievementCount() / (float)number, number);
+		ProfileManager.GetCurrentProfile().UpdateAchievementProgress(_currentAchievement, (float)ProfileManager.GetCurrentProfile().GetEarnedAchievementCount() / number, number);
 		return ProfileManager.GetCurrentProfile().GetEarnedAchievementCount() >= number;
 	}
 
@@ -1128,7 +1128,7 @@ public class AchievementLogic : NamedValueHolder
 		// `totalScores` + 1 counts the game being finished, on the assumption that the profile has
 		// not yet recorded it. With games 10 and totalScores 9, progress is 1.0 and the
 		// achievement is granted.
-		ProfileManager.GetCurrentProfile().UpdateAchievementProgress(_currentAchievement, (ProfileManager.GetCurrentProfile().totalScores + 1f) / (float)games, games);
+		ProfileManager.GetCurrentProfile().UpdateAchievementProgress(_currentAchievement, (ProfileManager.GetCurrentProfile().totalScores + 1f) / games, games);
 		return ProfileManager.GetCurrentProfile().totalScores + 1 >= games;
 	}
 
