@@ -113,8 +113,7 @@ public class AttractMode : MonoBehaviour {
 		_guiManager.TurnGreyscaleOff();
 		_guiManager.SetAttractMode(true);
 		ChangeGameState(GameState.Play);
-		int attractModeStartLevel = GetAttractModeStartLevel();
-		_levels.SetLevel(attractModeStartLevel);
+		_levels.SetLevel(GetAttractModeStartLevel());
 
 		game.DoRestartAttractMode();  //This has to go after SetLevel otherwise game stats will be tracked for scoring
 		_cursor.ActivateAutoPilot();

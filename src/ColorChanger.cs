@@ -107,8 +107,7 @@ public class ColorChanger : MonoBehaviour, IColorizable
 		if (ColorManager.instance == null)
 			return;
 		
-		Palette p = ColorManager.instance.GetCurrentPalette();
-		OnPaletteChanged(p);
+		OnPaletteChanged(ColorManager.instance.GetCurrentPalette());
 	}
 	
 	public void OnPaletteChanged(Palette colors)
@@ -129,8 +128,7 @@ public class ColorChanger : MonoBehaviour, IColorizable
 	/// </summary>
 	public Color GetColor(float alpha)
 	{
-		Color c = new Color(_currentColor.r, _currentColor.g, _currentColor.b, alpha);
-		return c;
+		return new Color(_currentColor.r, _currentColor.g, _currentColor.b, alpha);
 	}
 	
 	public Color GetColor()
