@@ -311,26 +311,25 @@ public class DebugSettings : Settings<DebugSettings>
 		debugActive = !debugActive;
 	}
 	
-	public string GetDebugText(int numWords)
+	public string GetDebugText(int minLength)
 	{
-		var words = descriptionText.text.Split('\n');
+		var lines = descriptionText.text.Split('\n');
 		
-		for (var i = 0; i < words.Length; ++i)
+		for (var i = 0; i < lines.Length; ++i)
 		{
-			words[i] = words[i].Trim();
+			lines[i] = lines[i].Trim();
 		}
 		
-		var c = words.Length;
-		var s = string.Empty;
+		var text = string.Empty;
 		
-		// Starts at a random line and appends trimmed lines until the text reaches numWords
+		// Starts at a random line and appends trimmed lines until the text reaches minLength
 		// characters or the lines run out, so the result may be shorter.
-		for (var i = Random.Range(0, c); i < words.Length; ++i)
+		for (var i = Random.Range(0, lines.Length); i < lines.Length; ++i)
 		{
-			s += words[i] + " ";
-			if (s.Length >= numWords) break;
+			text += lines[i] + " ";
+			if (text.Length >= minLength) break;
 		}
 		
-		return s;
+		return text;
 	}
 }
