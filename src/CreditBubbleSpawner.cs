@@ -26,11 +26,11 @@ public class CreditBubbleSpawner : MonoBehaviour {
 		// Splits on "\r\n" as well as "\n", so a file with CRLF endings leaves no "\r" on a name.
 		string[] lines = credits.text.Split(new string[] {"\r\n", "\n"}, System.StringSplitOptions.None);
 		foreach(string line in lines) {
-			string[] creditPair = line.Split(new string[] {","}, System.StringSplitOptions.None);
+			string[] fields = line.Split(new string[] {","}, System.StringSplitOptions.None);
 			// Lines without exactly one comma are skipped, so a name containing a comma drops the
 			// whole line.
-			if(creditPair.Length != 2) continue; // Invalid line, bail.
-			_creditPairs.Add(new CreditPair(creditPair[0], creditPair[1]));
+			if(fields.Length != 2) continue; // Invalid line, bail.
+			_creditPairs.Add(new CreditPair(fields[0], fields[1]));
 		}
 	}
 

@@ -30,22 +30,22 @@ public class CreditExplosion : MonoBehaviour {
 	/// <summary>
 	/// One letter object per character, hidden and non-colliding until Explode reveals them.
 	/// </summary>
-	List<CreditLetter> CreateLetters(string wordToUse) {
-		List<CreditLetter> _letters = new List<CreditLetter>();
+	List<CreditLetter> CreateLetters(string word) {
+		List<CreditLetter> letters = new List<CreditLetter>();
 
-		for(var i = 0; i < wordToUse.Length; i++) {
+		for(var i = 0; i < word.Length; i++) {
 			CreditLetter letter = Parenter.InstantiateAndParent<CreditLetter>(
 				letterPrefab,
 				transform.position,
 				Quaternion.identity,
 				transform,
-				wordToUse[i].ToString());
-			letter.SetContent(wordToUse[i].ToString());
+				word[i].ToString());
+			letter.SetContent(word[i].ToString());
 			letter.collider.enabled = false;
 			letter.renderer.enabled = false;
-			_letters.Add(letter);
+			letters.Add(letter);
 		}
-		return _letters;
+		return letters;
 	}
 
 	/// <summary>
@@ -68,14 +68,12 @@ public class CreditExplosion : MonoBehaviour {
 	public void InitializeLetters(List<CreditLetter> letters, float offset, float rot, bool shouldMakeColorful = false) {
 		// Calculate initial X position
 		// We'll consider the total kerning into account here
-		float kern = kerning;
 		// Width is glyph widths plus one kerning gap per letter, as placed below, e.g. three
 		// 1-wide letters with kerning 1.2 give 3 + 3.6 = 6.6.
-		float width = GetWordWidth(letters) + ((kern) * (letters.Count));
+		float width = GetWordWidth(letters) + ((kerning) * (letters.Count));
 		var startPos = transform.position - (Vector3.right * (width / 2.0f));
 
 		// Calculate start X position, then offset it vertically
-		Vector3 prerotatePos = startPos;
 		startPos = Quaternion.AngleAxis(rot, Vector3.forward) *  (startPos);
 		Vector3 horizontalDirection = (transform.position - startPos).normalized;
 
@@ -93,9 +91,9 @@ public class CreditExplosion : MonoBehaviour {
 			float charWidth = letter.content == " " ? kerning * 2f : letter.GetCharWidth();
 			// Half the glyph plus half a gap before placing, the other half after, so each letter
 			// lands at its own centre.
-			xAdjust += (charWidth / 2.0f) + (kern / 2f);
+			xAdjust += (charWidth / 2.0f) + (kerning / 2f);
 			letter.SetTarget(startPos + (horizontalDirection * xAdjust), rot);
-			xAdjust += (charWidth / 2.0f) + (kern / 2f);
+			xAdjust += (charWidth / 2.0f) + (kerning / 2f);
 			
 			if(shouldMakeColorful) letter.MakeColorful();
 

@@ -39,7 +39,6 @@ public class CreditLetter : MonoBehaviour {
 		_targetPosition = targetPos;
 		
 		// Save euler angles, rotate and save result quaternion as target rotation
-		Vector3 eulerAngles = transform.eulerAngles;
 		transform.Rotate(rotAmount * Vector3.forward);
 		_targetRotation = transform.rotation;
 	}

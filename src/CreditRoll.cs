@@ -20,7 +20,7 @@ public class CreditRoll : MonoBehaviour {
 	/// Number of tabs.
 	/// </summary>
 	int numberTabs = 5;
-	bool isReady = false;
+	bool isBuilt = false;
 		
 	void Start () {
 		LoadCredits();
@@ -28,9 +28,9 @@ public class CreditRoll : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		// isReady makes the list build only once per press of C.
-		if (Input.GetKeyDown (KeyCode.C) && !isReady) {
-			isReady = true;
+		// isBuilt makes the list build only once per press of C.
+		if (Input.GetKeyDown (KeyCode.C) && !isBuilt) {
+			isBuilt = true;
 			BuildCredits();
 		}
 	}
@@ -71,12 +71,12 @@ public class CreditRoll : MonoBehaviour {
 		int length = credit.Length;
 		GameObject container = Instantiate(creditContainer, new Vector3(transform.position.x, transform.position.y + spacing, transform.position.z), transform.rotation) as GameObject;
 		container.transform.parent = gameObject.transform;
-		float kerning = 0f;
+		float xOffset = 0f;
 		for (int i = 0; i < length; i++) {
-			kerning += kernNames;
-			GameObject nameText = Instantiate(creditName, new Vector3(container.transform.position.x + kerning, container.transform.position.y, container.transform.position.z), transform.rotation) as GameObject;
-			nameText.transform.parent = container.gameObject.transform;
-			nameText.GetComponent<TextMesh>().text = credit[i].ToString();
+			xOffset += kernNames;
+			GameObject letterText = Instantiate(creditName, new Vector3(container.transform.position.x + xOffset, container.transform.position.y, container.transform.position.z), transform.rotation) as GameObject;
+			letterText.transform.parent = container.gameObject.transform;
+			letterText.GetComponent<TextMesh>().text = credit[i].ToString();
 		}
 	}
 
@@ -84,12 +84,12 @@ public class CreditRoll : MonoBehaviour {
 		int length = credit.Length;
 		GameObject container = Instantiate(creditContainer, new Vector3(transform.position.x, transform.position.y + spacing, transform.position.z), transform.rotation) as GameObject;
 		container.transform.parent = gameObject.transform;
-		float kerning = 0f;
+		float xOffset = 0f;
 		for (int i = 0; i < length; i++) {
-			kerning += kernTitles;
-			GameObject nameText = Instantiate(creditTitle, new Vector3(container.transform.position.x + kerning, container.transform.position.y, container.transform.position.z), transform.rotation) as GameObject;
-			nameText.transform.parent = container.gameObject.transform;
-			nameText.GetComponent<TextMesh>().text = credit[i].ToString();
+			xOffset += kernTitles;
+			GameObject letterText = Instantiate(creditTitle, new Vector3(container.transform.position.x + xOffset, container.transform.position.y, container.transform.position.z), transform.rotation) as GameObject;
+			letterText.transform.parent = container.gameObject.transform;
+			letterText.GetComponent<TextMesh>().text = credit[i].ToString();
 		}
 	}
 
