@@ -15,9 +15,9 @@ public class CrosshairAnimator : MonoBehaviour
 	public float slowerLerpSpeed;
 	private bool _clicked = false;
 	private float _timer = 0f;
-	private Transform _transform;
-	private Transform _transformTwo;
-	private Transform _transformThree;
+	private Transform _outerCorners;
+	private Transform _innerCross;
+	private Transform _centerCross;
 
 	// line rotation
 	public float rotationSpeed;
@@ -49,9 +49,9 @@ public class CrosshairAnimator : MonoBehaviour
 	
 	public void Start()
 	{
-		_transform = outerCorners.transform;
-		_transformTwo = innerCross.transform;
-		_transformThree = centerCross.transform;
+		_outerCorners = outerCorners.transform;
+		_innerCross = innerCross.transform;
+		_centerCross = centerCross.transform;
 	}
 	
 	private void Update()
@@ -92,17 +92,17 @@ public class CrosshairAnimator : MonoBehaviour
 			_rotateDirection = Vector3.Lerp(_rotateDirection, rotateDirectionMax, _rotateLerpSpeed);
 			_spinTimer += Time.deltaTime;
 			Vector3 rot = _rotateDirection * Time.deltaTime * rotationSpeed;
-			_transform.Rotate(rot);
-			_transformTwo.Rotate(rot);
-			_transformThree.Rotate(rot);
+			_outerCorners.Rotate(rot);
+			_innerCross.Rotate(rot);
+			_centerCross.Rotate(rot);
 		}
 		else // lerp it back to zero rotation
 		{
 			_rotateDirection = Vector3.Lerp(_rotateDirection, rotateDirectionMin, _rotateLerpSpeed);
-			Quaternion newRot = Quaternion.Lerp(_transform.rotation, 
+			Quaternion newRot = Quaternion.Lerp(_outerCorners.rotation, 
 				_rotationTarget, _rotateLerpSpeed);
 			// All three parts share the outer corners' rotation as they ease back.
-			_transformThree.rotation = _transformTwo.rotation = _transform.rotation = newRot;
+			_centerCross.rotation = _innerCross.rotation = _outerCorners.rotation = newRot;
 		}
 		
 		if (_isFlashing)

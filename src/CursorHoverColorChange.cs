@@ -23,9 +23,9 @@ public class CursorHoverColorChange : CursorHover
 	
 	private IEnumerator Flash()
 	{
-		float _timer = 0;
+		float timer = 0;
 		
-		while(_timer < flashTime)
+		while(timer < flashTime)
 		{
 			// The colour is read again each frame, so a palette change during the flash shows up
 			// at once.
@@ -35,8 +35,8 @@ public class CursorHoverColorChange : CursorHover
 			
 			// Fades from the player colour to defaultColor over flashTime; a flashTime of zero
 			// skips the loop.
-			quad.color = Color.Lerp(playerColor, defaultColor, _timer / flashTime);
-			_timer += Time.deltaTime;
+			quad.color = Color.Lerp(playerColor, defaultColor, timer / flashTime);
+			timer += Time.deltaTime;
 			
 			yield return 0;
 		}

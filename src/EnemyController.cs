@@ -519,11 +519,11 @@ public class EnemyController : MonoBehaviour {
 	/// coroutine ends, so overlapping calls both start from the same base.
 	/// </summary>
 	IEnumerator ScaleOverTime (Vector3 newSize, float time) {
-		float _currentTime = 0f;
+		float currentTime = 0f;
 		var thisSize = Vector3.zero;
-		while (_currentTime < time) {
-			thisSize = EaseOutElastic(_currentTime, _lastScale, (newSize - _lastScale), time);
-			_currentTime += Time.deltaTime;
+		while (currentTime < time) {
+			thisSize = EaseOutElastic(currentTime, _lastScale, (newSize - _lastScale), time);
+			currentTime += Time.deltaTime;
 			SetEnemyScales(thisSize);
 			yield return false;
 		}

@@ -42,8 +42,8 @@ public class ExtraLifeEffect : MonoBehaviour
 
 	public void SetTargets (LifeIndicator indicator,int colorId)
 	{
-		LifeIndicatorFlash _flash = (LifeIndicatorFlash)(Object.Instantiate(flashPrefab,indicator.transform.position+Vector3.forward * -1,Quaternion.identity));
-		_flash.transform.parent = indicator.transform;
+		LifeIndicatorFlash flash = (LifeIndicatorFlash)(Object.Instantiate(flashPrefab,indicator.transform.position+Vector3.forward * -1,Quaternion.identity));
+		flash.transform.parent = indicator.transform;
 
 		_finalPosition = new Vector3(indicator.transform.position.x,indicator.transform.position.y,transform.position.z);
 
