@@ -76,9 +76,9 @@ public class EnemyController : MonoBehaviour {
 		get {
 			if (__visManager == null)
 			{
-				VisManager temp = (VisManager)FindObjectOfType(typeof(VisManager));
-				if (temp != null)
-					__visManager = temp;
+				VisManager found = (VisManager)FindObjectOfType(typeof(VisManager));
+				if (found != null)
+					__visManager = found;
 			}
 			return __visManager;
 		}
@@ -121,12 +121,12 @@ public class EnemyController : MonoBehaviour {
 	}
 
 	ArrayList PopulateEnemyArray(GameObject prefab) {
-		ArrayList temp = new ArrayList();
+		ArrayList instances = new ArrayList();
 		for (int i=0; i<initialSpawnCountPerArray; i++) {
 			GameObject instance = CreateEnemyInstance(prefab);
-			temp.Add(instance);
+			instances.Add(instance);
 		}
-		return temp;
+		return instances;
 	}
 
 	void CreateEnemyInstances () {
@@ -184,18 +184,18 @@ public class EnemyController : MonoBehaviour {
 
 	public GameObject SpawnNewEnemy() {
 		// Random.Range with int bounds excludes the maximum, so colours run from 0 to numColors-1.
-		int type = Random.Range(0, _gameSettings.numColors);
-		return SpawnNewEnemy(type, false);
+		int color = Random.Range(0, _gameSettings.numColors);
+		return SpawnNewEnemy(color, false);
 	}
 
 	public GameObject SpawnNewEnemy(int color, bool overrideMax = false) {
-		float sizeX = Random.value * topEmitter.size.x;
+		float randomX = Random.value * topEmitter.size.x;
 		// The vertical spread of the emitter is scaled by pill force, capped at the full emitter
 		// height once the force reaches 1 or more.
-		float sizeY = Random.value * (topEmitter.size.y * Mathf.Min(1f, _pillForce));
+		float randomY = Random.value * (topEmitter.size.y * Mathf.Min(1f, _pillForce));
 		float sizeZ = 0f;
 		
-		Vector3 position = new Vector3(sizeX, sizeY, sizeZ);
+		Vector3 position = new Vector3(randomX, randomY, sizeZ);
 		// Random point is measured from the box corner; subtracting half the size re-centres it on
 		// the emitter before converting to world space.
 		position = topEmitter.transform.TransformPoint(position-topEmitter.size/2f);
@@ -253,22 +253,22 @@ public class EnemyController : MonoBehaviour {
 				_enemyInstanceIndices[color] = 0;
 			}
 			if (_enemyInstanceIndices[color] == startPos) {
-				GameObject impostor = CreateEnemyInstance(enemyPrefabs[color]);
-				_enemyInstances[color].Add(impostor);
-				instance = impostor;
+				GameObject newInstance = CreateEnemyInstance(enemyPrefabs[color]);
+				_enemyInstances[color].Add(newInstance);
+				instance = newInstance;
 				break;
 			}
 		}
-		Enemy tempEnemy = instance.GetComponent<Enemy>();
+		Enemy enemy = instance.GetComponent<Enemy>();
 		// Anti-powerups are left out of _livingEnemies, so the pill and tablet caps never count
 		// them; their own cap counts every Enemy under the container instead.
-		if (tempEnemy.isAntiPowerup) {
+		if (enemy.isAntiPowerup) {
 			instance.GetComponent<Powerup>().SetManagers( game.powerups, game);
 		} else {
-			_livingEnemies.Add(tempEnemy);
+			_livingEnemies.Add(enemy);
 		}
-		if (tempEnemy.killsPeople) {
-			tempEnemy.SetExplody(Random.Range(0f, 1f) < _bombProbability);
+		if (enemy.killsPeople) {
+			enemy.SetExplody(Random.Range(0f, 1f) < _bombProbability);
 		}
 		instance.SetActive(true);
 		instance.renderer.enabled = true;
@@ -286,9 +286,9 @@ public class EnemyController : MonoBehaviour {
 		for (int i=0; i<Settings<GameplaySettings>.Instance.tabletsInAFountain; i++) {
 			// overrideMax is true, so caps are skipped and SpawnNewTablet always returns an
 			// instance here.
-			GameObject temp = SpawnNewTablet(true, position + new Vector3(Random.Range(-1f, 1f) * 2f, 0f, -1.5f), direction);
-			temp.AddComponent<TemporaryRigidbodyGravity>();
-			temp.GetComponent<TemporaryRigidbodyGravity>().gravity = Settings<GameplaySettings>.Instance.tabletFountainGravity;
+			GameObject tablet = SpawnNewTablet(true, position + new Vector3(Random.Range(-1f, 1f) * 2f, 0f, -1.5f), direction);
+			tablet.AddComponent<TemporaryRigidbodyGravity>();
+			tablet.GetComponent<TemporaryRigidbodyGravity>().gravity = Settings<GameplaySettings>.Instance.tabletFountainGravity;
 		}
 	}
 
@@ -301,18 +301,18 @@ public class EnemyController : MonoBehaviour {
 	void SpawnTabletPattern(Vector3 origin, List<Vector3> positions) {
 		// The temporary Transform is only a template for cloning spawn points and is destroyed
 		// afterwards. The Pattern object is handed to the pattern manager.
-		Pattern patternTemp = new GameObject().AddComponent<Pattern>();
+		Pattern pattern = new GameObject().AddComponent<Pattern>();
 		origin = new Vector3(origin.x, origin.y, transform.position.z);
 		Transform tempForPattern = new GameObject("TempTransform").transform;
 		Vector3 finalOffset = Vector3.forward * -1.5f;
 		foreach (Vector3 position in positions) {
 			Transform t = Parenter.InstantiateAndParent(tempForPattern, origin + position + finalOffset, Quaternion.identity, transform, "TempForPattern");
 			Vector3 vel = Vector3.down * this._levelEndTabletSpeed;
-			patternTemp.AddSpawn(t, vel, Vector3.zero);
+			pattern.AddSpawn(t, vel, Vector3.zero);
 		}
 		bool overrideMax = true, clearFlag = true;
 		// Level-end tablets ignore the tablet cap and ask the pattern manager to clear first.
-		this._patternManager.SwapTablets(patternTemp, overrideMax, clearFlag);
+		this._patternManager.SwapTablets(pattern, overrideMax, clearFlag);
 		Destroy(tempForPattern.gameObject);
 	}
 
@@ -382,22 +382,22 @@ public class EnemyController : MonoBehaviour {
 	public List<Enemy> GetAllEnemies() {
 		// GetComponentsInChildren skips inactive children by default, so pooled inactive instances
 		// are not returned.
-		Enemy[] temp = enemyContainer.GetComponentsInChildren<Enemy>();
+		Enemy[] children = enemyContainer.GetComponentsInChildren<Enemy>();
 		List<Enemy> returnVal = new List<Enemy>();
-		foreach (Enemy cur in temp) {
+		foreach (Enemy cur in children) {
 			returnVal.Add(cur);
 		}
 		return returnVal;
 	}
 
 	public List<Enemy> GetAllOnScreenPills() {
-		Enemy[] temp = enemyContainer.GetComponentsInChildren<Enemy>();
+		Enemy[] children = enemyContainer.GetComponentsInChildren<Enemy>();
 		List<Enemy> returnVal = new List<Enemy>();
-		if (temp.Length == 0) {
+		if (children.Length == 0) {
 			return returnVal;
 		}
 		bool sorted = false;
-		foreach (Enemy curEnemy in temp) {
+		foreach (Enemy curEnemy in children) {
 			sorted = false;
 			// Keeps pieces strictly between bottomBound and topBound, sorted bottom to top by
 			// insertion; pieces at equal heights keep discovery order.
@@ -420,9 +420,9 @@ public class EnemyController : MonoBehaviour {
 	}
 
 	public List<Enemy> GetAllOffScreenPills() {
-		Enemy[] temp = enemyContainer.GetComponentsInChildren<Enemy>();
+		Enemy[] children = enemyContainer.GetComponentsInChildren<Enemy>();
 		List<Enemy> returnVal = new List<Enemy>();
-		foreach (Enemy curEnemy in temp) {
+		foreach (Enemy curEnemy in children) {
 			if (curEnemy.transform.position.y > topBound.position.y) {
 				returnVal.Add(curEnemy);
 			}
@@ -443,8 +443,8 @@ public class EnemyController : MonoBehaviour {
 			_livingEnemies[0].Kill();
 		}
 
-		List<Enemy> allP = GetAllEnemies();
-		foreach (Enemy curEnemy in allP) {
+		List<Enemy> allEnemies = GetAllEnemies();
+		foreach (Enemy curEnemy in allEnemies) {
 			curEnemy.DestroyForReprieve(isColorful);
 		}
 
@@ -455,10 +455,9 @@ public class EnemyController : MonoBehaviour {
 	}
 
 	public void DestroyAllOffScreenEnemies () {
-		List<Enemy> allP = GetAllOffScreenPills();
-		bool temp = true;
-		foreach (Enemy curEnemy in allP) {
-			curEnemy.DestroyForReprieve(temp);
+		List<Enemy> offScreenPills = GetAllOffScreenPills();
+		foreach (Enemy curEnemy in offScreenPills) {
+			curEnemy.DestroyForReprieve(true);
 		}
 
 		object[] leftOverIndicators = FindObjectsOfType(typeof(LocalSpawnIndicator));
@@ -481,9 +480,9 @@ public class EnemyController : MonoBehaviour {
 	}
 
 	public List<Enemy> GetAllOnScreenPillsByColor (int color) {
-		List<Enemy> temp = GetAllOnScreenPills();
+		List<Enemy> onScreenPills = GetAllOnScreenPills();
 		List<Enemy> returnVal = new List<Enemy>();
-		foreach (Enemy cur in temp) {
+		foreach (Enemy cur in onScreenPills) {
 			if (cur.colorId == color) {
 				returnVal.Add(cur);
 			}
