@@ -44,8 +44,8 @@ public class CountUpText : MonoBehaviour {
 		float timer = 0.0f;
 
 		while (timer < duration) {
-			double step = (double)_targetValue - (double)startValue;
-			SetText((ulong)((double)startValue + step * (timer / duration)));
+			double difference = (double)_targetValue - (double)startValue;
+			SetText((ulong)(startValue + difference * (timer / duration)));
 			timer += Time.deltaTime;
 			yield return null;
 		}

@@ -192,9 +192,7 @@ public class ElectricEffect : MonoBehaviour
 		ProductInfo lightningInfo = profile.GetProductInfo(lightning);
 				
 		// If max lightning is reached then kill all enemies
-		bool isMaxed = (lightningInfo == null ? false : lightningInfo.isFullyUpgraded);
-				
-		return isMaxed;
+		return (lightningInfo == null ? false : lightningInfo.isFullyUpgraded);
 	}
 	
 	

@@ -169,9 +169,9 @@ public class GameGUIManager : MonoBehaviour
 		for ( int i = 0; i < 5; ++i )
 		{
 			// The popup is cast from Instantiate's Object result to PointsPopup.
-			PointsPopup GO = Instantiate( pointsDisplayPrefab, levelUpStartPos.position, Quaternion.identity ) as PointsPopup;
-			GO.transform.parent = transform;
-			_pointDisplayPool.Add( GO );
+			PointsPopup popup = Instantiate( pointsDisplayPrefab, levelUpStartPos.position, Quaternion.identity ) as PointsPopup;
+			popup.transform.parent = transform;
+			_pointDisplayPool.Add( popup );
 		}
 
 		deathAnimation.gameObject.SetActive( false );
@@ -340,9 +340,9 @@ public class GameGUIManager : MonoBehaviour
 		// is spread over frames and no single frame creates them all.
 		if ( _pointDisplayPool.Count < pointDisplayPoolMax )
 		{
-			PointsPopup GO = Instantiate( pointsDisplayPrefab, levelUpStartPos.position, Quaternion.identity ) as PointsPopup;
-			GO.transform.parent = transform;
-			_pointDisplayPool.Add( GO );
+			PointsPopup popup = Instantiate( pointsDisplayPrefab, levelUpStartPos.position, Quaternion.identity ) as PointsPopup;
+			popup.transform.parent = transform;
+			_pointDisplayPool.Add( popup );
 		}
 
 		if ( _gameManager != null )
@@ -555,14 +555,14 @@ public class GameGUIManager : MonoBehaviour
 		newDisplay.enabled = true;
 
 		//Randomly Change Colors
-		TextColorChanger[] dtChanger = newDisplay.gameObject.GetComponentsInChildren<TextColorChanger>();
+		TextColorChanger[] colorChangers = newDisplay.gameObject.GetComponentsInChildren<TextColorChanger>();
 		
-		for(int k = 0; k < dtChanger.Length; k++)
+		for(int k = 0; k < colorChangers.Length; k++)
 		{
-			dtChanger[k].useStaticColor = !colorized;
+			colorChangers[k].useStaticColor = !colorized;
 			// This reads the player's colour, so _thePlayer must already have been found by Update
 			// before any colored or plain popup spawns.
-			dtChanger[k].ColorChange(_thePlayer.colorId);
+			colorChangers[k].ColorChange(_thePlayer.colorId);
 		}
 		
 		// The popup leaves the pool before the coroutine runs. MoveUpScore puts it back after its
@@ -743,15 +743,15 @@ public class GameGUIManager : MonoBehaviour
 		}
 
 		float timer = 0;
-		float time = 0.5f;
+		float fadeDuration = 0.5f;
 
 		// This reads the colour after the wait, so a change made to the flasher during the hold
 		// becomes the starting point of the fade.
 		Color initialColor = deathFlasher.color;
 		Color finalColor = new Color( initialColor.r, initialColor.g, initialColor.b, 0f );
-		while(timer < time)
+		while(timer < fadeDuration)
 		{
-			float timeRatio = timer / time;
+			float timeRatio = timer / fadeDuration;
 			deathFlasher.color = Color.Lerp( initialColor, finalColor, timeRatio );
 			timer += Time.deltaTime;
 			yield return false;
