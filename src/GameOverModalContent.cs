@@ -56,7 +56,7 @@ public class GameOverModalContent : ModalContent
 	private int _level;
 	private Sfx _sfx;
 	
-	private System.DateTime sumbitTime;
+	private System.DateTime submitTime;
 	//* INITIALIZATIONS * //
 	
 	private void Start() 
@@ -130,8 +130,8 @@ public class GameOverModalContent : ModalContent
 			string tweetURL = "http://twitter.com/intent/tweet?text=I%20just%20scored%20{0:#,0}%20points%20playing%20Intake%20by%20@examplestudio!%20Think%20you%20can%20beat%20me?%20http://studio.example/playintake&hashtags=beaggressive";
 			// {0:#,0} adds group separators, so 1234567 becomes "1,234,567" before the text goes
 			// into the share link.
-			string buildedString = string.Format(tweetURL, _finalScore);
-			Application.OpenURL(buildedString);
+			string tweetLink = string.Format(tweetURL, _finalScore);
+			Application.OpenURL(tweetLink);
 		}
 	}
 	
@@ -196,13 +196,13 @@ public class GameOverModalContent : ModalContent
 			{
 				// The recent and local reports share this timestamp. SubmitScore reuses it as
 				// well.
-				sumbitTime = System.DateTime.Now;
+				submitTime = System.DateTime.Now;
 				
 				string recentBoardId = _leaderboardSettings.GetBoardId(SCOREBOARD_TYPE.RECENT);
 				string recentComboBoardId = _leaderboardSettings.GetBoardId(SCOREBOARD_TYPE.RECENT_COMBO);
 				
-				LocalScore scoreReport = new LocalScore((long)_finalScore, recentBoardId, _profile.name, string.Format("{0:n0}", _finalScore), sumbitTime);
-				LocalScore comboReport = new LocalScore(_maxCombo, recentComboBoardId, _profile.name, string.Format("{0:n0}", _maxCombo), sumbitTime);
+				LocalScore scoreReport = new LocalScore((long)_finalScore, recentBoardId, _profile.name, string.Format("{0:n0}", _finalScore), submitTime);
+				LocalScore comboReport = new LocalScore(_maxCombo, recentComboBoardId, _profile.name, string.Format("{0:n0}", _maxCombo), submitTime);
 				scoreReport.ReportScore(null);
 				comboReport.ReportScore(null);
 				PlayerPrefs.SetInt("ScoreLogged", -1);
@@ -280,7 +280,7 @@ public class GameOverModalContent : ModalContent
 		{
 			if (lastHighScoreType != HighScoreType.None)
 			{
-				StartCoroutine(FlipToScoreSumbit());
+				StartCoroutine(FlipToScoreSubmit());
 			}
 		}
 	}
@@ -342,7 +342,7 @@ public class GameOverModalContent : ModalContent
 		}
 	}
 
-	private IEnumerator FlipToScoreSumbit()
+	private IEnumerator FlipToScoreSubmit()
 	{
 		Settings<SfxSettings>.Instance.PlaySound("ModalNewHighScore");
 		
@@ -422,8 +422,8 @@ public class GameOverModalContent : ModalContent
 		{
 			string boardId = _leaderboardSettings.GetBoardId(SCOREBOARD_TYPE.LOCAL);
 			string comboBoardId = _leaderboardSettings.GetBoardId(SCOREBOARD_TYPE.LOCAL_COMBO);
-			LocalScore score = new LocalScore((long)_finalScore, boardId, playerName, string.Format("{0:n0}", _finalScore), sumbitTime);
-			LocalScore combo = new LocalScore(_maxCombo, comboBoardId, playerName, string.Format("{0:n0}", _maxCombo), sumbitTime);
+			LocalScore score = new LocalScore((long)_finalScore, boardId, playerName, string.Format("{0:n0}", _finalScore), submitTime);
+			LocalScore combo = new LocalScore(_maxCombo, comboBoardId, playerName, string.Format("{0:n0}", _maxCombo), submitTime);
 			score.ReportScore(null);
 			combo.ReportScore(null);
 			Settings<GlobalReferenceSettings>.Instance.game.scoreManager.ReportScoreAs(playerName);
