@@ -23,7 +23,7 @@ public class GameOverScreenManager : MonoBehaviour
 	public float scoreLerpTime;
 	#endregion
 
-	private ulong _finalScore;
+	private ulong _startScore;
 	private ulong _latestFinalScore;
 	private bool _shouldLerpFinalScore = false;
 
@@ -43,7 +43,7 @@ public class GameOverScreenManager : MonoBehaviour
 
 			// The float Lerp loses precision on large scores, so intermediate values are
 			// approximate; only the end point matches the real score.
-			finalScoreText.text = string.Empty+Mathf.Lerp((float)_finalScore,(float)_latestFinalScore,_timer/scoreLerpTime).ToString("n0");
+			finalScoreText.text = string.Empty+Mathf.Lerp(_startScore,_latestFinalScore,_timer/scoreLerpTime).ToString("n0");
 			_timer += Time.deltaTime;
 
 			// Cleanup runs after the clamped final frame has been drawn, so the full score is
@@ -51,7 +51,7 @@ public class GameOverScreenManager : MonoBehaviour
 			if( !_shouldLerpFinalScore )
 			{
 				_timer = 0f;
-				_finalScore = 0;
+				_startScore = 0;
                 Destroy(_levelTickSfx.gameObject);
 			}
 		}
@@ -104,7 +104,7 @@ public class GameOverScreenManager : MonoBehaviour
             (scoreData.levelReached >= lastLevel ? " x " + scoreData.livesRemaining + " LIVES" : string.Empty);
 
         _timer = 0f;
-		_finalScore = 0;
+		_startScore = 0;
         _latestFinalScore = scoreData.finalScore;
 
 		maxComboText.text = string.Empty + scoreData.highCombo;

@@ -29,7 +29,7 @@ public class LevelStat : MonoBehaviour {
 		number.renderer.material = new Material(number.renderer.sharedMaterial);
 		
 		_sfx = Settings<SfxSettings>.Instance.CreateSound("LevelStat");
-		(_sfx as Sfx).loop = true;
+		_sfx.loop = true;
 	}
 	
 	// Update is called once per frame
@@ -45,7 +45,7 @@ public class LevelStat : MonoBehaviour {
 			}
 			// At introAmount 0.5 with a ten letter label, the first five letters show.
 			label.text = _label.Substring(0, (int)(perc * _label.Length));
-			number.text = string.Format("{0:n0}", Mathf.Lerp((float)_numberStart, (float)_numberDestination, perc));
+			number.text = string.Format("{0:n0}", Mathf.Lerp(_numberStart, _numberDestination, perc));
 		} else {
 			label.text = _label;
 			// The looping sound keeps playing while a score tally is running.
