@@ -28,7 +28,7 @@ public class GameplayController : MonoBehaviour {
   private int _tabletValue;
   private int _pillsKilledForExtraLife;
 
-  private bool _shouldDoTabletCleanup;
+  private bool _tabletCleanupDone;
   private bool _levelEndTabletsSpawned;
 
   public CreditBubble finaleFireworkPrefab;
@@ -100,7 +100,7 @@ public class GameplayController : MonoBehaviour {
 	}
 
   public void StartSetup () {
-    _shouldDoTabletCleanup = false;
+    _tabletCleanupDone = false;
   }
 
   public void DestroyForReprieve (TriggerFragFx enemy, Vector3 pos, bool isColorful, int colorId) {
@@ -210,8 +210,8 @@ public class GameplayController : MonoBehaviour {
     }
 
     if (CheckSpawnFinaleFirework()) {
-      GameObject cf = _enemies.SpawnNewEnemy(_enemies.finaleFireworkIndex, true);
-      cf.GetComponent<Enemy>().SetFirework();
+      GameObject firework = _enemies.SpawnNewEnemy(_enemies.finaleFireworkIndex, true);
+      firework.GetComponent<Enemy>().SetFirework();
       _finaleFireworkTimer = 0;
     }
 
@@ -224,11 +224,11 @@ public class GameplayController : MonoBehaviour {
   public void SpeedUpSlowPills () {
     // Runs once per cleanup: only when four or fewer enemies remain and at most two pills are on
     // screen, so stragglers fall faster.
-    if (_shouldDoTabletCleanup || _enemies.GetAllEnemies().Count >= 4 || _enemies.GetAllOnScreenPills().Count > 2) {
+    if (_tabletCleanupDone || _enemies.GetAllEnemies().Count >= 4 || _enemies.GetAllOnScreenPills().Count > 2) {
       return;
     }
 
-    _shouldDoTabletCleanup = true;
+    _tabletCleanupDone = true;
     foreach (Enemy pill in _enemies.GetAllEnemies()) {
       pill.rigidbody.AddForce(Vector3.down * 10, ForceMode.Acceleration);
     }
@@ -243,16 +243,16 @@ public class GameplayController : MonoBehaviour {
 
     // The spawn interval moves linearly from the start value to the finish value over
     // finaleDuration. At half the duration it is the midpoint of the two.
-    float offset = Mathf.Lerp(_gameplaySettings.finaleBonusTabletSpawnTimeStart, _gameplaySettings.finaleBonusTabletSpawnTimeFinish, _finaleTimer / _gameplaySettings.finaleDuration);
+    float spawnInterval = Mathf.Lerp(_gameplaySettings.finaleBonusTabletSpawnTimeStart, _gameplaySettings.finaleBonusTabletSpawnTimeFinish, _finaleTimer / _gameplaySettings.finaleDuration);
     // The timer keeps growing between spawns and resets only when a tablet is spawned.
-    return _finaleBonusTabletTimer > offset && _finaleTimer < _gameplaySettings.finaleDuration;
+    return _finaleBonusTabletTimer > spawnInterval && _finaleTimer < _gameplaySettings.finaleDuration;
   }
 
   public bool CheckSpawnFinaleFirework () {
     _finaleFireworkTimer += Time.deltaTime;
 
-    float offset = Mathf.Lerp(_gameplaySettings.finaleFireworkSpawnTimeStart, _gameplaySettings.finaleFireworkSpawnTimeFinish, _finaleTimer / _gameplaySettings.finaleDuration);
-    return _finaleFireworkTimer > offset && _finaleTimer < _gameplaySettings.finaleDuration;
+    float spawnInterval = Mathf.Lerp(_gameplaySettings.finaleFireworkSpawnTimeStart, _gameplaySettings.finaleFireworkSpawnTimeFinish, _finaleTimer / _gameplaySettings.finaleDuration);
+    return _finaleFireworkTimer > spawnInterval && _finaleTimer < _gameplaySettings.finaleDuration;
   }
 
   public void DoFinaleFlashbangs () {
@@ -347,7 +347,7 @@ public class GameplayController : MonoBehaviour {
 
 		_particleManager.EmitComboParticles(colorId, pos);
 
-		Sfx sfx = _sfxSettings.PlaySoundLimited(_powerups.isBigHead ? "EnemyKillBigHead" : "EnemyKill", pos, true);
+		_sfxSettings.PlaySoundLimited(_powerups.isBigHead ? "EnemyKillBigHead" : "EnemyKill", pos, true);
 
     if (countsToProgress) {
 
@@ -379,13 +379,13 @@ public class GameplayController : MonoBehaviour {
       string comboText = _combos.GetComboText();
 		  int scoreAmount = _scores.GetSameColorEnemyHitScore();
       // Bonus depends on whether the pill was below the shield line when hit.
-      int achCounter = _scores.GetSameColorEnemyHitBonus(colorId, CheckIfPillBelowShield(pos));
+      int bonusAmount = _scores.GetSameColorEnemyHitBonus(colorId, CheckIfPillBelowShield(pos));
 
       if (CheckIfPillBelowShield(pos)) {
         game.FireAchievementEventIfNotInAttractModeOrGameOver(AchEventType.KillPillUnderShield);
       }
 
-		  _guiManager.SpawnPointsDisplay(pos, scoreAmount, achCounter, true, comboText);
+		  _guiManager.SpawnPointsDisplay(pos, scoreAmount, bonusAmount, true, comboText);
 
 		  _scoreManager.ReportSameColorEnemyHit(colorId);
 
@@ -456,8 +456,7 @@ public class GameplayController : MonoBehaviour {
 
     game.FireAchievementEventIfNotInAttractModeOrGameOver(AchEventType.MisMatchPill);
 
-		Sfx sfx = _sfxSettings.PlaySoundLimited("EnemyKill", pos, true);
-  	sfx.ApplyEffect(new ScaledPitchEffect(0, 1.0f, 0.5f));
+		_sfxSettings.PlaySoundLimited("EnemyKill", pos, true).ApplyEffect(new ScaledPitchEffect(0, 1.0f, 0.5f));
 
 		ResetCombo(pos, true);
 
