@@ -257,8 +257,7 @@ public class GameManager : MonoBehaviour
     
     void StartLevelStart()
     {
-        Callback.voidDelegate	doGamePlay	= new Callback.voidDelegate( DoGamePlay );
-        StartCoroutine( levels.FireLevelStartEvent( doGamePlay ) );
+        StartCoroutine( levels.FireLevelStartEvent( DoGamePlay ) );
     }
     
     void StartPaused()
@@ -303,7 +302,7 @@ public class GameManager : MonoBehaviour
         levels.ResetLevelCompletely();
         SetupGame();
         // Setup lasts the level setup time plus the start animation delay before StartGame runs.
-        _modeTime		= (float)levels.GetSetupTime();
+        _modeTime		= levels.GetSetupTime();
         _modeTime		+= levels.startAnimationDelayTime;
     }
     
@@ -603,8 +602,8 @@ public class GameManager : MonoBehaviour
         guiManager.StartGame();
         guiManager.comboBar.SetUsingPowerups( powerups.UsingAnyPowerups() );
         guiManager.ShowGameCursor();
-        int		start	= Settings<ScoreSettings>.Instance.GetCheckpointScore( level ); 
-        scoreManager.ResetStats( level, start );
+        int		startScore	= Settings<ScoreSettings>.Instance.GetCheckpointScore( level ); 
+        scoreManager.ResetStats( level, startScore );
     }
     
     void StartGame( bool isAttractMode = false )
@@ -782,9 +781,9 @@ public class GameManager : MonoBehaviour
     public void DoRestartAttractMode()
     {
         ResetLevelCompletely();
-        int		start	= attractMode.GetAttractModeStartLevel();
-        SetupGame( start );
-        StartGame( start, true );
+        int		startLevel	= attractMode.GetAttractModeStartLevel();
+        SetupGame( startLevel );
+        StartGame( startLevel, true );
     }
     
     public void StartCreditsFromMenu()
@@ -1221,8 +1220,7 @@ public class GameManager : MonoBehaviour
     
     public GameObject ExplodePill( Enemy enemy, bool combo = true )
     {
-        GameObject	explosion	= powerups.ExplodePill( enemy, combo );
-        return explosion;
+        return powerups.ExplodePill( enemy, combo );
     }
     
     public void ReportMaxLivesBonus()
