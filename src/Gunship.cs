@@ -119,7 +119,7 @@ public class Gunship : MonoBehaviour
     /// Spawns one weapon per anchor. Each weapon is recorded both in its colour list and in the
     /// shared list used for reset and teardown.
     /// </summary>
-    private void SpawnWeapons(int colorId, List<GunshipWeapon> cache)
+    private void SpawnWeapons(int colorId, List<GunshipWeapon> colorWeapons)
     {
         foreach (GunshipWeaponAnchor a in weaponAnchors)
         {
@@ -129,7 +129,7 @@ public class Gunship : MonoBehaviour
             w.colorId = colorId;
             w.gunship = this;
             w.fireRate = fireRate;
-            cache.Add(w);
+            colorWeapons.Add(w);
             weapons.Add(w);
         }
     }

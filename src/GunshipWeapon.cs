@@ -169,12 +169,12 @@ public class GunshipWeapon : MonoBehaviour
             {
                 if (!e.isAntiPowerup)
                 {
-                    int triggerLength = particleSystem.safeCollisionEventSize;
+                    int requiredEventCount = particleSystem.safeCollisionEventSize;
                     // Grows the buffer to fit every collision event. The shared array is reused
                     // across calls.
-                    if (events.Length < triggerLength)
+                    if (events.Length < requiredEventCount)
                     {
-                        events = new ParticleSystem.CollisionEvent[triggerLength];
+                        events = new ParticleSystem.CollisionEvent[requiredEventCount];
                     }
 
                     //get hit list of objects (enemy) it reflects off and add a force in the opposite direction of our particles (reflect off every hit in the list)
