@@ -117,10 +117,10 @@ public class LeaderboardScrollableListItem : ScrollableListItem
 		if (!_showPos || _alphaTarget <=0) return;
 		placeObject.SetActive(true);
 
-		foreach (TextColorChanger tap in colorChangers)
+		foreach (TextColorChanger changer in colorChangers)
 		{
-			tap.useStaticColor = false;
-			tap.ColorChange(Settings<ColorSettings>.Instance.playerColorId);
+			changer.useStaticColor = false;
+			changer.ColorChange(Settings<ColorSettings>.Instance.playerColorId);
 		}
 	}
 
@@ -129,10 +129,10 @@ public class LeaderboardScrollableListItem : ScrollableListItem
 		if (!_showPos) return;
 		placeObject.SetActive(false);
 
-		foreach (TextColorChanger tap in colorChangers)
+		foreach (TextColorChanger changer in colorChangers)
 		{
-			tap.useStaticColor = true;
-			tap.ColorChange(Settings<ColorSettings>.Instance.playerColorId);
+			changer.useStaticColor = true;
+			changer.ColorChange(Settings<ColorSettings>.Instance.playerColorId);
 		}
 	}
 }

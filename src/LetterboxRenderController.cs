@@ -170,16 +170,16 @@ public class LetterboxRenderController : MonoBehaviour {
 	{
 		// Both viewport points use depth 0.5 in front of the camera, so the quads sit on that
 		// plane.
-		float usuallyOneInTheGetDepthParams = 0.5f;
+		float viewportDepth = 0.5f;
 
-		Vector3 viewportLeftEdge = cam.ViewportToWorldPoint(new Vector3(0, _heightPercentage, usuallyOneInTheGetDepthParams));
-		Vector3 viewportRightEdge = cam.ViewportToWorldPoint(new Vector3(1, _heightPercentage, usuallyOneInTheGetDepthParams));
-		Vector3 viewportBottomEdge = cam.ViewportToWorldPoint(new Vector3(_viewportRect.left, 0, usuallyOneInTheGetDepthParams));
+		Vector3 viewportLeftEdge = cam.ViewportToWorldPoint(new Vector3(0, _heightPercentage, viewportDepth));
+		Vector3 viewportRightEdge = cam.ViewportToWorldPoint(new Vector3(1, _heightPercentage, viewportDepth));
+		Vector3 letterboxViewportLeftEdge = cam.ViewportToWorldPoint(new Vector3(_viewportRect.left, 0, viewportDepth));
 		float actualDisplayRatio = _viewportRect.width / _viewportRect.height;
 		float maxWidth = viewportRightEdge.x - viewportLeftEdge.x;
 		// Width runs from the left screen edge to the letterbox viewport's left edge, and the
 		// right quad uses the same size. The 1.001 factor widens it slightly to cover seams.
-		float actualWidth = viewportBottomEdge.x - viewportLeftEdge.x;
+		float actualWidth = letterboxViewportLeftEdge.x - viewportLeftEdge.x;
 		float maxHeight = maxWidth / actualDisplayRatio;
 
 		letterboxRenderLeft.transform.position = viewportLeftEdge;
@@ -204,8 +204,7 @@ public class LetterboxRenderController : MonoBehaviour {
 		if (useAutoScreenGap)
 			screenGap = _viewportRect.width;
 		
-		float gap = screenGap;
-		float xDif = (1 - gap) / 2;
+		float xDif = (1 - screenGap) / 2;
 		Vector2 leftTiling = new Vector2(xDif, 1);
 		letterboxRenderLeft.uvTiling = leftTiling;
 			

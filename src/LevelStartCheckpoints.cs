@@ -6,9 +6,9 @@ using UnityEngine;
 public class LevelStartCheckpoints : RadioButtons {
 	public override void Initialize () {
 		//get the right button to start as active out of all the buttons
-		int prefIntData = _profile.GetStartLevel();
+		int startLevel = _profile.GetStartLevel();
 		foreach(RadioButton rbtn in radioButtons) {
-			if (prefIntData == rbtn.data.intValue) {
+			if (startLevel == rbtn.data.intValue) {
 				_activePosition = rbtn;
 				rbtn.SetActive();
 			} else {
