@@ -72,10 +72,10 @@ public class LeaderboardSettings : Settings<LeaderboardSettings>
             string comboLeaderboardId = GetBoardId(LEADERBOARD_PLATFORM.LOCAL,SCOREBOARD_TYPE.LOCAL_COMBO);
              
             _scoreLeaderboard = new LocalLeaderboard(scoreLeaderboardId, 1000, "score");
-			((LocalLeaderboard)_scoreLeaderboard).LoadScores(null);
+			_scoreLeaderboard.LoadScores(null);
 
             _comboLeaderboard = new LocalLeaderboard(comboLeaderboardId,1000,"combo");
-			((LocalLeaderboard)_comboLeaderboard).LoadScores(null);
+			_comboLeaderboard.LoadScores(null);
         }
         else if (currentPlatform == LEADERBOARD_PLATFORM.STEAM)
         {
@@ -96,10 +96,10 @@ public class LeaderboardSettings : Settings<LeaderboardSettings>
         string comboTimeLeaderboardId = GetBoardId(SCOREBOARD_TYPE.RECENT_COMBO);
 
         _scoreTimeLeaderboard = new LocalTimeBasedLeaderboard(scoreTimeLeaderboardId, 1000, "score_time");
-        ((LocalLeaderboard)_scoreTimeLeaderboard).LoadScores(null);
+        _scoreTimeLeaderboard.LoadScores(null);
 
         _comboTimeLeaderboard = new LocalTimeBasedLeaderboard(comboTimeLeaderboardId,1000,"combo_time");
-        ((LocalLeaderboard)_comboTimeLeaderboard).LoadScores(null);
+        _comboTimeLeaderboard.LoadScores(null);
     }
     
     /// <summary>
@@ -133,7 +133,7 @@ public class LeaderboardSettings : Settings<LeaderboardSettings>
         string friendScoreLeaderboardId = GetBoardId(LEADERBOARD_PLATFORM.STEAM,SCOREBOARD_TYPE.STEAM_FRIENDS);
         
         _scoreLeaderboard = new SteamLeaderboard(scoreLeaderboardId, 1000, "score");
-		((SteamLeaderboard)_scoreLeaderboard).LoadScores(null);
+		_scoreLeaderboard.LoadScores(null);
         
         while (_scoreLeaderboard.loading)
 		{ 
@@ -141,8 +141,8 @@ public class LeaderboardSettings : Settings<LeaderboardSettings>
         }
 
         _scoreFriendLeaderboard = new SteamLeaderboard(friendScoreLeaderboardId, 1000, "score");
-        ((SteamLeaderboard)_scoreFriendLeaderboard).userScope = UserScope.FriendsOnly;
-		((SteamLeaderboard)_scoreFriendLeaderboard).LoadScores(null);
+        _scoreFriendLeaderboard.userScope = UserScope.FriendsOnly;
+		_scoreFriendLeaderboard.LoadScores(null);
     }
 
     /// <summary>
@@ -269,9 +269,9 @@ public class LeaderboardSettings : Settings<LeaderboardSettings>
                 if( i == 0 )
                     return true;
 
-                IScore maxScore = board.scores[i-1];
+                IScore higherScore = board.scores[i-1];
 
-                if( score > maxScore.value )
+                if( score > higherScore.value )
                 {
                     return true;
                 }
