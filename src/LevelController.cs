@@ -41,10 +41,9 @@ public class LevelController : MonoBehaviour {
 
   private void CacheLevelValues (int level) {
   	// The level type is picked by levels played, not level number.
-  	LevelType t = _progressionSettings.GetCurrentLevelType(_levelsPlayedCount);
+  	_levelType = _progressionSettings.GetCurrentLevelType(_levelsPlayedCount);
 
   	_currentLevel = level;
-  	_levelType = t;
 
   	LevelType type = _profile.GetLastChallengeModePlayed();
 
@@ -56,7 +55,7 @@ public class LevelController : MonoBehaviour {
 
     // The bonus datum for this level type is zeroed on every level load, and then set to the level
     // for Pro runs.
-    _profile.SetBonusLevelDatum(_levelType, (int)0);
+    _profile.SetBonusLevelDatum(_levelType, 0);
     if (_profile.GetLastChallengeModePlayed() == LevelType.Pro) {
       _profile.SetBonusLevelDatum(LevelType.Pro, level);
     }
@@ -181,7 +180,7 @@ public class LevelController : MonoBehaviour {
   public IEnumerator FireLevelStartEvent (Callback.voidDelegate callback) {
     
     // Relies on the enum's zero value being the normal level type; any other value gets a warning.
-    bool isSpecialLevel = _levelType > 0;
+    bool isSpecialLevel = _levelType > LevelType.Normal;
     if (isSpecialLevel) {
       _hudSettings.ShowLevelWarning(_levelType.ToString(), false);
     }
