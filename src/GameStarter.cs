@@ -13,23 +13,19 @@ public class GameStarter : MonoBehaviour {
 	/// </summary>
 	public void StartGame() {
 		bool showTut = ProfileManager.GetCurrentProfile().showTutorial;
-		Transition.tDelegate callback = null;
 		
 		if (showTut) {
-			callback = StartTutorialCallback;
-			Settings<GlobalHudSettings>.Instance.PlayTransitionSequence(callback);
+			Settings<GlobalHudSettings>.Instance.PlayTransitionSequence(StartTutorialCallback);
 		}
 		else {
-			callback = StartGameCallback;
-			Settings<GlobalHudSettings>.Instance.DoGameStartSequence(callback, -1);
+			Settings<GlobalHudSettings>.Instance.DoGameStartSequence(StartGameCallback, -1);
 		}
 	}
 	
 	public void StartChallenge(LevelType type) {
 		_nextChallenge = type;
-		Transition.tDelegate callback = StartChallengeCallback;
 		// Challenges always start from level 1, matching the level-up banner in the callback.
-		Settings<GlobalHudSettings>.Instance.DoGameStartSequence(callback, 1);
+		Settings<GlobalHudSettings>.Instance.DoGameStartSequence(StartChallengeCallback, 1);
 	}
 	
 	public void StartGameCallback() {

@@ -76,8 +76,7 @@ public class InfoTag : MonoBehaviour {
 	
 	public int NumNewProducts() {
 		PlayerProfile profile = ProfileManager.GetCurrentProfile();
-		int numUnpurchased = Settings<ProductSettings>.Instance.GetUnpurchasedProductCount(profile);
-		return numUnpurchased;
+		return Settings<ProductSettings>.Instance.GetUnpurchasedProductCount(profile);
 	}
 	
 	public bool UpdateWithNewProducts() {
@@ -95,8 +94,7 @@ public class InfoTag : MonoBehaviour {
 	}
 	
 	public int NumNewAchievements() {
-		int numNew = ProfileManager.GetCurrentProfile().recentAchievements.Count;
-		return numNew;
+		return ProfileManager.GetCurrentProfile().recentAchievements.Count;
 	}
 	
 	public void UpdateWithNewAchievements() {
