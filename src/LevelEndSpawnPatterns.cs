@@ -58,7 +58,7 @@ public class LevelEndSpawnPatterns : MonoBehaviour
 			for (int t = 0; t<numTablets/numCircles; t++)
 			{
 				positions.Add(startPos);
-				startPos = Quaternion.AngleAxis(360f/((float)numTablets/(float)numCircles), Vector3.forward) * startPos;
+				startPos = Quaternion.AngleAxis(360f/((float)numTablets/numCircles), Vector3.forward) * startPos;
 			}
 			radius *= 1.5f;
 		}

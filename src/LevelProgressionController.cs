@@ -50,7 +50,7 @@ public class LevelProgressionController : MonoBehaviour
     {
         // Fill height is the fraction of the span covered. With 3 of 12 and a span of 4, the
         // target is 1. A totalFragNum of zero divides by zero.
-        _lerpTarget = (fillMaxHeight.position.y - fillMinHeight.position.y) * ((float)currentFragNum / (float)totalFragNum);
+        _lerpTarget = (fillMaxHeight.position.y - fillMinHeight.position.y) * ((float)currentFragNum / totalFragNum);
         // A count of zero shows blank text rather than 0.
         string numText = currentFragNum > 0 ? currentFragNum.ToString() : string.Empty;
         levelProgressionTextLeft.text = levelProgressionTextRight.text = numText;
