@@ -39,13 +39,13 @@ public class LevelUpEffect : MonoBehaviour {
 		float totalAnimDuration = GameSettings.getSettings().levelUpTweenDuration + GameSettings.getSettings().levelUpPauseDuration;
 		
 		Vector3 direction = endPos - startPos;
-		float pauseDuration = GameSettings.getSettings().levelUpPauseDuration/totalAnimDuration;
+		float pauseFraction = GameSettings.getSettings().levelUpPauseDuration/totalAnimDuration;
 		
 		Vector3 pausePos = startPos + (direction*GameSettings.getSettings().levelUpPausePosPercent);
 		Vector3 pausePos2 = pausePos + (direction*GameSettings.getSettings().levelUpPausePosPercent);
 		
 		float timeToPausePos = totalAnimDuration*GameSettings.getSettings().levelUpPausePosPercent;
-		float timeToPausePos2 = totalAnimDuration*pauseDuration+timeToPausePos;
+		float timeToPausePos2 = totalAnimDuration*pauseFraction+timeToPausePos;
 		
 		iTween.MoveTo(gameObject, iTween.Hash("position", pausePos, "time", timeToPausePos, "easetype", "easeOutSine"));
 		iTween.MoveTo(gameObject, iTween.Hash("position", pausePos2, "delay", timeToPausePos, "time", GameSettings.getSettings().levelUpPauseDuration, "easetype", "linear"));

@@ -11,7 +11,7 @@ public class LifeIndicatorFlash : MonoBehaviour
 	
 	void Start()
 	{
-		StartCoroutine(FadeThanDestroy());
+		StartCoroutine(FadeThenDestroy());
 	}
 	
 	// lerp'n'fade
@@ -27,7 +27,7 @@ public class LifeIndicatorFlash : MonoBehaviour
 	}
 	
 	// fade in and out then destroy
-	IEnumerator FadeThanDestroy()
+	IEnumerator FadeThenDestroy()
 	{
 		// Waits for the full fade in before starting the fade out.
 		yield return StartCoroutine(FadeTo(Color.white, lerpInSpeed));

@@ -84,10 +84,10 @@ public class LifeIndicators : MonoBehaviour
 		lives = new LifeIndicator[initialLives];
 		for(int i = 0; i < initialLives; ++i)
 		{
-			LifeIndicator temp = (LifeIndicator) Instantiate(lifeIndicatorPrefab, transform.position, Quaternion.identity);
-			temp.transform.parent = transform;
-			temp.transform.localPosition = spawnPosition;
-			lives[i] = temp;
+			LifeIndicator indicator = (LifeIndicator) Instantiate(lifeIndicatorPrefab, transform.position, Quaternion.identity);
+			indicator.transform.parent = transform;
+			indicator.transform.localPosition = spawnPosition;
+			lives[i] = indicator;
 			
 			// move dat shit
 			spawnPosition -= Vector3.right * distance;

@@ -21,13 +21,13 @@ public class LogoSparkController : MonoBehaviour {
 		{
 			// Fires the first idle spark and moves it to a random slot. The break leaves the
 			// foreach right after the list changes, before the enumerator is used again.
-			foreach(LogoSparkEffect temp in sparks)
+			foreach(LogoSparkEffect spark in sparks)
 			{
-				if(!temp.animation.isPlaying)
+				if(!spark.animation.isPlaying)
 				{
-					temp.Play();
-					sparks.Remove(temp);
-					sparks.Insert((int)(sparks.Count * Random.value), temp);
+					spark.Play();
+					sparks.Remove(spark);
+					sparks.Insert((int)(sparks.Count * Random.value), spark);
 					break;
 				}
 			}
