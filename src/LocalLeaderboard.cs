@@ -20,13 +20,13 @@ public class LocalLeaderboard : ILeaderboard
     protected string _title;
     protected LocalScore[] _scores;
 
-    public LocalLeaderboard(string newId, uint range, string newTitle)
+    public LocalLeaderboard(string newId, uint maxRange, string newTitle)
     {
         this._id = newId;
         this._scope = UserScope.FriendsOnly;
         this._range = new Range( 0, 100 );
         this._timeScope = TimeScope.AllTime;
-        this._maxRange = range;
+        this._maxRange = maxRange;
         this._title = newTitle;
     }
 

@@ -8,7 +8,7 @@ using UnityEngine.SocialPlatforms;
 /// </summary>
 public class LocalTimeBasedLeaderboard : LocalLeaderboard 
 {
-	public LocalTimeBasedLeaderboard(string newId, uint range, string newTitle) : base(newId, range, newTitle)
+	public LocalTimeBasedLeaderboard(string newId, uint maxRange, string newTitle) : base(newId, maxRange, newTitle)
 	{}
 
     public override void SubmitScore(IScore newScore)
