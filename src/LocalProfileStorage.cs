@@ -65,11 +65,11 @@ public class LocalProfileStorage : IProfileStorage {
             string p_id = PlayerPrefs.GetString(PPKey("Product" + i));
 
             // make sure this profile product still exists
-            Product pContainer = Settings<ProductSettings>.Instance.GetProductByGuid(p_id);
-            if (pContainer == null)
+            Product product = Settings<ProductSettings>.Instance.GetProductByGuid(p_id);
+            if (product == null)
                 continue;
 
-            ProductInfo pInfo = new ProductInfo(pContainer);
+            ProductInfo pInfo = new ProductInfo(product);
 
             //SEPERATED CHECK HERE INCASE WE LOST PRODUCTS
             pInfo.SetUpgradeLevel(Mathf.Min(Settings<ProductSettings>.Instance.GetProductByGuid(p_id).GetTotalUpgradeCount(), PlayerPrefs.GetInt(PPKey("ProductUpgradeLevel" + i))));
@@ -95,31 +95,24 @@ public class LocalProfileStorage : IProfileStorage {
         profile.bestScoreData = ScoreData.FromXmlString(hs);
 
         // load lifetime score
-        string ls = PlayerPrefs.GetString(PPKey("LifeScore"));
-        profile.lifetimeScoreData = ScoreData.FromXmlString(ls);
+        profile.lifetimeScoreData = ScoreData.FromXmlString(PlayerPrefs.GetString(PPKey("LifeScore")));
 
         // load scores
         for (int i = 0; i < scoreCount; i++) {
             string score = PlayerPrefs.GetString(PPKey("Score" + i));
-            ScoreData sd = ScoreData.FromXmlString(score);
-
-            profile.scores.Add(sd);
+            profile.scores.Add(ScoreData.FromXmlString(score));
         }
 
         // load challenge scores
         for (int i = 0; i < challengeScoreCount; i++) {
             string challengeScore = PlayerPrefs.GetString(PPKey("ChallengeScore" + i));
-            ScoreData sd = ScoreData.FromXmlString(challengeScore);
-
-            profile.challengeScores.Add(sd);
+            profile.challengeScores.Add(ScoreData.FromXmlString(challengeScore));
         }
 
         // load bonus level data
         for (int i = 0; i < bonusScoreCount; ++i) {
             string bonusData = PlayerPrefs.GetString(PPKey("BonusLevelData" + i));
-            BonusLevelDatum bld = BonusLevelDatum.FromXmlString(bonusData);
-
-            profile.bonusLevelData.Add(bld);
+            profile.bonusLevelData.Add(BonusLevelDatum.FromXmlString(bonusData));
         }
         
         return profile;
