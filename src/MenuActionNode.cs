@@ -22,5 +22,5 @@ public class MenuActionNode : Node
 	/// Check for the absence of a destination id.
 	/// </summary>
 	/// <returns><c>true</c> if the destination id is null or empty; otherwise, <c>false</c>.</returns>
-	public bool hasDestination { get { return destinationId == null || destinationId == string.Empty; } }
+	public bool hasNoDestination { get { return destinationId == null || destinationId == string.Empty; } }
 }

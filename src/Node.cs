@@ -17,13 +17,13 @@ public class Node
 	public Node(string name)
 	{
 		this.name = name;
-		GetId();
+		GenerateId();
 	}
 	
 	/// <summary>
 	/// Generates a new unique identifier.
 	/// </summary>
-	private void GetId() { _id = Guid.NewGuid().ToString(); }
+	private void GenerateId() { _id = Guid.NewGuid().ToString(); }
 
 	public string id
 	{
@@ -33,7 +33,7 @@ public class Node
 			// then stays fixed.
 			if (_id == string.Empty)
 			{
-				GetId();
+				GenerateId();
 			}
 
 			return _id;
