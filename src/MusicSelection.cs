@@ -30,12 +30,12 @@ public class MusicSelection : RadioButtons
 
 	public override void Initialize()
 	{
-		int levelLimit = _profile.GetStartTrack();
+		int startTrack = _profile.GetStartTrack();
 
 		// Selects the button whose value equals the profile's start track.
 		foreach (RadioButton rb in radioButtons)
 		{
-			if (levelLimit == rb.data.intValue)
+			if (startTrack == rb.data.intValue)
 			{
 				_activePosition = rb;
 				rb.SetActive();
@@ -73,25 +73,25 @@ public class MusicSelection : RadioButtons
 
 	public override void OnButtonPressed()
 	{
-		SetStartLevel();
+		SetStartTrack();
 		UpdateButtonAvailability();
 		Settings<MusicSettings>.Instance.PlaySong(_profile.GetStartTrack());
 	}
 
-	private void SetStartLevel()
+	private void SetStartTrack()
 	{
 		_profile.SetStartTrack(_activePosition.data.intValue);
 	}
 
 	public void UpdateButtonAvailability()
 	{
-		int currentAvailableTrack = _profile.GetAvailableTrackCount();
+		int availableTrackCount = _profile.GetAvailableTrackCount();
 		foreach (RadioButton rb in radioButtons)
 		{
 			rb.CheckActive();
 			// A track counts as available when its value is below the count, e.g. count 3 allows
 			// values 0 to 2.
-			if (rb.data.intValue < currentAvailableTrack)
+			if (rb.data.intValue < availableTrackCount)
 			{
 				rb.MakeAvailable();
 			}
@@ -135,15 +135,15 @@ public class MusicSelection : RadioButtons
 	private IEnumerator SlideText(Vector3 targetPosition)
 	{
 		float time = 0.0f;
-		float timer = slideTime;
+		float duration = slideTime;
 		float maxCharSize = charDisplaySize;
 		float minCharSize = charHiddenSize;
 		float maxDistanceStep = this.maxDistanceStep;
 
-		while(time < timer) {
+		while(time < duration) {
 			// The lerp runs from the current position each frame, so motion eases in and may not
 			// reach the target; the last line snaps it there.
-			float step = time / timer;
+			float step = time / duration;
 
 			textSlider.transform.position = Vector3.Lerp(textSlider.position, targetPosition, step);
 
