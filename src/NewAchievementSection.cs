@@ -24,12 +24,12 @@ public class NewAchievementSection : MonoBehaviour
 		// Repeats random picks until a new guid appears, so it needs at least as many distinct
 		// achievements as slots.
 		while (added.Count < items.Length) {
-			Achievement item = Settings<AchievementSettings>.Instance.GetRandomAchievement();
-			if (added.Contains(item.guid)) {
+			Achievement achievement = Settings<AchievementSettings>.Instance.GetRandomAchievement();
+			if (added.Contains(achievement.guid)) {
 				continue;
 			}
-			items[added.Count].Populate(item);
-			added.Add(item.guid);
+			items[added.Count].Populate(achievement);
+			added.Add(achievement.guid);
 		}
 	}
 }
