@@ -10,15 +10,15 @@ public class ParticleAnimatorColorChanger : MonoBehaviour, IColorizable
 	/* Editor Fields */
 	public PaletteColorType colorToUse;
 
-	private ParticleAnimator _mySystem;
+	private ParticleAnimator _animator;
 	private bool registered;
 	
 	/* Initialization */
 	private void Start()
 	{
-		_mySystem = gameObject.GetComponent<ParticleAnimator>();
+		_animator = gameObject.GetComponent<ParticleAnimator>();
 		// GetComponent returns null when the animator is missing; the object is then deactivated.
-		if(_mySystem == null)
+		if(_animator == null)
 		{
 			Debug.LogError("CANT PUT ParticleAnimatorColorChanger ON SOMETHING THAT AINT A ParticleAnimator");
 			gameObject.SetActive(false);
@@ -42,12 +42,12 @@ public class ParticleAnimatorColorChanger : MonoBehaviour, IColorizable
 	{
 		// Assumes a non-null palette.
 		Color c = colors.GetColor(colorToUse);
-		Color[] colorArray = new Color[_mySystem.colorAnimation.Length];
-		for (int i = 0; i < _mySystem.colorAnimation.Length; ++i)
+		Color[] colorArray = new Color[_animator.colorAnimation.Length];
+		for (int i = 0; i < _animator.colorAnimation.Length; ++i)
 		{
-			colorArray[i] = new Color(c.r, c.g, c.b, _mySystem.colorAnimation[i].a);
+			colorArray[i] = new Color(c.r, c.g, c.b, _animator.colorAnimation[i].a);
 		}
 		
-		_mySystem.colorAnimation = colorArray;
+		_animator.colorAnimation = colorArray;
 	}
 }

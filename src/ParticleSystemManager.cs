@@ -294,11 +294,11 @@ public class ParticleSystemManager : MonoBehaviour {
     /// A list is created even for a colorId that has no trail emitter, and MoveAndEmit ignores such
     /// ids.
     /// </summary>
-    public void AddTransformToEmitList(Transform gO, int colorId) {
+    public void AddTransformToEmitList(Transform t, int colorId) {
         if (!EmitLists.ContainsKey(colorId)) {
             EmitLists.Add(colorId, new ArrayList());
         }
-        EmitLists[colorId].Add(gO);
+        EmitLists[colorId].Add(t);
     }
 
     public void MoveAndEmit(Vector3 pos, int colorId, int particles) {
@@ -604,11 +604,11 @@ public class ParticleSystemManager : MonoBehaviour {
     /// overlapping calls therefore both start from the same scale.
     /// </summary>
     private IEnumerator ScaleOverTime(Vector3 newSize, float time) {
-        float _currentTime = 0.0f;
+        float currentTime = 0.0f;
         Vector3 thisSize = Vector3.zero;
-        while (_currentTime < time) {
-            thisSize = Vector3.Lerp(_lastScale, newSize, _currentTime / time);
-            _currentTime += Time.deltaTime;
+        while (currentTime < time) {
+            thisSize = Vector3.Lerp(_lastScale, newSize, currentTime / time);
+            currentTime += Time.deltaTime;
             SetFragScales(thisSize);
             yield return false;
         }

@@ -4,16 +4,16 @@ using UnityEngine;
 public class ParticleSystemSizeBasedOnProduct : MonoBehaviour {
 		
 	void OnEnable() {
-		float bombRadius = 0;
+		float particleSize = 0;
 
 		// Without game settings the particle size is left as authored.
 		if(GameSettings.getSettings() == null)
 			return;
 		
 		// Particle size scales with the bomb radius so the effect matches the blast area.
-		bombRadius = GameSettings.getSettings().bombRadius * Settings<PowerupSettings>.Instance.bombRadiusParticleSizeModifier; 
+		particleSize = GameSettings.getSettings().bombRadius * Settings<PowerupSettings>.Instance.bombRadiusParticleSizeModifier; 
 		
 		//set particlesystem parameters
-		GetComponent<ParticleSystem>().startSize = bombRadius;
+		GetComponent<ParticleSystem>().startSize = particleSize;
 	}
 }
