@@ -40,9 +40,7 @@ public class PatternManager : MonoBehaviour
 	
 	public void SpawnPattern()
 	{
-		Pattern random = patterns[0];
-		
-		SpawnPattern(random);
+		SpawnPattern(patterns[0]);
 	}
 
 
@@ -105,18 +103,18 @@ public class PatternManager : MonoBehaviour
 		{
 			// A colour of -1 picks a random spawn offset; otherwise the colour indexes
 			// spawnOffsets directly, so it must be below spawnOffsets.Length.
-			int j = p.colors[i];
+			int colorId = p.colors[i];
 			
-			if(j == -1)
+			if(colorId == -1)
 			{
-				j = spawnOffsets[Random.Range(0, spawnOffsets.Length)];
+				colorId = spawnOffsets[Random.Range(0, spawnOffsets.Length)];
 			}
 			else
 			{
-				j = spawnOffsets[j];
+				colorId = spawnOffsets[colorId];
 			}
 		
-			GameObject go = GetComponent<GameManager>().SpawnNewEnemy(j, p.spawns[i].position, p.inheritedVelocities[i], true);
+			GameObject go = GetComponent<GameManager>().SpawnNewEnemy(colorId, p.spawns[i].position, p.inheritedVelocities[i], true);
 			// A failed spawn is skipped and not counted, so the pattern total matches only the
 			// pills that exist.
 			if (go == null)
