@@ -188,24 +188,24 @@ public class PharmacyModalContent : ModalContent
 	private IEnumerator AdjustBalance()
 	{
 		float timer = 0.0f;
-		int lastBalance = _drugstoreBalance;
+		int startBalance = _drugstoreBalance;
 		
-		Sfx _sfx = _balanceSfx = Settings<SfxSettings>.Instance.CreateSound("LevelStat");
-		_sfx.loop = true;
-		_sfx.PlaySound();
+		Sfx sfx = _balanceSfx = Settings<SfxSettings>.Instance.CreateSound("LevelStat");
+		sfx.loop = true;
+		sfx.PlaySound();
 		
 		while (timer < balanceAdjustmentTime)
 		{
 			// Lerping from 100 to 400 over 2 s shows 250 at 1 s. The int cast truncates, which is
 			// why the balance is set to the exact value after the loop.
-			_drugstoreBalance = (int)Mathf.Lerp(lastBalance, _profileBalance, timer/balanceAdjustmentTime);
+			_drugstoreBalance = (int)Mathf.Lerp(startBalance, _profileBalance, timer/balanceAdjustmentTime);
 			// Dividing by timeScale keeps the real duration while the game is slowed, but a
 			// timeScale of 0 gives an infinite step.
 			timer += Time.deltaTime/Time.timeScale;
 			yield return 0;
 		}
 		
-		Destroy(_sfx.gameObject);
+		Destroy(sfx.gameObject);
 		
 		_profile.UpdateLastStoreBalance();
 		_drugstoreBalance = _profileBalance;
@@ -230,9 +230,7 @@ public class PharmacyModalContent : ModalContent
 	
 	public void OnButtonPressed(PharmacyButton button)
 	{
-		PharmacyAction action = button.buttonAction;
-		
-		switch (action)
+		switch (button.buttonAction)
 		{
 			case PharmacyAction.Equip:
 				PlayEquipSound(_currentProduct.isEquipped);
