@@ -32,8 +32,7 @@ public class LevelUpEffectController : MonoBehaviour {
 	}
 	
 	public void SetGameMode(GameMode mode) {
-		GameObject shield = defaultShield;
-		shield.SetActive(true);
+		defaultShield.SetActive(true);
 	}
 
 	public void SetText(string text) {

@@ -65,9 +65,9 @@ public class Player : MonoBehaviour
 		gameManager.ChangeColor(colorId);
 	}
 	
-	private void ColorChange(int ColorId)
+	private void ColorChange(int newColorId)
 	{
-	    colorId = ColorId;
+	    colorId = newColorId;
 	}
 
 	void OnGUI()
