@@ -280,7 +280,7 @@ public class PlayerProfile : UniqueObject {
       stats.SetStat("lifetimegames", totalScores + 1);
       stats.SetStat("mgearned", lifetimeBalance);
       
-      bool result = stats.StoreStats();
+      stats.StoreStats();
 
       // The handler unsubscribes itself after its first callback.
       stats.UserStatsStored += HandleStatsUserStatsStored;
@@ -326,7 +326,7 @@ public class PlayerProfile : UniqueObject {
     lifetimeScoreData.balance = (lifetimeScoreData.balance * totalScores + score.balance) / (totalScores + 1);
     // The product is worked out in ulong, so a large score times a large game count stays within
     // range before the division.
-    lifetimeScoreData.currentScore = ((ulong)lifetimeScoreData.currentScore * (ulong)totalScores + (ulong)score.currentScore) / (ulong)(totalScores + 1);
+    lifetimeScoreData.currentScore = (lifetimeScoreData.currentScore * (ulong)totalScores + score.currentScore) / (ulong)(totalScores + 1);
     
     foreach(PowerupType powerup in score.powerupTracker) {
       lifetimeScoreData.powerupTracker.Add(powerup);
@@ -353,7 +353,7 @@ public class PlayerProfile : UniqueObject {
     }
     lifetimeScoreData.favoritePowerup = favoritePowerup;
     
-    lifetimeScoreData.finalScore = ((ulong)lifetimeScoreData.finalScore * (ulong)totalScores + (ulong)score.finalScore) / (ulong)(totalScores + 1);
+    lifetimeScoreData.finalScore = (lifetimeScoreData.finalScore * (ulong)totalScores + score.finalScore) / (ulong)(totalScores + 1);
     lifetimeScoreData.flawlessClears = (lifetimeScoreData.flawlessClears * totalScores + score.flawlessClears) / (totalScores + 1);
     lifetimeScoreData.highCombo = (lifetimeScoreData.highCombo * totalScores + score.highCombo) / (totalScores + 1);
     lifetimeScoreData.levelReached = (lifetimeScoreData.levelReached * totalScores + score.levelReached) / (totalScores + 1);
@@ -387,7 +387,7 @@ public class PlayerProfile : UniqueObject {
     // This must be worked out before any best field below is overwritten. Accuracy is same-colour
     // hits / (same + different + misses); for example 8 / (8 + 1 + 1) = 0.8. While the best has no
     // same-colour hits the result is always true.
-    bool shouldAverageMisses = (bestScoreData.numSameColorEnemiesHit <= 0 || bestScoreData.GetAccuracy() < ((float)score.numSameColorEnemiesHit / (float)(score.numSameColorEnemiesHit + score.numDifferentColorEnemiesHit + score.misses)));
+    bool isNewAccuracyBetter = (bestScoreData.numSameColorEnemiesHit <= 0 || bestScoreData.GetAccuracy() < ((float)score.numSameColorEnemiesHit / (float)(score.numSameColorEnemiesHit + score.numDifferentColorEnemiesHit + score.misses)));
     
     bestScoreData.averageCombo = (score.averageCombo > bestScoreData.averageCombo ? score.averageCombo : bestScoreData.averageCombo);
     if(score.currentScore > bestScoreData.currentScore) {
@@ -410,13 +410,13 @@ public class PlayerProfile : UniqueObject {
     bestScoreData.numColorSwitches = (score.numColorSwitches > bestScoreData.numColorSwitches ? score.numColorSwitches : bestScoreData.numColorSwitches);
     // The three accuracy inputs are replaced together, so the best accuracy always comes from a
     // single game.
-    bestScoreData.numDifferentColorEnemiesHit = (shouldAverageMisses ? score.numDifferentColorEnemiesHit : bestScoreData.numDifferentColorEnemiesHit);
+    bestScoreData.numDifferentColorEnemiesHit = (isNewAccuracyBetter ? score.numDifferentColorEnemiesHit : bestScoreData.numDifferentColorEnemiesHit);
     bestScoreData.numEnemiesHit = (score.numEnemiesHit > bestScoreData.numEnemiesHit ? score.numEnemiesHit : bestScoreData.numEnemiesHit);
     bestScoreData.numEnemiesSpawned = (score.numEnemiesSpawned > bestScoreData.numEnemiesSpawned ? score.numEnemiesSpawned : bestScoreData.numEnemiesSpawned);
-    bestScoreData.misses = (shouldAverageMisses ? score.misses : bestScoreData.misses);
+    bestScoreData.misses = (isNewAccuracyBetter ? score.misses : bestScoreData.misses);
     bestScoreData.numKillZoneCollisions = (score.numKillZoneCollisions > bestScoreData.numKillZoneCollisions ? score.numKillZoneCollisions : bestScoreData.numKillZoneCollisions);
     bestScoreData.numPrimaryInputs = (score.numPrimaryInputs > bestScoreData.numPrimaryInputs ? score.numPrimaryInputs : bestScoreData.numPrimaryInputs);
-    bestScoreData.numSameColorEnemiesHit = (shouldAverageMisses ? score.numSameColorEnemiesHit : bestScoreData.numSameColorEnemiesHit);
+    bestScoreData.numSameColorEnemiesHit = (isNewAccuracyBetter ? score.numSameColorEnemiesHit : bestScoreData.numSameColorEnemiesHit);
     bestScoreData.numShieldImpactKills = (score.numShieldImpactKills > bestScoreData.numShieldImpactKills ? score.numShieldImpactKills : bestScoreData.numShieldImpactKills);
     bestScoreData.numShieldImpacts = (score.numShieldImpacts > bestScoreData.numShieldImpacts ? score.numShieldImpacts : bestScoreData.numShieldImpacts);
     bestScoreData.perfectClears = (score.perfectClears > bestScoreData.perfectClears ? score.perfectClears : bestScoreData.perfectClears);
@@ -612,8 +612,8 @@ public class PlayerProfile : UniqueObject {
     if(Settings<LeaderboardSettings>.Instance.currentPlatform == LEADERBOARD_PLATFORM.STEAM && Steamworks.SteamInterface != null) {
       stats.UserAchievementStored += HandleSteamUserAchievementStored;
       stats.UserStatsStored += HandleSteamUserStatsStored;
-      bool result = stats.SetAchievement(achievement.platformId);
-      bool statsResult = stats.StoreStats();
+      stats.SetAchievement(achievement.platformId);
+      stats.StoreStats();
     }
     else if(Settings<LeaderboardSettings>.Instance.currentPlatform == LEADERBOARD_PLATFORM.GAMECENTER) {
       
