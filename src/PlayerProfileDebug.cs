@@ -58,9 +58,9 @@ public class PlayerProfileDebug : MonoBehaviour
 					
 					if (GUILayout.Button(name, GUILayout.Width(100)))
 					{
-						var failed = _profile.PurchaseProductUpgrade(p);
+						var success = _profile.PurchaseProductUpgrade(p);
 						
-						if (failed == false)
+						if (success == false)
 						{
 							_profile.UnpurchaseProduct(p);
 						}	
