@@ -123,9 +123,9 @@ public class Poly : MonoBehaviour {
 
 		for (int i=1; i<vertices.Length; i++) {
 			float x = transform.position.x + Mathf.Sin (startRad) * _radius;
-			float y = transform.position.z + Mathf.Cos (startRad) * _radius;
+			float z = transform.position.z + Mathf.Cos (startRad) * _radius;
 			
-			vertices [i] = worldToLocal.MultiplyPoint (new Vector3 (x, transform.position.y, y));
+			vertices [i] = worldToLocal.MultiplyPoint (new Vector3 (x, transform.position.y, z));
 			colors [i] = _color;
 			
 			startRad += diffRad;
@@ -152,7 +152,7 @@ public class Poly : MonoBehaviour {
 		for (int i = 1; i< uv.Length; i++) {
 			// Rim UVs run along the top edge from (0,1) towards (1,1), while the centre sits at
 			// (0,0).
-			uv [i] = Vector2.Lerp (new Vector2 (0, 1), Vector2.one, (float)i / (float)uv.Length);
+			uv [i] = Vector2.Lerp (new Vector2 (0, 1), Vector2.one, (float)i / uv.Length);
 		}
 
 		_mesh.vertices = vertices;
