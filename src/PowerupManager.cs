@@ -286,9 +286,9 @@ public class PowerupManager : MonoBehaviour
         else if (terminationTime - _timer < invincibilityTimeout)
         {
             //We involke integer division here and strip off all values after the decimal place
-            int palmaken = (int)Mathf.Floor((_timer - invincibilityDuration) / (invincibilityTimeout / (invincibilityTimeoutFlashes * 2)));
-            bool odd = palmaken % 2 == 0;
-            if (!odd)
+            int flashPhase = (int)Mathf.Floor((_timer - invincibilityDuration) / (invincibilityTimeout / (invincibilityTimeoutFlashes * 2)));
+            bool isEvenPhase = flashPhase % 2 == 0;
+            if (!isEvenPhase)
             {
                 //Give the orb the timeout color
                 _invincibilityPalette.gamePrimary = _invincibilityPalette.gameSecondary = _invincibilityPalette.gameTertiary = invincibilityTimeoutColor;
@@ -307,11 +307,11 @@ public class PowerupManager : MonoBehaviour
             // The integer part of the color id picks the current color, and the fraction is the
             // lerp amount toward the next color, wrapping around the array. invincibilityColors
             // must not be empty.
-            int paletteIndex = ((int)_currentInvincibilityColorId) % invincibilityColors.Length;
-            int nextIndex = (paletteIndex + 1) % invincibilityColors.Length;
+            int colorIndex = ((int)_currentInvincibilityColorId) % invincibilityColors.Length;
+            int nextIndex = (colorIndex + 1) % invincibilityColors.Length;
 
             float lerpValue = _currentInvincibilityColorId - Mathf.Floor(_currentInvincibilityColorId);
-            Color pColor = invincibilityColors[paletteIndex];
+            Color pColor = invincibilityColors[colorIndex];
             Color nColor = invincibilityColors[nextIndex];
             Color lerpedColor = _currentInvincibilityColor = Color.Lerp(pColor, nColor, lerpValue);
 
@@ -663,11 +663,7 @@ public class PowerupManager : MonoBehaviour
             }
 
             //Fire explosion here
-            ParticleSystem particlePrefab = tabletSwitchEffectPrefab;
-            Vector3 pos = p.transform.position;
-            Quaternion rot = tabletSwitchEffectPrefab.transform.rotation;
-
-            Instantiate(particlePrefab, pos, rot);
+            Instantiate(tabletSwitchEffectPrefab, p.transform.position, tabletSwitchEffectPrefab.transform.rotation);
 
             game.FireAchievementEventIfNotInAttractModeOrGameOver(AchEventType.PowerupTabletize);
             p.DestroyForReprieve(true);
@@ -723,8 +719,8 @@ public class PowerupManager : MonoBehaviour
                 continue;
             }
 
-            ParticleSystem go = (ParticleSystem)Instantiate(tabletSwitchEffectPrefab, e.transform.position, tabletSwitchEffectPrefab.transform.rotation);
-            go.transform.parent = this.transform;
+            ParticleSystem effect = (ParticleSystem)Instantiate(tabletSwitchEffectPrefab, e.transform.position, tabletSwitchEffectPrefab.transform.rotation);
+            effect.transform.parent = this.transform;
             newPattern.AddSpawn(e.transform, e.rigidbody.velocity * 0.25f);
 
             e.DestroyWithoutEffects(true);
