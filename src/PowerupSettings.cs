@@ -98,12 +98,12 @@ public class PowerupSettings : Settings<PowerupSettings>
 	/// </summary>
 	public bool CheckIfAllowPowerupLevel()
 	{
-		List<Powerup> powerup = GetEquippedPowerups();
+		List<Powerup> equippedPowerups = GetEquippedPowerups();
 
-		if (powerup.Count == 1 && powerup[0].type == PowerupType.Gunship)
+		if (equippedPowerups.Count == 1 && equippedPowerups[0].type == PowerupType.Gunship)
 			return false;
 
-		if (powerup.Count > 0)
+		if (equippedPowerups.Count > 0)
 			return true;
 
 		return false;
