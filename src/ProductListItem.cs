@@ -105,30 +105,30 @@ public class ProductListItem : ScrollableListItem
         _iconEquippedCoverAlphaTarget = 0f;
         _alphaLerpSpeed = 0.15f;
 
-        var newActiveAlpha = 0f;
+        var newAlpha = 0f;
         switch (_listItemState)
         {
             case ScrollableListItemState.Active:
-                newActiveAlpha = unpurchasableActiveAlpha;
+                newAlpha = unpurchasableActiveAlpha;
                 // Owned or equipped products stay bright even when the balance cannot cover
                 // nextUpgradeCost.
                 if (product.nextUpgradeCost <= ProfileManager.GetCurrentProfile().balance || product.isPurchased || product.isEquipped)
                 {
-                    newActiveAlpha = purchasableActiveAlpha;
+                    newAlpha = purchasableActiveAlpha;
                 }
 
-                _alphaTarget = newActiveAlpha;
-                _iconEquippedAlphaTarget = newActiveAlpha;
+                _alphaTarget = newAlpha;
+                _iconEquippedAlphaTarget = newAlpha;
                 break;
             case ScrollableListItemState.Inactive:
-                newActiveAlpha = unpurchasableInactiveAlpha;
+                newAlpha = unpurchasableInactiveAlpha;
                 if (product.nextUpgradeCost <= ProfileManager.GetCurrentProfile().balance || product.isPurchased || product.isEquipped)
                 {
-                    newActiveAlpha = purchasableInactiveAlpha;
+                    newAlpha = purchasableInactiveAlpha;
                 }
 
-                _alphaTarget = newActiveAlpha;
-                _iconEquippedCoverAlphaTarget = newActiveAlpha;
+                _alphaTarget = newAlpha;
+                _iconEquippedCoverAlphaTarget = newAlpha;
                 break;
             case ScrollableListItemState.Invisible:
                 _alphaTarget = 0f;
@@ -161,7 +161,7 @@ public class ProductListItem : ScrollableListItem
         {
 			desiredIconEquippedCoverColor.a = _alphaTarget;
 		}
-		else if (_listItemState == default(ScrollableListItemState))
+		else if (_listItemState == ScrollableListItemState.Active)
 		{
 			desiredIconEquippedCoverColor.a = 0f;
 		}
