@@ -190,10 +190,10 @@ public class ProductInfo
         _currentUpgradeLevel = Mathf.Clamp(_currentUpgradeLevel - 1, 0, product.upgrades.Count);
     }
 
-    public void SetUpgradeLevel(int i)
+    public void SetUpgradeLevel(int upgradeLevel)
     {
         // Caps only the top; a negative value is stored as it is.
-        _currentUpgradeLevel = Mathf.Min(product.GetTotalUpgradeCount(), i);
+        _currentUpgradeLevel = Mathf.Min(product.GetTotalUpgradeCount(), upgradeLevel);
     }
 
     public void Enable()
