@@ -20,7 +20,7 @@ public class ProfileManager : MonoBehaviour {
     /// <summary>
     /// The index of the current Player Profile
     /// </summary>
-	private static int _activeProfile = -1;
+	private static int _activeProfileIndex = -1;
 
     /// <summary>
     /// Returns the active profile, choosing the first one when none has been picked yet. When the
@@ -28,16 +28,16 @@ public class ProfileManager : MonoBehaviour {
     /// </summary>
     public static PlayerProfile GetCurrentProfile() {
 		/// if no profile has been set up
-        if (_activeProfile == -1) {
+        if (_activeProfileIndex == -1) {
 			// if there are no profiles, create one!
 			if (profiles.Count == 0)
 				CreateNewProfile();
 			
 			// set profile to first profile
-			_activeProfile = 0;
+			_activeProfileIndex = 0;
         }
 
-        return profiles[_activeProfile];
+        return profiles[_activeProfileIndex];
     }
 
 
@@ -49,7 +49,7 @@ public class ProfileManager : MonoBehaviour {
     public static void SetPlayerProfile(int profileId) {
         for (int i = 0; i < profiles.Count; i++) {
             if (profiles[i].id == profileId.ToString()) {
-                _activeProfile = i;
+                _activeProfileIndex = i;
                 return;
             }
         }
@@ -199,13 +199,11 @@ public class ProfileManager : MonoBehaviour {
     }
 
     public static PlayerProfile LoadProfile(PlayerProfileStorageProvider provider, string id) {
-        IProfileStorage ps = GetProviderStorage(provider);
-        return ps.LoadProfile(id);
+        return GetProviderStorage(provider).LoadProfile(id);
     }
 
     public static bool SaveProfile(PlayerProfileStorageProvider provider, PlayerProfile profile) {
-        IProfileStorage ps = GetProviderStorage(provider);
-        return ps.SaveProfile(profile);
+        return GetProviderStorage(provider).SaveProfile(profile);
     }
 
     /// <summary>
@@ -214,20 +212,20 @@ public class ProfileManager : MonoBehaviour {
     /// <returns>The provider storage.</returns>
     /// <param name="provider">Provider.</param>
     public static IProfileStorage GetProviderStorage(PlayerProfileStorageProvider provider) {
-        IProfileStorage startLoc = null;
+        IProfileStorage storage = null;
         switch (provider) {
             case PlayerProfileStorageProvider.Local:
-                startLoc = new LocalProfileStorage();
+                storage = new LocalProfileStorage();
                 break;
 		case PlayerProfileStorageProvider.GameCenter:
-			startLoc = new GameCenterProfileStorage();
+			storage = new GameCenterProfileStorage();
 			break;
 		case PlayerProfileStorageProvider.Steam:
-			startLoc = new SteamProfileStorage();
+			storage = new SteamProfileStorage();
 			break;
         }
         
-        return startLoc;
+        return storage;
     }
 
 
@@ -237,7 +235,7 @@ public class ProfileManager : MonoBehaviour {
     //***********************************************//
     public static void ResetProfiles() {
         profiles.Clear();
-        _activeProfile = -1;
+        _activeProfileIndex = -1;
         SaveProfiles();
         CreateNewProfile();
         SaveProfiles();
