@@ -33,18 +33,18 @@ public class ProgressStatDisplay : MonoBehaviour, IButtonReceiver
 	
 	public void Initialize()
 	{
-		ProgressStatLogic range = SetStatRange();
-		PopulateStatDisplayContent(range);
+		ProgressStatLogic logic = SetStatRange();
+		PopulateStatDisplayContent(logic);
 	}
 	
 	private ProgressStatLogic SetStatRange()
 	{
 		// Throws if no logic is set up for the current range type, since the title is read from
 		// null.
-		ProgressStatLogic currRangeType = GetLogicByType(rangeTypes[currentRangeTypeIndex]);
+		ProgressStatLogic logic = GetLogicByType(rangeTypes[currentRangeTypeIndex]);
 
-		statRangeTitle.text = currRangeType.title;
-		return currRangeType;
+		statRangeTitle.text = logic.title;
+		return logic;
 	}
 	
 	private void PopulateStatDisplayContent(ProgressStatLogic logicToUse)
@@ -54,7 +54,6 @@ public class ProgressStatDisplay : MonoBehaviour, IButtonReceiver
 		foreach(ProgressStatPositionInfo info in statInfos) {
 			Vector3 spawnPos = info.location.position;
 			string goName = info.title;
-			Transform parent = statDisplayHolder;
 			
 			//populate display with prefab
 			ProgressStatItem item = null;
