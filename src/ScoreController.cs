@@ -84,15 +84,15 @@ public class ScoreController : MonoBehaviour
 	/// pillSaveAddOrMul picks the rule: true adds pillSaveBonus, false scales by it. With a bonus
 	/// of 50 and pillSaveBonus 1.5, that gives 51 or 75; the cast truncates toward zero.
 	/// </summary>
-	public int GetPillSavedBonus (int comboBonus)
+	public int GetPillSavedBonus (int points)
 	{
 		if (_gameSettings.pillSaveAddOrMul)
 		{
-			comboBonus += (int) _gameSettings.pillSaveBonus; 
+			points += (int) _gameSettings.pillSaveBonus; 
 		}else{
-			comboBonus = (int) (comboBonus * _gameSettings.pillSaveBonus);
+			points = (int) (points * _gameSettings.pillSaveBonus);
 		}
-		return comboBonus;
+		return points;
 	}
 
 	public int GetDifferentColorEnemyHitScore (bool pillSaved)
