@@ -33,11 +33,11 @@ public class SteamProfileStorage : IProfileStorage {
                     byte* ptr = (byte*)buffer.ToPointer();
                     // the streams are closed when done, also when the xml cannot be read
                     using (UnmanagedMemoryStream bufferStream = new UnmanagedMemoryStream(ptr, size))
-                    using (XmlReader sr = XmlReader.Create(bufferStream))
+                    using (XmlReader xmlReader = XmlReader.Create(bufferStream))
                     {
                         // if the xml we read can be deserialized
-                        if (serializer.CanDeserialize(sr))
-                            profile = serializer.Deserialize(sr) as PlayerProfile;
+                        if (serializer.CanDeserialize(xmlReader))
+                            profile = serializer.Deserialize(xmlReader) as PlayerProfile;
                     }
                 }
             } catch (Exception ex) {
@@ -72,9 +72,9 @@ public class SteamProfileStorage : IProfileStorage {
         try {
             // create a dummyhack memorystream and a writer to get the size of information to save
             MemoryStream ms = new MemoryStream();
-            XmlWriter writer2 = XmlWriter.Create(ms);
-            serializer.Serialize(writer2, profile);
-            writer2.Flush();
+            XmlWriter sizingWriter = XmlWriter.Create(ms);
+            serializer.Serialize(sizingWriter, profile);
+            sizingWriter.Flush();
 
             // allocate unmanaged objects at this size
             IntPtr buffer = Marshal.AllocHGlobal((int)ms.Length);
@@ -86,13 +86,13 @@ public class SteamProfileStorage : IProfileStorage {
                 UnmanagedMemoryStream bufferStream = new UnmanagedMemoryStream(ptr, ms.Length, ms.Length, FileAccess.ReadWrite);
                 
                 // xml writer to the unmanaged literal pointer
-                XmlWriter sw = XmlWriter.Create(bufferStream);
+                XmlWriter bufferWriter = XmlWriter.Create(bufferStream);
                 
                 // write the profile to the unmanaged pointer stream
-                serializer.Serialize(sw, profile);
+                serializer.Serialize(bufferWriter, profile);
                 
                 // flush writer to commit it to the stream
-                sw.Flush();
+                bufferWriter.Flush();
                 
                 // reset stream position for safety
                 bufferStream.Position = 0;
@@ -101,8 +101,8 @@ public class SteamProfileStorage : IProfileStorage {
                 success = cloud.Write("profile" + profileId + ".dat", buffer, (int)ms.Length);
 
                 // close all streams
-                writer2.Close();
-                sw.Close();
+                sizingWriter.Close();
+                bufferWriter.Close();
                 ms.Close();
                 bufferStream.Close();
             }

@@ -36,8 +36,8 @@ public class XmlRequest
             request.Method = "POST";
 			
             //POST the data.
-            string jsonString = EncodePostData(_postData);
-            byte[] byteArray = System.Text.Encoding.UTF8.GetBytes(jsonString); 
+            string postBody = EncodePostData(_postData);
+            byte[] byteArray = System.Text.Encoding.UTF8.GetBytes(postBody); 
             request.ContentType = "application/x-www-form-urlencoded";
             request.ContentLength = byteArray.Length;
             Stream dataStream = request.GetRequestStream();
