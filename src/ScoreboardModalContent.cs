@@ -100,20 +100,20 @@ public class ScoreboardModalContent : ModalContent
 		}
 
 		loadingDisplay.SetActive(true);
-		System.DateTime earliest = System.DateTime.MinValue;
-		int earliestPosition = -1;
+		System.DateTime newestDate = System.DateTime.MinValue;
+		int newestPosition = -1;
 		// Spins until scores exist and loading ends; a board that never fills keeps the loading
 		// display up.
 		while (scoreBoard.scores == null || scoreBoard.loading) { yield return 0; }
 		// Caps rows at maxScores; with the default of 100, a 250-entry board shows 100 rows.
-		for (int score = 0; score < maxScores && score < scoreBoard.scores.Length; score++)
+		for (int position = 0; position < maxScores && position < scoreBoard.scores.Length; position++)
 		{
 			LeaderboardScrollableListItem newItem = Instantiate(listItemPrefab) as LeaderboardScrollableListItem;
 
 			string name = "?";
 			string scoreVal = "?";
 			string comboVal = "?";
-			IScore scoreAtPosition = scoreBoard.scores[score];
+			IScore scoreAtPosition = scoreBoard.scores[position];
 			
 			// Local and recent combos are matched by both user and date, since one user may own
 			// several rows.
@@ -130,10 +130,10 @@ public class ScoreboardModalContent : ModalContent
 				}
 				// Tracks the newest date among shown rows so that row can be marked as the new
 				// score.
-				if (scoreAtPosition.date > earliest)
+				if (scoreAtPosition.date > newestDate)
 				{
-					earliest = scoreAtPosition.date;
-					earliestPosition = score;
+					newestDate = scoreAtPosition.date;
+					newestPosition = position;
 				}
 				comboVal = comboAtPosition == null ? "?" : comboAtPosition.formattedValue;
 			}
@@ -142,7 +142,7 @@ public class ScoreboardModalContent : ModalContent
 			// scores.
 			if (_currentBoard == SCOREBOARD_TYPE.STEAM_GLOBAL || _currentBoard == SCOREBOARD_TYPE.STEAM_FRIENDS)
 			{
-				comboVal = ((SteamLeaderboard)scoreBoard).combos[score].ToString();
+				comboVal = ((SteamLeaderboard)scoreBoard).combos[position].ToString();
 			}
 
 			// Game Center combos are matched by user only, taking the first match.
@@ -168,17 +168,17 @@ public class ScoreboardModalContent : ModalContent
 			}
 			scoreVal = scoreAtPosition.formattedValue;
 
-			newItem.Initialize(name, scoreVal, comboVal, score + 1, _currentBoard != SCOREBOARD_TYPE.RECENT);
+			newItem.Initialize(name, scoreVal, comboVal, position + 1, _currentBoard != SCOREBOARD_TYPE.RECENT);
 			scoreList.AddListItem(newItem);
 
 			// Items are added hidden; showing them is left to the list or item code.
 			newItem.SetInvisible();
 		}
-		// Stays -1 for friend and global boards, as earliest is only set in the local and recent
+		// Stays -1 for friend and global boards, as newestDate is only set in the local and recent
 		// branch.
-		if (earliestPosition != -1)
+		if (newestPosition != -1)
 		{
-			(scoreList.list[earliestPosition] as LeaderboardScrollableListItem).SetNewScore();
+			(scoreList.list[newestPosition] as LeaderboardScrollableListItem).SetNewScore();
 		}
 
 		// Yields one frame before hiding the loading display.

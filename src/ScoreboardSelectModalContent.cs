@@ -76,16 +76,16 @@ public class ScoreboardSelectModalContent : ModalContent
 	/// </summary>
 	public void OnMenuActionSelected(MenuActionNode action)
 	{
-		string tmp = action.id;
+		string actionId = action.id;
 		foreach (ModeLeaderboardInfo modeInfo in _leaderboardSettings.modeLeaderboardInfos)
 		{
-			if (tmp == modeInfo.scoreboardSelectPair.actionId)
+			if (actionId == modeInfo.scoreboardSelectPair.actionId)
 			{
 
-				string tmpName = modeInfo.scoreboardSelectPair.GetActionNode().name;
+				string modeName = modeInfo.scoreboardSelectPair.GetActionNode().name;
 				if (modeInfo.scoreboardSelectPair.actionId == normalScoreboard.actionId)
 				{
-					tmpName = string.Empty; ;
+					modeName = string.Empty; ;
 				}
 
 				// Only this call has an effect; the name worked out above is not used.
