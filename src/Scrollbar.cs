@@ -47,7 +47,7 @@ public class Scrollbar : MonoBehaviour, IColorizable {
 
 	private	bool				_isSliding;
 
-	private Vector3 _indicatorLerpTarget;
+	private Vector3 _mainFillTarget;
 	
 	private float _currentValue;
     /// <summary>
@@ -85,7 +85,7 @@ public class Scrollbar : MonoBehaviour, IColorizable {
 		// Requires at least one indicator; its colour becomes the full-opacity colour for fading.
 		_indicatorMaxColor	= indicators[0].color;
 
-		_indicatorLerpTarget = mainFill.transform.position;
+		_mainFillTarget = mainFill.transform.position;
 
 		// Raises a value below the range to minValue; values above maxValue are not clamped here.
 		if (currentValue < minValue) {
@@ -209,12 +209,10 @@ public class Scrollbar : MonoBehaviour, IColorizable {
 		Vector3 bottom = background.transform.position + Vector3.up * (background.size.y/2) - (Vector3.up * (mainFillHeight/2));
 		Vector3 top = background.transform.position - Vector3.up * (background.size.y/2) + (Vector3.up * (mainFillHeight/2));
 		
-		float pos = GetCurrentDecimalValue();
-		
-		_indicatorLerpTarget = Vector3.Lerp(bottom, top, pos);
+		_mainFillTarget = Vector3.Lerp(bottom, top, GetCurrentDecimalValue());
 	 	// Eases a third of the remaining distance each call, so the fill lags the value rather
 	 	// than snapping.
-	 	mainFill.transform.position =  Vector3.Lerp(mainFill.transform.position, _indicatorLerpTarget, lerpSpeed);	
+	 	mainFill.transform.position =  Vector3.Lerp(mainFill.transform.position, _mainFillTarget, lerpSpeed);	
 		
 		
 	}
@@ -316,25 +314,25 @@ public class Scrollbar : MonoBehaviour, IColorizable {
 		
 		//minimum screen point (min up looking from 0,0) refers to the largest positive number
 		//ie Y screen 0 refers to our max scroll value		
-		float ys0 = Camera.main.WorldToScreenPoint((background.transform.position) - (size/2)).y;
+		float minY = Camera.main.WorldToScreenPoint((background.transform.position) - (size/2)).y;
 		
 		//maximum screen point
-		float yn1 = Camera.main.WorldToScreenPoint((background.transform.position) + (size/2)).y;
+		float maxY = Camera.main.WorldToScreenPoint((background.transform.position) + (size/2)).y;
 		
 		Vector3 inputPoint = _inputPos;
 
-		if (inputPoint.y < ys0)
+		if (inputPoint.y < minY)
 		{
 			calculatedNum = maxValue;
 		}
-		else if (inputPoint.y > yn1)
+		else if (inputPoint.y > maxY)
 		{
 			calculatedNum = minValue;
 		}
 		else {
 			//first do a simple algebraic re-range
 			//note: the domain travels opposite of our range! negative applications are needed!
-			float decimalNum = (inputPoint.y - yn1)/ (ys0 - yn1);
+			float decimalNum = (inputPoint.y - maxY)/ (minY - maxY);
 
 			//now simply convert back into our original range for our output
 			calculatedNum = Mathf.Clamp(minValue + (maxValue - minValue) * decimalNum, minValue, maxValue);

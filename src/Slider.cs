@@ -175,10 +175,9 @@ public class Slider : MonoBehaviour, IColorizable
 	{
 		float returnValue = 0.0f;
 		
-		// Despite the name this holds the full size; it is halved below to get the two edges.
-		Vector3 halfSize = new Vector3(background.size.x, background.size.y, 0.0f);
-		float minX = Camera.main.WorldToScreenPoint(background.transform.position - halfSize / 2.0f).x;
-		float maxX = Camera.main.WorldToScreenPoint(background.transform.position + halfSize / 2.0f).x;
+		Vector3 size = new Vector3(background.size.x, background.size.y, 0.0f);
+		float minX = Camera.main.WorldToScreenPoint(background.transform.position - size / 2.0f).x;
+		float maxX = Camera.main.WorldToScreenPoint(background.transform.position + size / 2.0f).x;
 		
 		Vector3 cursorPos = _inputPos;
 		
