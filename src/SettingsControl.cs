@@ -25,23 +25,23 @@ public class SettingsControl : MonoBehaviour
 	protected GenericVariable GetPlayerPrefsValue()
 	{
 		// Works on a clone so the shared default is never modified.
-		GenericVariable tmpVar = defaultValue.Clone();
-		object tmpDefaultVal = tmpVar.GetValue();
+		GenericVariable value = defaultValue.Clone();
+		object fallback = value.GetValue();
 
 		switch (type)
 		{
 			case SettingsControlType.Int:
 				// The casts require the default's stored type to match type, or they throw.
-				tmpVar.intValue = PlayerPrefs.GetInt(playerPrefsKeyName, (int)tmpDefaultVal);
+				value.intValue = PlayerPrefs.GetInt(playerPrefsKeyName, (int)fallback);
 				break;
 			case SettingsControlType.Float:
-				tmpVar.floatValue = PlayerPrefs.GetFloat(playerPrefsKeyName, (float)tmpDefaultVal);
+				value.floatValue = PlayerPrefs.GetFloat(playerPrefsKeyName, (float)fallback);
 				break;
 			case SettingsControlType.String:
-				tmpVar.stringValue = PlayerPrefs.GetString(playerPrefsKeyName, (string)tmpDefaultVal);
+				value.stringValue = PlayerPrefs.GetString(playerPrefsKeyName, (string)fallback);
 				break;
 		}
-		return tmpVar;
+		return value;
 	}
 
 	protected void SetPlayerPrefsData(int i)

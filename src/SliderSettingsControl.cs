@@ -25,8 +25,7 @@ public class SliderSettingsControl : SettingsControl
 	
 	private void GetSettingValue()
 	{
-		GenericVariable tmpVar = GetPlayerPrefsValue();
-		slider.currentValue = System.Convert.ToSingle(tmpVar.GetValue());
+		slider.currentValue = System.Convert.ToSingle(GetPlayerPrefsValue().GetValue());
 	}
 
 	private void UpdateSettingValue(float newVal)
