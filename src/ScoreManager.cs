@@ -81,15 +81,15 @@ public class ScoreManager : MonoBehaviour
 		_leaderBoards.Clear();
 		_leaderboardsLoaded = 0;
 		
-		foreach (var item in statsTracked) 
+		foreach (var stat in statsTracked) 
 		{
 			ILeaderboard board = Social.CreateLeaderboard();
-			board.id = item.Name();
+			board.id = stat.Name();
 			board.userScope = UserScope.Global;
 			board.timeScope = TimeScope.AllTime;
 			
 			// Add throws if two tracked stats return the same Name().
-			_leaderBoards.Add(item.Name(), board);
+			_leaderBoards.Add(stat.Name(), board);
 
 			// Two loads per stat: the platform call feeds ScoresReady, the board's own load feeds
 			// LeaderboardReady.
@@ -120,13 +120,13 @@ public class ScoreManager : MonoBehaviour
 		// of tracked stats; earlier callbacks do nothing.
 		if (++_leaderboardsLoaded >= statsTracked.Length)
 		{
-			foreach(var item in _leaderBoards.Keys)
+			foreach(var leaderboardId in _leaderBoards.Keys)
 			{
-				Debug.Log("HANDLING LEADERBOARD" + item);
+				Debug.Log("HANDLING LEADERBOARD" + leaderboardId);
 				Debug.Log("SENDING LEADERBOARDREADY");
 				if(LeaderboardReady != null)
-					LeaderboardReady(_leaderBoards[item]);
-				Debug.Log("DONE HANDLING LEADERBOARD" + item);
+					LeaderboardReady(_leaderBoards[leaderboardId]);
+				Debug.Log("DONE HANDLING LEADERBOARD" + leaderboardId);
 			}
 		}
 	}
@@ -250,16 +250,16 @@ public class ScoreManager : MonoBehaviour
 	{
 		_currentScoreData.powerupsUsed++;
 		_currentScoreData.powerupTracker.Add(type);
-		int i = 0;
+		int count = 0;
 		if(_currentScoreData.powerupCounts.ContainsKey(type))
 		{
-			i = _currentScoreData.powerupCounts[type];
+			count = _currentScoreData.powerupCounts[type];
 		}
 		else
 		{
 			_currentScoreData.powerupCounts.Add (type, 0);
 		}
-		_currentScoreData.powerupCounts[type] = i + 1;
+		_currentScoreData.powerupCounts[type] = count + 1;
 	}
 	
 	public void ReportMiss()
@@ -414,34 +414,34 @@ public class ScoreManager : MonoBehaviour
 		// called and the leaderboards are not reloaded.
 		_scoresReported = 0;
 		_scoresToReport = 0;
-		foreach(var item in statsTracked)
+		foreach(var stat in statsTracked)
 		{			
 			if(Social.Active != null && Social.localUser.authenticated)
 			{
-				string lbid = item.Name();
+				string leaderboardId = stat.Name();
 
-				if (statsToLeaderboards.ContainsKey(lbid))
+				if (statsToLeaderboards.ContainsKey(leaderboardId))
 				{
 					// The last played mode picks the board prefix, defaulting to 1 (Amateur); any
 					// other value leaves the id unprefixed.
 					switch(PlayerPrefs.HasKey("LastPlayedMode") ? PlayerPrefs.GetInt("LastPlayedMode") : 1)
 					{
 						case 1:
-							lbid = "Amateur_" + statsToLeaderboards[lbid];
+							leaderboardId = "Amateur_" + statsToLeaderboards[leaderboardId];
 							break;
 						case 2:
-							lbid = "College_" + statsToLeaderboards[lbid];
+							leaderboardId = "College_" + statsToLeaderboards[leaderboardId];
 							break;
 						case 3:
-							lbid = "Pro_" + statsToLeaderboards[lbid];
+							leaderboardId = "Pro_" + statsToLeaderboards[leaderboardId];
 							break;
 						case 4:
-							lbid = "Multiplayer_" + statsToLeaderboards[lbid];
+							leaderboardId = "Multiplayer_" + statsToLeaderboards[leaderboardId];
 							break;
 					}
 
 					_scoresToReport++;
-					Social.ReportScore((long)item.CalculatePointValue(roundScore), lbid, ScoreReport);
+					Social.ReportScore((long)stat.CalculatePointValue(roundScore), leaderboardId, ScoreReport);
 				}
 			}
 		}
@@ -495,28 +495,28 @@ public class ScoreManager : MonoBehaviour
 			XmlRequest request= new XmlRequest(scoresUrl, table);
 			XmlDocument doc = request.data;
 			//the only child node should be the "score_id"
-			foreach(XmlNode scoreID in doc.ChildNodes)
+			foreach(XmlNode node in doc.ChildNodes)
 			{
-				if(scoreID.Name == "score_id")
+				if(node.Name == "score_id")
 				{
 					// The returned id is stored per mode using the stored LastPlayedMode, which
 					// reads as 0 when unset even though the request defaulted to 1. A non-numeric
 					// id makes int.Parse throw, and that is not caught.
-					PlayerPrefs.SetInt("LocalHighScoreID" + PlayerPrefs.GetInt("LastPlayedMode"), int.Parse(scoreID.InnerText));
+					PlayerPrefs.SetInt("LocalHighScoreID" + PlayerPrefs.GetInt("LastPlayedMode"), int.Parse(node.InnerText));
 					Debug.Log("LOCAL HIGH SCORE ID IS " + PlayerPrefs.GetInt("LocalHighScoreID" + PlayerPrefs.GetInt("LastPlayedMode")));
 				}
-				foreach(XmlNode scoreID2 in scoreID.ChildNodes)
+				foreach(XmlNode childNode in node.ChildNodes)
 				{					
 					//in the case that we are getting back the id with some kind of XML packaging
-					if(scoreID2.Name == "score_id")
+					if(childNode.Name == "score_id")
 					{
-						PlayerPrefs.SetInt("LocalHighScoreID" + PlayerPrefs.GetInt("LastPlayedMode"), int.Parse(scoreID2.InnerText));
+						PlayerPrefs.SetInt("LocalHighScoreID" + PlayerPrefs.GetInt("LastPlayedMode"), int.Parse(childNode.InnerText));
 						Debug.Log("LOCAL HIGH SCORE ID IS " + PlayerPrefs.GetInt("LocalHighScoreID" + PlayerPrefs.GetInt("LastPlayedMode")));
 					}
 					
-					if(scoreID2.Name == "error")
+					if(childNode.Name == "error")
 					{
-						Debug.LogError("SUBMISSION ERROR: " + scoreID2.InnerText);
+						Debug.LogError("SUBMISSION ERROR: " + childNode.InnerText);
 						break;
 					}
 				}

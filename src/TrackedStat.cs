@@ -168,10 +168,9 @@ public class ScoreData
 	public float GetAccuracy()
 	{
 		// With no hits and no misses there is nothing to rate, and the accuracy is 0.
-		float totalHits = numSameColorEnemiesHit + numDifferentColorEnemiesHit + misses;
-		if (totalHits == 0) return 0f;
-		float points = numSameColorEnemiesHit / totalHits;
-		return points;
+		float totalAttempts = numSameColorEnemiesHit + numDifferentColorEnemiesHit + misses;
+		if (totalAttempts == 0) return 0f;
+		return numSameColorEnemiesHit / totalAttempts;
 
 	}
 	

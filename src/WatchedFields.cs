@@ -14,8 +14,8 @@ public class WatchedFields
         this.target = target;
         // Only public fields marked with WatchFieldAttribute are watched, because GetFields()
         // without binding flags skips non-public fields.
-        List<FieldInfo> infoes = target.GetType().GetFields().Where((prop) => (prop.IsDefined(typeof(WatchFieldAttribute), false))).ToList();
-        foreach (FieldInfo info in infoes)
+        List<FieldInfo> fieldInfos = target.GetType().GetFields().Where((field) => (field.IsDefined(typeof(WatchFieldAttribute), false))).ToList();
+        foreach (FieldInfo info in fieldInfos)
         {
             AddField(info);
         }
