@@ -13,7 +13,7 @@ public class Shield : MonoBehaviour
     public float maxAlpha;
     public float maxYVel = 2f;
     private bool enemiesInside;
-    private bool touchChange;
+    private bool canChangeColor;
     private LineRendererDeformer _deformer;
 
     private void Start()
@@ -99,11 +99,11 @@ public class Shield : MonoBehaviour
     private void TouchStart(TouchUpdate update)
     {
         // Allows at most one colour change per frame. LateUpdate re-arms it.
-        if (!touchChange)
+        if (!canChangeColor)
         {
             return;
         }
-        touchChange = false;
+        canChangeColor = false;
         ChangeColor();
     }
 
@@ -126,6 +126,6 @@ public class Shield : MonoBehaviour
         // Cleared after Update so the next frame's trigger-stay calls set it again. The warning
         // shows only while a lethal enemy stays inside.
         enemiesInside = false;
-        touchChange = true;
+        canChangeColor = true;
     }
 } 

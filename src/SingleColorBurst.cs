@@ -79,12 +79,12 @@ public class SingleColorBurst : MonoBehaviour, IColorizable
         if (!dying)
         {
             // If invincible kill all pills.
-            List<Enemy> killMe = enemies.GetAllOnScreenPillsByColor(colorId);
+            List<Enemy> pillsToKill = enemies.GetAllOnScreenPillsByColor(colorId);
             if (gameManager.powerups.isInvincible)
             {
-                killMe = enemies.GetAllOnScreenPills();
+                pillsToKill = enemies.GetAllOnScreenPills();
             }
-            foreach (Enemy e in killMe)
+            foreach (Enemy e in pillsToKill)
             {
                 // Kills pills lying strictly between lastY and the current y. lastY is never
                 // updated after the first frame, so the band keeps growing from the starting

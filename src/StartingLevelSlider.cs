@@ -34,7 +34,7 @@ public class StartingLevelSlider : MonoBehaviour {
 			Initialize();
 
 		SetSliderMax();
-		GetSliderLimit();
+		ApplySliderLimit();
 		levelText.text = ((int)slider.currentValue).ToString();
 		UpdatePlayerProfile();
 	}
@@ -56,12 +56,12 @@ public class StartingLevelSlider : MonoBehaviour {
 	/// With no unlock purchase the value is clamped to 1; otherwise it is clamped to the purchased
 	/// limit, so a stored start level above the limit is lowered.
 	/// </summary>
-	private void GetSliderLimit()
+	private void ApplySliderLimit()
 	{
 		Product product = _gameSettings.levelUnlockProduct;
 		ProductInfo info = _profile.GetProductInfo(product);
 
-		int sliderValue = 1;
+		int upperLimit = 1;
 
 		if (info == null)
 		{
@@ -73,10 +73,10 @@ public class StartingLevelSlider : MonoBehaviour {
 			int sliderValueLimit = info.GetData().intValue;
 			sliderLimitIndicatorText.text = "Max: " + sliderValueLimit;
 			sliderLimitIndicator.position = slider.mainFill.transform.position + (Vector3.right * slider.GetOffsetForValue(sliderValueLimit));
-			sliderValue = sliderValueLimit;
+			upperLimit = sliderValueLimit;
 		}
 
-		slider.currentValue = Mathf.Clamp(slider.currentValue, 1f, sliderValue);
+		slider.currentValue = Mathf.Clamp(slider.currentValue, 1f, upperLimit);
 	}
 
 	private void UpdatePlayerProfile()

@@ -22,7 +22,7 @@ public class TextureAtlasFrame : IEquatable<TextureAtlasFrame>
 	[SerializeField] public Vector2			atlasSize;
 
 	/// <summary>
-	/// Construct with a name and Hashtable (from the MetaTextAsset of the atlas).
+	/// Construct with a name and Hashtable (from the meta TextAsset of the atlas).
 	/// </summary>
 	/// <param name="name">Name.</param>
 	/// <param name="data">Data.</param>
