@@ -193,7 +193,7 @@ public class ScreenStripeTransition : MonoBehaviour {
 			
 			// Lower stripes open later; zipperFactor sets how many stripe steps each takes to open
 			// fully. Lerp clamps to 0..1, so unstarted stripes stay shut.
-			float factorOpen = Mathf.Lerp(0, 1, ((((float)effectiveAmount * (float)numStripes) - (float)i) / (float)numStripes) / (1f / (float)numStripes * zipperFactor));				
+			float factorOpen = Mathf.Lerp(0, 1, (((effectiveAmount * numStripes) - i) / numStripes) / (1f / numStripes * zipperFactor));				
 			float openingAmount = openingSize * factorOpen;
 			
 			_stripesLeft [i].transform.position = transform.TransformPoint(_destinationPositions [i] + Vector3.left * openingAmount);

@@ -216,8 +216,6 @@ public class CheckpointPosition
 		// Moves a third of the way toward the target each frame, so the fade depends on frame
 		// rate: from 0 toward 1 the alpha is about 0.33, then 0.55, then 0.70.
 		float a = Mathf.Lerp(light.color.a, newAlphaTarget, 0.33f);
-		Color newColor = new Color( light.color.r, light.color.g, light.color.b, a );
-		
-		light.color = newColor;
+		light.color = new Color( light.color.r, light.color.g, light.color.b, a );
 	}
 }

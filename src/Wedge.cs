@@ -161,8 +161,8 @@ public class Wedge : GeometricPrimitive {
         {
             // Inner-edge UVs lie along the bottom of the tile and outer-edge UVs along the top,
             // each pair spread by its angle step, from the first edge to the last.
-            _uv[i] = Vector2.Lerp(new Vector2(uvOffset.x, uvOffset.y), new Vector2(uvOffset.x + uvTiling.x, uvOffset.y), (float)i / (float)(_uv.Length - 2));
-            _uv[i + 1] = Vector2.Lerp(new Vector2(uvOffset.x, uvOffset.y + uvTiling.y), new Vector2(uvOffset.x + uvTiling.x, uvOffset.y + uvTiling.y), (float)i / (float)(_uv.Length - 2));
+            _uv[i] = Vector2.Lerp(new Vector2(uvOffset.x, uvOffset.y), new Vector2(uvOffset.x + uvTiling.x, uvOffset.y), (float)i / (_uv.Length - 2));
+            _uv[i + 1] = Vector2.Lerp(new Vector2(uvOffset.x, uvOffset.y + uvTiling.y), new Vector2(uvOffset.x + uvTiling.x, uvOffset.y + uvTiling.y), (float)i / (_uv.Length - 2));
 
         }
 
