@@ -38,7 +38,7 @@ public class CreditLetter : MonoBehaviour {
 	public void SetTarget(Vector3 targetPos, float rotAmount) {
 		_targetPosition = targetPos;
 		
-		// Save euler angles, rotate and save result quaternion as target rotation
+		// Rotate and save result quaternion as target rotation
 		transform.Rotate(rotAmount * Vector3.forward);
 		_targetRotation = transform.rotation;
 	}
